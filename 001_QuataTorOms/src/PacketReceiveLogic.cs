@@ -12,7 +12,7 @@ using System.Text.RegularExpressions;
 
 namespace QuataTor.Oms
 {
-    public class PacketReceiveLogic : IPacketReceiveLogic
+    public class PacketReceiveLogic : IPacketReceiveLogic, ILanterioLogic
     {
         IPacketReceiveRepository repo;
         GenericResponse gr;

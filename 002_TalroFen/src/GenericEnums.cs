@@ -8,7 +8,10 @@ namespace TalroFen
             Success = 1,
             Info = 2,
             Warning = 3,
-            Execption = 4
+            Execption = 4,
+            error = Error,
+            success = Success,
+            Exception = Execption
         }
         public GenericEnums()
         {

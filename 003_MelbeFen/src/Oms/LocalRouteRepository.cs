@@ -1067,5 +1067,64 @@ namespace MelbeFen.Oms
         }
 
 
+            /// <summary>
+        /// Assignments on the child route in this hub, together with any assignment of the
+        /// employee there, active and ended.
+        /// </summary>
+        public async Task<List<LocalRouteAssignModel>> CheckLeopardRouteAlreadyAssigned(int Head_Id, int Details_Id, string Emp_No, int Hub_Id)
+        {
+            string query = @"SELECT * FROM oms_leopards.leopard_route_assign
+                where hub_id = @hub_id and ((local_route_head_id = @head_id and local_route_details_id = @details_id) or emp_no = @emp_no);";
+            return await QueryAssignments(query, new { head_id = Head_Id, details_id = Details_Id, emp_no = Emp_No, hub_id = Hub_Id });
+        }
+
+        /// <summary>
+        /// Assignments of other employees in this hub that hold the legacy route code.
+        /// </summary>
+        public async Task<List<LocalRouteAssignModel>> CheckOldRouteAvailable(string Old_Route_Code, string Emp_No, int Hub_Id)
+        {
+            string query = @"SELECT * FROM oms_leopards.leopard_route_assign
+                where hub_id = @hub_id and old_route_code = @old_route_code and emp_no <> @emp_no;";
+            return await QueryAssignments(query, new { old_route_code = Old_Route_Code.PadLeft(5, '0'), emp_no = Emp_No, hub_id = Hub_Id });
+        }
+
+        private async Task<List<LocalRouteAssignModel>> QueryAssignments(string query, object param)
+        {
+            try
+            {
+                await _con.OpenAsync();
+                var rs = await _con.QueryAsync<LocalRouteAssignModel>(query, param);
+                await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
+                return rs.ToList();
+            }
+            catch (Exception)
+            {
+                MySqlConnection.ClearPool(_con);
+                _con.CloseAsync().Wait();
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// The courier of the branch or hub whose code is the legacy route code; null when none.
+        /// </summary>
+        public async Task<CourierModel> GetOldRouteCode(string Old_Route_Code, string Branch_Id, string Hub_Id)
+        {
+            try
+            {
+                string query = @"SELECT * FROM oms_leopards.courier
+                    where cour_code = @cour_code and branch_id in (@branch_id, @hub_id) and is_deleted = 0 limit 1;";
+                await _con.OpenAsync();
+                var rs = await _con.QueryFirstOrDefaultAsync<CourierModel>(query, new { cour_code = Old_Route_Code, branch_id = Branch_Id, hub_id = Hub_Id });
+                await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
+                return rs;
+            }
+            catch (Exception)
+            {
+                MySqlConnection.ClearPool(_con);
+                _con.CloseAsync().Wait();
+                throw;
+            }
+        }
     }
 }

@@ -1,4 +1,4 @@
-using LCS_IBusinessLogics.Global;
+using ELROLIA_IBusinessLogics.Global;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ using System.Net.NetworkInformation;
 using System.Xml;
 using System.Net;
 using System.Text;
-using LCS_Models.Global;
+using ELROLIA_Models.Global;
 using TalroFen;
 using Newtonsoft.Json.Linq;
 

@@ -54,7 +54,7 @@ namespace NavDesk.Inbound
             this._IRouteLogic = new RouteLogic();
             this._IVanLoadingLogic = new VanLoadingLogic();
             this._IVanArrivalLogic = new VanArrivalLogic();
-            this._ILanterioLogic = new LanterioLogic();
+            this._ILanterioLogic = new PacketReceiveLogic();
         } 
         #endregion
         #region Events

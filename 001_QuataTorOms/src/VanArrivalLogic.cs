@@ -1,0 +1,58 @@
+using ELROLIA_IBusinessLogics.Oms;
+using ELROLIA_IRepositories.Oms;
+using ELROLIA_Models.Oms;
+using MelbeFen.Oms;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using TalroFen;
+
+namespace QuataTor.Oms
+{
+    public class VanArrivalLogic : IVanArrivalLogic
+    {
+        IVanArrivalRepository repo;
+        GenericResponse gr;
+        public VanArrivalLogic()
+        {
+            repo = new VanArrivalRepository();
+            gr = new GenericResponse();
+        }
+
+        public async Task<ArrivalViewModel> GetNgpArrivalByTransId(long Trans_Id, uint branch_id)
+        {
+            return await repo.GetNgpArrivalByTransId(Trans_Id, branch_id);
+        }
+
+        public async Task<GenericResponse> AddVanArrival(DispatchModel model)
+        {
+            try
+            {
+                var rs = await repo.AddVanArrival(model);
+                gr.IsSuccessfullyExecuted = rs;
+                gr.GenericObject = rs ? model : null;
+                gr.Message = rs ? "ok" : GenericMessages.Error();
+                gr.TypeOfMessage = rs ? GenericEnums.MessageType.success : GenericEnums.MessageType.error;
+            }
+            catch (Exception ex)
+            {
+                gr.IsSuccessfullyExecuted = false;
+                gr.GenericObject = null;
+                gr.TypeOfMessage = GenericEnums.MessageType.error;
+                gr.Message = ex.Message;
+            }
+            return gr;
+        }
+
+        public async Task<bool> DeleteCn(string item, uint branch)
+        {
+            return await repo.DeleteCn(item, branch);
+        }
+
+        public async Task<List<VanArrivalModel>> VanArrivalReport(long gatepass, bool is_none_gp, uint branch_id)
+        {
+            return await repo.VanArrivalReport(gatepass, is_none_gp, branch_id);
+        }
+    }
+}

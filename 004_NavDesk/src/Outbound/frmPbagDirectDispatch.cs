@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace NavDesk.Outbound
+{
+    public partial class frmPbagDirectDispatch : Form
+    {
+        public frmPbagDirectDispatch()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using ELROLIA_Models.Global;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace ELROLIA_IBusinessLogics.Global
+{
+    public interface ICommonLogic
+    {
+        Task<List<ProvinceModel>> GetProvinces();
+        Task<NavDeskUpdateModel> GetNavDeskUpdateURLs();
+    }
+}

@@ -1,0 +1,6 @@
+namespace ELROLIA_IBusinessLogics.Oms
+{
+    public interface IVanLoadingLogic
+    {
+    }
+}

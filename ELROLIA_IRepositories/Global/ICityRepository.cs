@@ -1,0 +1,13 @@
+using ELROLIA_Models.Global;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace ELROLIA_IRepositories.Global
+{
+    public interface ICityRepository
+    {
+        Task<List<CityModel>> GetAllCities();
+        Task<List<DepartmentModel>> GetAllDepartments();
+    }
+}

@@ -1,0 +1,12 @@
+using ELROLIA_Models.Global;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace ELROLIA_IRepositories.Global
+{
+    public interface ICourierTypeRepository
+    {
+        Task<List<CourierTypeModel>> GetAllCourierType();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace ELROLIA_Models.Global
+{
+    public class DepartmentModel
+    {
+    }
+}
