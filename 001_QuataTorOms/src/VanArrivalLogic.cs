@@ -20,6 +20,11 @@ namespace QuataTor.Oms
             gr = new GenericResponse();
         }
 
+        public async Task<ArrivalViewModel> GetVanArrivalByTransId(long Trans_Id, uint branch_id)
+        {
+            return await repo.GetVanArrivalByTransId(Trans_Id, branch_id);
+        }
+
         public async Task<ArrivalViewModel> GetNgpArrivalByTransId(long Trans_Id, uint branch_id)
         {
             return await repo.GetNgpArrivalByTransId(Trans_Id, branch_id);

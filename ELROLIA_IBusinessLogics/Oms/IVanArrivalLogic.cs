@@ -7,6 +7,7 @@ namespace ELROLIA_IBusinessLogics.Oms
 {
     public interface IVanArrivalLogic
     {
+        Task<ArrivalViewModel> GetVanArrivalByTransId(long Trans_Id, uint branch_id);
         Task<ArrivalViewModel> GetNgpArrivalByTransId(long Trans_Id, uint branch_id);
         Task<GenericResponse> AddVanArrival(DispatchModel model);
         Task<bool> DeleteCn(string item, uint branch);
