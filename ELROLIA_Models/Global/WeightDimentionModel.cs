@@ -13,7 +13,7 @@ namespace ELROLIA_Models.Global
         public decimal Height { get; set; }
         public string Status { get; set; }
         public string Activity_Date { get; set; }
-        public string Activity_Time { get; set; }
+        public TimeSpan Activity_Time { get; set; }
         public uint Branch_Id { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace ELROLIA_Models.Oms
         public string Bag_No { get; set; }
         public string Item_Type { get; set; }
         public string Arrival_Date { get; set; }
-        public string Arrival_Time { get; set; }
+        public TimeSpan Arrival_Time { get; set; }
         public uint Branch_Id { get; set; }
         public int Pcs { get; set; }
         public string Status { get; set; }

@@ -6,6 +6,6 @@ namespace ELROLIA_Models.Oms
     public class VanArrivalModel
     {
         public string Arrival_Date { get; set; }
-        public string Arrival_Time { get; set; }
+        public TimeSpan Arrival_Time { get; set; }
     }
 }
