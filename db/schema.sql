@@ -210,12 +210,11 @@ CREATE TABLE IF NOT EXISTS oms_leopards.oms_book_serial (
 ) ENGINE=InnoDB;
 
 -- NavDesk's update check reads the row with id 1 (Ver_Link: version feed URL,
--- App_Link: installer URL). No row is seeded: nothing here is fetched.
+-- App_Link: zip package URL). No row is seeded; the README tells how to add one.
 CREATE TABLE IF NOT EXISTS oms_leopards.app_update (
   id        INT UNSIGNED NOT NULL,
   ver_link  VARCHAR(255) NULL DEFAULT '',
   app_link  VARCHAR(255) NULL DEFAULT '',
-  version   VARCHAR(20)  NULL DEFAULT '',
   PRIMARY KEY (id)
 ) ENGINE=InnoDB;
 

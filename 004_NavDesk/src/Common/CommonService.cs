@@ -2,6 +2,7 @@ using ELROLIA_IBusinessLogics.Global;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -25,7 +26,7 @@ namespace NavDesk.Common
 
         public bool IsConnectedToInternet()
         {
-            string pingurl = "connectivity-check.example";
+            string pingurl = ConfigurationManager.AppSettings["PingUrl"];
             bool result = false;
             Ping p = new Ping();
             try
