@@ -5,6 +5,7 @@ namespace ELROLIA_Models.Global
 {
     public class CourierModel
     {
+        public uint Courier_Id { get; set; }
         public string Cour_Code { get; set; }
         public string Cour_Name { get; set; }
         public string Cour_Address { get; set; }
