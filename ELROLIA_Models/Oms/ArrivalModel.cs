@@ -37,5 +37,9 @@ namespace ELROLIA_Models.Oms
         public string Remarks { get; set; }
         public string Heavy { get; set; }
         public string Bag_Division { get; set; }
+        public string Origin { get; set; }
+        public string Destination { get; set; }
+        public string Bag_Destination { get; set; }
+        public int Total_Packets { get; set; }
     }
 }

@@ -46,5 +46,7 @@ namespace ELROLIA_Models.Oms
         public string Destination { get; set; }
         public uint Route_Dest_Id { get; set; }
         public int Is_Print { get; set; }
+        public int Total_Packets { get; set; }
+        public string Bag_Destination { get; set; }
     }
 }
