@@ -7,11 +7,11 @@ namespace ELROLIA_IBusinessLogics.Oms
 {
     public interface IDispatchGatepassLogic
     {
-        Task<double> Add(GatepassModel model);
+        Task<GenericResponse> Add(GatepassModel model);
         Task<List<GatepassModel>> GatepassOpenList(uint BranchId);
         Task<string> GatePassClose(long trans_id, int Branch_Id, bool Local, bool OnlineApp);
         Task<List<GPSummeryModel>> getGatepassSummery(double Trans_Id, uint Branch_Id);
-        Task<GatePassReportView> GatePassReport(long trans_id, int Branch_Id, bool Close, bool Local, bool OnlineApp);
+        Task<GatePassReportView> GatePassReport(long trans_id, int Branch_Id);
         Task<List<GatepassModel>> GatepassReportByDate(string date, uint branch_id);
     }
 }

@@ -5,6 +5,7 @@ namespace ELROLIA_Models.Global
 {
     public class RouteModel
     {
+        public uint Route_Id { get; set; }
         public string Route_Short_Origin { get; set; }
         public string Route_Short_Dest { get; set; }
         public string Route_Desc { get; set; }

@@ -48,5 +48,6 @@ namespace ELROLIA_Models.Oms
         public int Is_Print { get; set; }
         public int Total_Packets { get; set; }
         public string Bag_Destination { get; set; }
+        public string Route_Destination { get; set; }
     }
 }

@@ -27,5 +27,7 @@ namespace ELROLIA_Models.Oms
         public string Open_Date { get; set; }
         public string Route_Name { get; set; }
         public string Van_Name { get; set; }
+        public string Dest_Name { get; set; }
+        public bool Local { get; set; }
     }
 }
