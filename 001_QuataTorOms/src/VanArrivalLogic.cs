@@ -36,7 +36,8 @@ namespace QuataTor.Oms
             {
                 var rs = await repo.AddVanArrival(model);
                 gr.IsSuccessfullyExecuted = rs;
-                gr.GenericObject = rs ? model : null;
+                // The stored row is read back, with its origin and destination names.
+                gr.GenericObject = rs ? (await repo.GetVanArrivalByTransId(model.Trans_Id, model.Branch_Id)).DpList.FirstOrDefault(x => x.Item_No == model.Item_No.ToUpper()) : null;
                 gr.Message = rs ? "ok" : GenericMessages.Error();
                 gr.TypeOfMessage = rs ? GenericEnums.MessageType.success : GenericEnums.MessageType.error;
             }
@@ -45,7 +46,8 @@ namespace QuataTor.Oms
                 gr.IsSuccessfullyExecuted = false;
                 gr.GenericObject = null;
                 gr.TypeOfMessage = GenericEnums.MessageType.error;
-                gr.Message = ex.Message;
+                // A bag arrives once per branch: arrival_bag's key refuses it again.
+                gr.Message = ex.Message.Contains("Duplicate entry") ? "duplicate: received already" : ex.Message;
             }
             return gr;
         }

@@ -46,5 +46,6 @@ namespace ELROLIA_Models.Oms
         public string Destination { get; set; }
         public uint Route_Dest_Id { get; set; }
         public int Is_Print { get; set; }
+        public int Is_Arrived { get; set; }
     }
 }

@@ -273,7 +273,7 @@ namespace MelbeFen.Oms
         }
         /// <summary>
         /// Deletes the item's arrival rows for this branch, first from van_arrival and then from
-        /// arrival_details, without a transaction. If a later delete fails, the earlier ones stay
+        /// arrival_details and arrival_bag, without a transaction. If a later delete fails, the earlier ones stay
         /// done and false is returned.
         /// </summary>
         public async Task<bool> DeleteCn(string item, uint branch)
@@ -286,6 +286,9 @@ namespace MelbeFen.Oms
 
                 query = @"delete from oms_leopards.arrival_details where item_no = @item and branch_id=@branch";
                 var rs2 = await _con.ExecuteAsync(query, new { item = item, branch = branch });
+
+                query = @"delete from oms_leopards.arrival_bag where mbag = @item and item_no = '0' and branch_id=@branch";
+                await _con.ExecuteAsync(query, new { item = item, branch = branch });
 
                 // The online schema may have no arrival_details table, so its existence is checked
                 // before deleting from it.

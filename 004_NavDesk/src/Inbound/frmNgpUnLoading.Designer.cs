@@ -373,6 +373,7 @@ namespace NavDesk.Inbound
             btnClear.TabIndex = 132;
             btnClear.Text = "&Clear";
             btnClear.UseVisualStyleBackColor = false;
+            btnClear.Click += btnClear_Click;
             // 
             // btnPrint
             // 

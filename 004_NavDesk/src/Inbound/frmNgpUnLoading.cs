@@ -316,7 +316,7 @@ namespace NavDesk.Inbound
             // The lookup uses the user's default city as the receiving branch. The Origin_Id
             // argument is not passed through.
             ArrivalViewModel data = await _IVanArrivalLogic.GetNgpArrivalByTransId(TransId, usr.Default_City_Id);
-            if (data.DpList != null && data.DpList.Count > 0)
+            if (data.DpList != null)
             {
                 if (data.DpList.Count > 0)
                 {
@@ -477,9 +477,11 @@ namespace NavDesk.Inbound
                         optArr.DpList = lst;
                         optArrival = optArr;
                         dgUnLoadng.Rows.Insert(0, new object[] { modd.Van_No, modd.Item_No, modd.Item_Type, modd.Origin, modd.Destination, modd.Pcs.ToString(), modd.Weight.ToString(), modd.Vol_Weight.ToString(), "EXTRA" });
+                        RefreshCounter(lst.Count, lst.Sum(x => x.Pcs), Convert.ToInt32(lst.Sum(x => x.Weight)));
                         ClearControl();
                         return true;
                     }
+                    MessageBox.Show(rss.Message.Contains("duplicate") ? "Shipment is already received in Ngp or Normal arrival screen" : "Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 return false;
             }
@@ -535,6 +537,9 @@ namespace NavDesk.Inbound
                     // only.
                     mod.Weight = Convert.ToDecimal(Weight.Text);
                     mod.Handling_Instruction = Seal.Text;
+                    mod.Item_Type = CN_Regx.IsMatch(mod.Item_No) ? "0" : "1";
+                    mod.Origin_Id = Convert.ToUInt32(cmbOrigin.SelectedValue);
+                    mod.Dispatch_Date = DateTime.Now.ToString("yyyy-MM-dd");
                     bool res = await AddNgp(mod);
                 }
             }
@@ -593,6 +598,20 @@ namespace NavDesk.Inbound
                 return;
             }
             VanArrivalReport(Convert.ToInt64(Trans_Id.Text), true);
+        }
+
+        private void btnClear_Click(object sender, EventArgs e)
+        {
+            cmbOrigin.SelectedIndex = -1;
+            Short_Origin.Text = "";
+            Van_No.Text = "";
+            Seal.Text = "";
+            // Clearing the ID raises Trans_Id_TextChanged, which empties the grid.
+            Trans_Id.Text = "";
+            optArrival = null;
+            RefreshCounter(0, 0, 0);
+            ClearControl();
+            Short_Origin.Focus();
         }
 
         public async void VanArrivalReport(long Trans_Id, bool Is_Ngp)
