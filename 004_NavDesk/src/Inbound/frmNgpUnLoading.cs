@@ -602,8 +602,6 @@ namespace NavDesk.Inbound
 
         private void btnClear_Click(object sender, EventArgs e)
         {
-            cmbOrigin.SelectedIndex = -1;
-            Short_Origin.Text = "";
             Van_No.Text = "";
             Seal.Text = "";
             // Clearing the ID raises Trans_Id_TextChanged, which empties the grid.
@@ -611,7 +609,7 @@ namespace NavDesk.Inbound
             optArrival = null;
             RefreshCounter(0, 0, 0);
             ClearControl();
-            Short_Origin.Focus();
+            Van_No.Focus();
         }
 
         public async void VanArrivalReport(long Trans_Id, bool Is_Ngp)
