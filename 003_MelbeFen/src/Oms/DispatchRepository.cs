@@ -92,7 +92,7 @@ namespace MelbeFen.Oms
                                 union all
                                 SELECT status FROM dispatch_bag WHERE ITEM_NO = @item_no  and branch_id=@branch_id";
 
-                    var status = await _con.QueryAsync<string>(stquery, new { item_no = model.Item_No });
+                    var status = await _con.QueryAsync<string>(stquery, new { item_no = model.Item_No, branch_id = model.Branch_Id });
                     if (status.ToList().Any(a => a.Contains("DP")))
                     {
                         model.Status = "FW";
@@ -986,6 +986,7 @@ namespace MelbeFen.Oms
                                   {
                                       Cn = Cn_Number
                                   });
+                await _con.CloseAsync();
                 // The cast relies on Dapper's default buffered query returning a List, and it
                 // would fail if the query were ever made unbuffered.
                 return (List<TrackinigViewModel>)list;
