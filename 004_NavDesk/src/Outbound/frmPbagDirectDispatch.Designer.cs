@@ -35,12 +35,7 @@ namespace NavDesk.Outbound
             // 
             // frmPbagDirectDispatch
             // 
-            AutoScaleDimensions = new SizeF(6F, 13F);
-            AutoScaleMode = AutoScaleMode.Font;
-            BackColor = Color.White;
-            ClientSize = new Size(1000, 697);
             Name = "frmPbagDirectDispatch";
-            StartPosition = FormStartPosition.CenterScreen;
             Text = "P Bag Direct Manifest";
             ResumeLayout(false);
         }
