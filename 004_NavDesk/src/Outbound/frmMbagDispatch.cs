@@ -198,6 +198,8 @@ namespace NavDesk.Outbound
         {
             Bag_No.Text = "";
             Seal.Text = "";
+            // Twice: on a bound list Mono moves the first -1 to the first item.
+            cmbDest.SelectedIndex = -1;
             cmbDest.SelectedIndex = -1;
             Short_Dest.Text = "";
             Item_No.Text = "";

@@ -106,7 +106,7 @@ namespace NavDesk.ReportParam
             Activity_dg.HeaderText = "Date / Time";
             Activity_dg.Name = "Activity_dg";
             Activity_dg.ReadOnly = true;
-            Activity_dg.Width = 150;
+            Activity_dg.Width = 175;
             // 
             // Status_dg
             // 
