@@ -1,14 +1,12 @@
 using ELROLIA_Models.Oms;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using TalroFen;
 
 namespace ELROLIA_IBusinessLogics.Oms
 {
     public interface IVanLoadingLogic
     {
         Task<string> Add(VanLoadingModel model);
-        Task<GenericResponse> GetBag(string BagNo, uint Branch_id);
         Task<bool> DeleteCN(string Cn, double TransId, uint BranchId);
         Task<List<VanLoadingModel>> GetVandLoadingByTransId(long Trans_Id, uint branch_id);
     }

@@ -20,5 +20,8 @@ namespace ELROLIA_Models.Oms
         public long Trans_Id_From { get; set; }
         public int Screen_Id { get; set; }
         public string Status { get; set; }
+        public string Dispatch_Date { get; set; }
+        public string Item_Destination { get; set; }
+        public string Route_Destination { get; set; }
     }
 }
