@@ -5,7 +5,6 @@ namespace ELROLIA_Models.Oms
 {
     public class GatepassModel
     {
-        public long Trans_Id { get; set; }
         public uint Branch_Id { get; set; }
         public string Van_No { get; set; }
         public uint Route_Id { get; set; }
@@ -24,7 +23,9 @@ namespace ELROLIA_Models.Oms
         public string Created_By { get; set; }
         public string Remarks { get; set; }
         public bool Is_Combined { get; set; }
-        public string Dest_Name { get; set; }
+        public long Trans_Id { get; set; }
+        public string Open_Date { get; set; }
         public string Route_Name { get; set; }
+        public string Van_Name { get; set; }
     }
 }
