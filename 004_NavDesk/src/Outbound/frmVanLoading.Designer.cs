@@ -317,7 +317,7 @@ namespace NavDesk.Outbound
             // 
             Total_Weight.BorderStyle = BorderStyle.FixedSingle;
             Total_Weight.Font = new Font("Microsoft Sans Serif", 14.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Total_Weight.ForeColor = SystemColors.ActiveCaptionText;
+            Total_Weight.ForeColor = SystemColors.ControlText;
             Total_Weight.Location = new Point(257, 54);
             Total_Weight.Margin = new Padding(4, 0, 4, 0);
             Total_Weight.Name = "Total_Weight";
@@ -343,7 +343,7 @@ namespace NavDesk.Outbound
             // 
             Total_Pcs.BorderStyle = BorderStyle.FixedSingle;
             Total_Pcs.Font = new Font("Microsoft Sans Serif", 14.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Total_Pcs.ForeColor = SystemColors.ActiveCaptionText;
+            Total_Pcs.ForeColor = SystemColors.ControlText;
             Total_Pcs.Location = new Point(133, 54);
             Total_Pcs.Margin = new Padding(4, 0, 4, 0);
             Total_Pcs.Name = "Total_Pcs";
@@ -369,7 +369,7 @@ namespace NavDesk.Outbound
             // 
             Total_Shipments.BorderStyle = BorderStyle.FixedSingle;
             Total_Shipments.Font = new Font("Microsoft Sans Serif", 14.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Total_Shipments.ForeColor = SystemColors.ActiveCaptionText;
+            Total_Shipments.ForeColor = SystemColors.ControlText;
             Total_Shipments.Location = new Point(8, 54);
             Total_Shipments.Margin = new Padding(4, 0, 4, 0);
             Total_Shipments.Name = "Total_Shipments";
