@@ -8,10 +8,10 @@ namespace ELROLIA_IBusinessLogics.Oms
     public interface IArrivalLogic
     {
         Task<ArrivalViewModel> GetArrivalByMBagNo(string bag_no, uint branch_id);
-        Task<bool> AddMBagArrival(ArrivalModel model);
+        Task<GenericResponse> AddMBagArrival(ArrivalViewModel bag, ArrivalModel model);
         Task<bool> DeleteMbagArrival(string Bag, string Item,uint BranchId);
         Task<ArrivalViewModel> GetArrivalByPBagNo(string bag_no, uint branch_id);
-        Task<bool> AddPBagArrival(ArrivalModel model);
+        Task<GenericResponse> AddPBagArrival(ArrivalViewModel bag, ArrivalModel model);
         Task<bool> DeletePbagArrival(string Bag, string Item, uint BranchId);
         Task<List<ArrivalModel>> ArrivalReportByDate(string date, uint branch_id);
     }

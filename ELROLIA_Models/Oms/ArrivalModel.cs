@@ -37,5 +37,11 @@ namespace ELROLIA_Models.Oms
         public string Remarks { get; set; }
         public string Heavy { get; set; }
         public string Bag_Division { get; set; }
+        public int Is_Arrived { get; set; }
+        public string Transit_Type { get; set; }
+        public string Origin { get; set; }
+        public string Destination { get; set; }
+        public string Bag_Origin { get; set; }
+        public string Bag_Destination { get; set; }
     }
 }
