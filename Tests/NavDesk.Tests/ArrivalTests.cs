@@ -17,12 +17,12 @@ namespace NavDesk.Tests
 
         public ArrivalTests()
         {
-            Db.Exec(@"DELETE FROM oms_leopards_online.dispatch_bag WHERE mbag LIKE 'KIM1%';
-                DELETE FROM oms_leopards_online.dispatch_details WHERE bag_no LIKE 'KIP1%';
-                DELETE FROM oms_leopards.arrival_bag WHERE branch_id BETWEEN 1101 AND 1109;
-                DELETE FROM oms_leopards.arrival_bag_log WHERE branch_id BETWEEN 1101 AND 1109;
-                DELETE FROM oms_leopards.arrival_details WHERE branch_id BETWEEN 1101 AND 1109;
-                DELETE FROM oms_leopards.arrival_details_log WHERE branch_id BETWEEN 1101 AND 1109;
+            Db.Exec(@"DELETE FROM oms_leopards_online.dispatch_bag WHERE mbag LIKE 'KIM100000%';
+                DELETE FROM oms_leopards_online.dispatch_details WHERE bag_no LIKE 'KIP100000%';
+                DELETE FROM oms_leopards.arrival_bag WHERE branch_id = 1101;
+                DELETE FROM oms_leopards.arrival_bag_log WHERE branch_id = 1101;
+                DELETE FROM oms_leopards.arrival_details WHERE branch_id = 1101;
+                DELETE FROM oms_leopards.arrival_details_log WHERE branch_id = 1101;
                 INSERT IGNORE INTO oms_leopards.city (city_id, city_name) VALUES (1101, 'ARR DEST'), (1102, 'ARR ORIGIN');
                 INSERT IGNORE INTO oms_leopards.branch (branch_id, branch_code, branch_name) VALUES (1101, 'AD1', 'ARR DEST'), (1102, 'AO1', 'ARR ORIGIN');
                 INSERT INTO oms_leopards_online.dispatch_bag (mbag, item_no, item_type, branch_id, pcs, weight, bag_origin_id, bag_dest_id,
