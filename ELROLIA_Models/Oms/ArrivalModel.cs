@@ -41,5 +41,8 @@ namespace ELROLIA_Models.Oms
         public string Destination { get; set; }
         public string Bag_Destination { get; set; }
         public int Total_Packets { get; set; }
+        public int Is_Arrived { get; set; }
+        public string Transit_Type { get; set; }
+        public string Bag_Origin { get; set; }
     }
 }
