@@ -49,5 +49,6 @@ namespace ELROLIA_Models.Oms
         public int Total_Packets { get; set; }
         public string Bag_Destination { get; set; }
         public string Route_Destination { get; set; }
+        public int Is_Arrived { get; set; }
     }
 }

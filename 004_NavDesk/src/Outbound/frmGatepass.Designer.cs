@@ -344,7 +344,7 @@ namespace NavDesk.Outbound
             // 
             Trans_Id.BorderStyle = BorderStyle.FixedSingle;
             Trans_Id.Font = new Font("Microsoft Sans Serif", 14.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Trans_Id.ForeColor = SystemColors.ActiveCaptionText;
+            Trans_Id.ForeColor = SystemColors.ControlText;
             Trans_Id.Location = new Point(133, 54);
             Trans_Id.Margin = new Padding(4, 0, 4, 0);
             Trans_Id.Name = "Trans_Id";
@@ -369,7 +369,7 @@ namespace NavDesk.Outbound
             // 
             Total_Gatepass.BorderStyle = BorderStyle.FixedSingle;
             Total_Gatepass.Font = new Font("Microsoft Sans Serif", 14.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Total_Gatepass.ForeColor = SystemColors.ActiveCaptionText;
+            Total_Gatepass.ForeColor = SystemColors.ControlText;
             Total_Gatepass.Location = new Point(8, 54);
             Total_Gatepass.Margin = new Padding(4, 0, 4, 0);
             Total_Gatepass.Name = "Total_Gatepass";
