@@ -210,7 +210,10 @@ namespace NavDesk.Outbound
 
         public void ClearControl()
         {
+            // Twice: on a bound list Mono moves the first -1 to the first item.
             cmbRoute.SelectedIndex = -1;
+            cmbRoute.SelectedIndex = -1;
+            cmbVan.SelectedIndex = -1;
             cmbVan.SelectedIndex = -1;
             Driver_Name.Text = "";
             Seal_No.Text = "";
