@@ -26,9 +26,13 @@ namespace NavDesk.Inbound
         /// The loaded bag, as GetArrivalByMBagNo last answered; null while no bag is loaded.
         /// </summary>
         ArrivalViewModel optArrival = null;
-        private readonly IArrivalLogic _IArrivalLogic;
+        protected readonly IArrivalLogic _IArrivalLogic;
         private Regex Bag_Regx = new Regex(@"^[a-zA-Z]{3}[0-9]{" + GConst.SHORT_BAG_LENGTH + "}$");
-        private Regex CN_Regx = new Regex(@"^[a-zA-Z]{2}[0-9]{" + GConst.SHORT_CN_LENGTH + "}$");
+        protected Regex CN_Regx = new Regex(@"^[a-zA-Z]{2}[0-9]{" + GConst.SHORT_CN_LENGTH + "}$");
+        /// <summary>
+        /// The third letter of the bag numbers this screen demanifests.
+        /// </summary>
+        protected virtual string Bag_Type => "M";
         #endregion
 
         #region Constructor
@@ -42,6 +46,8 @@ namespace NavDesk.Inbound
         private void frmMbagArrival_Load(object sender, EventArgs e)
         {
             usr = JsonConvert.DeserializeObject<UserModel>(GConst.USER_DETAIL);
+            groupBox3.Text = Text;
+            label2.Text = Bag_Type + " Bag #:";
         }
         private void txt_KeyDown(object sender, KeyEventArgs e)
         {
@@ -53,9 +59,9 @@ namespace NavDesk.Inbound
 
         private void Bag_No_Validating(object sender, CancelEventArgs e)
         {
-            if (!String.IsNullOrEmpty(Bag_No.Text) && (!Bag_Regx.IsMatch(Bag_No.Text) || Bag_No.Text.Substring(2, 1) != "M"))
+            if (!String.IsNullOrEmpty(Bag_No.Text) && (!Bag_Regx.IsMatch(Bag_No.Text) || Bag_No.Text.Substring(2, 1) != Bag_Type))
             {
-                MessageBox.Show("Invalid Mbag Number " + Bag_No.Text, "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show("Invalid " + Bag_Type + "bag Number " + Bag_No.Text, "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 e.Cancel = true;
             }
         }
@@ -69,7 +75,7 @@ namespace NavDesk.Inbound
                     string bag = Bag_No.Text;
                     if (!await GetBag())
                     {
-                        MessageBox.Show("Mbag " + bag + " not found, or not yet unloaded at this station", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show(Bag_Type + "bag " + bag + " not found, or not yet unloaded at this station", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         Bag_No.Focus();
                         Bag_No.SelectAll();
                     }
@@ -95,8 +101,8 @@ namespace NavDesk.Inbound
         }
 
         /// <summary>
-        /// An M bag holds P bags and open CNs. An item of the manifest fills in its dispatched pcs
-        /// and weight; one that has arrived already is not taken again.
+        /// An item of the manifest fills in its dispatched pcs and weight; one that has arrived
+        /// already is not taken again.
         /// </summary>
         private void Item_No_Validating(object sender, CancelEventArgs e)
         {
@@ -104,7 +110,7 @@ namespace NavDesk.Inbound
             {
                 if (String.IsNullOrEmpty(Item_No.Text))
                     return;
-                if (!CN_Regx.IsMatch(Item_No.Text) && !(Bag_Regx.IsMatch(Item_No.Text) && Item_No.Text.Substring(2, 1) == "P"))
+                if (!IsItem(Item_No.Text))
                 {
                     MessageBox.Show("Invalid Item Number " + Item_No.Text, "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     e.Cancel = true;
@@ -149,7 +155,7 @@ namespace NavDesk.Inbound
                 {
                     if (optArrival == null)
                     {
-                        MessageBox.Show("Mbag # is required", "Invalid", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show(Bag_Type + "bag # is required", "Invalid", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         return;
                     }
                     if (String.IsNullOrEmpty(Item_No.Text))
@@ -175,7 +181,7 @@ namespace NavDesk.Inbound
                     mod.Weight = Convert.ToDecimal(Weight.Text);
                     mod.Branch_Id = usr.Default_City_Id;
                     mod.User_Id = usr.User_Id;
-                    var rss = await _IArrivalLogic.AddMBagArrival(optArrival, mod);
+                    var rss = await Save(optArrival, mod);
                     if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
                     {
                         await GetBag();
@@ -210,7 +216,7 @@ namespace NavDesk.Inbound
                     DialogResult dr = MessageBox.Show("Are you want to Delete?", "You wont be able to revert this change", MessageBoxButtons.YesNo);
                     if (dr == DialogResult.Yes)
                     {
-                        if (!await _IArrivalLogic.DeleteMbagArrival(Bag_No.Text, item, usr.Default_City_Id))
+                        if (!await Delete(Bag_No.Text, item, usr.Default_City_Id))
                             MessageBox.Show("Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         await GetBag();
                     }
@@ -252,13 +258,32 @@ namespace NavDesk.Inbound
 
         #region Methods
         /// <summary>
+        /// An M bag holds P bags and open CNs.
+        /// </summary>
+        protected virtual bool IsItem(string item)
+        {
+            return CN_Regx.IsMatch(item) || (Bag_Regx.IsMatch(item) && item.Substring(2, 1) == "P");
+        }
+        protected virtual Task<ArrivalViewModel> Get(string bag, uint branch_id)
+        {
+            return _IArrivalLogic.GetArrivalByMBagNo(bag, branch_id);
+        }
+        protected virtual Task<GenericResponse> Save(ArrivalViewModel bag, ArrivalModel mod)
+        {
+            return _IArrivalLogic.AddMBagArrival(bag, mod);
+        }
+        protected virtual Task<bool> Delete(string bag, string item, uint branch_id)
+        {
+            return _IArrivalLogic.DeleteMbagArrival(bag, item, branch_id);
+        }
+        /// <summary>
         /// Loads the bag of Bag_No as the repository has it now, with its header, grid and totals.
         /// Returns false when the bag has not arrived at the user's branch.
         /// </summary>
         public async Task<bool> GetBag()
         {
             string bag = Bag_No.Text;
-            ArrivalViewModel data = await _IArrivalLogic.GetArrivalByMBagNo(bag, usr.Default_City_Id);
+            ArrivalViewModel data = await Get(bag, usr.Default_City_Id);
             if (Bag_No.Text != bag || data == null || data.BagDetail == null)
                 return false;
             optArrival = data;

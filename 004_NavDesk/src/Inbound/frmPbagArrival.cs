@@ -1,16 +1,6 @@
-using Newtonsoft.Json;
-using System;
-using System.Text.RegularExpressions;
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Linq;
 using System.Threading.Tasks;
-using System.Windows.Forms;
-using ELROLIA_IBusinessLogics.Oms;
 using ELROLIA_Models.Oms;
-using QuataTor.Oms;
 using TalroFen;
-using ELROLIA_Models.User;
 
 namespace NavDesk.Inbound
 {
@@ -18,287 +8,30 @@ namespace NavDesk.Inbound
     /// P bag demanifest: a P bag that has arrived at the user's branch is loaded with its
     /// manifest, and each CN taken out of it is saved as arrived.
     /// </summary>
-    public partial class frmPbagArrival : Form
+    public partial class frmPbagArrival : frmMbagArrival
     {
-        #region Fields
-        UserModel usr = null;
-        /// <summary>
-        /// The loaded bag, as GetArrivalByPBagNo last answered; null while no bag is loaded.
-        /// </summary>
-        ArrivalViewModel optArrival = null;
-        private readonly IArrivalLogic _IArrivalLogic;
-        private Regex Bag_Regx = new Regex(@"^[a-zA-Z]{3}[0-9]{" + GConst.SHORT_BAG_LENGTH + "}$");
-        private Regex CN_Regx = new Regex(@"^[a-zA-Z]{2}[0-9]{" + GConst.SHORT_CN_LENGTH + "}$");
-        #endregion
+        protected override string Bag_Type => "P";
 
-        #region Constructor
         public frmPbagArrival()
         {
             InitializeComponent();
-            this._IArrivalLogic = new ArrivalLogic();
-        }
-        #endregion
-        #region Events
-        private void frmPbagArrival_Load(object sender, EventArgs e)
-        {
-            usr = JsonConvert.DeserializeObject<UserModel>(GConst.USER_DETAIL);
-        }
-        private void txt_KeyDown(object sender, KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Enter)
-            {
-                SendKeys.Send("{Tab}");
-            }
         }
 
-        private void Bag_No_Validating(object sender, CancelEventArgs e)
+        protected override bool IsItem(string item)
         {
-            if (!String.IsNullOrEmpty(Bag_No.Text) && (!Bag_Regx.IsMatch(Bag_No.Text) || Bag_No.Text.Substring(2, 1) != "P"))
-            {
-                MessageBox.Show("Invalid Pbag Number " + Bag_No.Text, "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                e.Cancel = true;
-            }
+            return CN_Regx.IsMatch(item);
         }
-
-        private async void Bag_No_Validated(object sender, EventArgs e)
+        protected override Task<ArrivalViewModel> Get(string bag, uint branch_id)
         {
-            try
-            {
-                if (!String.IsNullOrEmpty(Bag_No.Text) && optArrival == null)
-                {
-                    string bag = Bag_No.Text;
-                    if (!await GetBag())
-                    {
-                        MessageBox.Show("Pbag " + bag + " not found, or not yet unloaded at this station", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                        Bag_No.Focus();
-                        Bag_No.SelectAll();
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            }
+            return _IArrivalLogic.GetArrivalByPBagNo(bag, branch_id);
         }
-
-        /// <summary>
-        /// A changed bag number drops the loaded bag, so nothing is saved against the old one.
-        /// </summary>
-        private void Bag_No_TextChanged(object sender, EventArgs e)
+        protected override Task<GenericResponse> Save(ArrivalViewModel bag, ArrivalModel mod)
         {
-            optArrival = null;
-            Bag_Origin.Text = "";
-            Van_No.Text = "";
-            Trans_Id.Text = "";
-            dgArrival.Rows.Clear();
-            RefreshCounter(0, 0, 0);
+            return _IArrivalLogic.AddPBagArrival(bag, mod);
         }
-
-        /// <summary>
-        /// A P bag holds CNs. An item of the manifest fills in its dispatched pcs and weight; one
-        /// that has arrived already is not taken again.
-        /// </summary>
-        private void Item_No_Validating(object sender, CancelEventArgs e)
+        protected override Task<bool> Delete(string bag, string item, uint branch_id)
         {
-            try
-            {
-                if (String.IsNullOrEmpty(Item_No.Text))
-                    return;
-                if (!CN_Regx.IsMatch(Item_No.Text))
-                {
-                    MessageBox.Show("Invalid Item Number " + Item_No.Text, "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                    e.Cancel = true;
-                    return;
-                }
-                if (optArrival != null)
-                {
-                    var item = optArrival.ListBagItems.Where(x => x.Item_No.ToUpper() == Item_No.Text).FirstOrDefault();
-                    if (item != null && item.Is_Arrived == 2)
-                    {
-                        dgArrival.ClearSelection();
-                        var row = dgArrival.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["Item_No_dg"].Value.ToString() == Item_No.Text).FirstOrDefault();
-                        if (row != null)
-                            row.Selected = true;
-                        MessageBox.Show("Already exist.", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                        Item_No.SelectAll();
-                        e.Cancel = true;
-                        return;
-                    }
-                    if (item != null)
-                    {
-                        Pcs.Text = item.Pcs.ToString();
-                        Weight.Text = Convert.ToInt64(item.Weight).ToString();
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                e.Cancel = true;
-            }
+            return _IArrivalLogic.DeletePbagArrival(bag, item, branch_id);
         }
-
-        /// <summary>
-        /// Enter in the weight box saves the item.
-        /// </summary>
-        private async void Weight_KeyDown(object sender, KeyEventArgs e)
-        {
-            try
-            {
-                if (e.KeyCode == Keys.Enter)
-                {
-                    if (optArrival == null)
-                    {
-                        MessageBox.Show("Pbag # is required", "Invalid", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                        return;
-                    }
-                    if (String.IsNullOrEmpty(Item_No.Text))
-                    {
-                        MessageBox.Show("Please enter Item #", "Invalid", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                        return;
-                    }
-                    if (String.IsNullOrEmpty(Pcs.Text))
-                    {
-                        MessageBox.Show("Please enter Pcs", "Invalid", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                        return;
-                    }
-                    if (String.IsNullOrEmpty(Weight.Text))
-                    {
-                        MessageBox.Show("Please enter weight", "Invalid", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                        return;
-                    }
-                    ArrivalModel mod = new ArrivalModel();
-                    mod.Item_No = Item_No.Text.ToUpper();
-                    mod.Item_Type = "0";
-                    mod.Bag_No = Bag_No.Text;
-                    mod.Pcs = Convert.ToInt32(Pcs.Text);
-                    mod.Weight = Convert.ToDecimal(Weight.Text);
-                    mod.Branch_Id = usr.Default_City_Id;
-                    mod.User_Id = usr.User_Id;
-                    var rss = await _IArrivalLogic.AddPBagArrival(optArrival, mod);
-                    if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
-                    {
-                        await GetBag();
-                        ClearControl();
-                    }
-                    else
-                    {
-                        MessageBox.Show(rss.Message, "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                        Item_No.Select();
-                        Item_No.Focus();
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            }
-        }
-
-        private async void dgArrival_CellContentClick(object sender, DataGridViewCellEventArgs e)
-        {
-            try
-            {
-                if (e.RowIndex >= 0 && dgArrival[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell)
-                {
-                    string item = dgArrival.Rows[e.RowIndex].Cells["Item_No_dg"].Value.ToString();
-                    if (dgArrival.Rows[e.RowIndex].Cells["Recv_Status"].Value.ToString() == "PENDING")
-                    {
-                        MessageBox.Show(item + " has not arrived.", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                        return;
-                    }
-                    DialogResult dr = MessageBox.Show("Are you want to Delete?", "You wont be able to revert this change", MessageBoxButtons.YesNo);
-                    if (dr == DialogResult.Yes)
-                    {
-                        if (!await _IArrivalLogic.DeletePbagArrival(Bag_No.Text, item, usr.Default_City_Id))
-                            MessageBox.Show("Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                        await GetBag();
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            }
-        }
-
-        private void btnClear_Click(object sender, EventArgs e)
-        {
-            Bag_No.Text = "";
-            ClearControl();
-            Bag_No.Focus();
-        }
-
-        private void Pcs_Validating(object sender, CancelEventArgs e)
-        {
-            ulong n;
-            if (!String.IsNullOrEmpty(Pcs.Text) && (!ulong.TryParse(Pcs.Text, out n) || n == 0))
-            {
-                MessageBox.Show("Value should be a number greater than zero");
-                e.Cancel = true;
-            }
-        }
-
-        private void Weight_Validating(object sender, CancelEventArgs e)
-        {
-            ulong n;
-            if (!String.IsNullOrEmpty(Weight.Text) && (!ulong.TryParse(Weight.Text, out n) || n < 1))
-            {
-                MessageBox.Show("Min weight should be 1 grams");
-                e.Cancel = true;
-            }
-        }
-        #endregion
-
-        #region Methods
-        /// <summary>
-        /// Loads the bag of Bag_No as the repository has it now, with its header, grid and totals.
-        /// Returns false when the bag has not arrived at the user's branch.
-        /// </summary>
-        public async Task<bool> GetBag()
-        {
-            string bag = Bag_No.Text;
-            ArrivalViewModel data = await _IArrivalLogic.GetArrivalByPBagNo(bag, usr.Default_City_Id);
-            if (Bag_No.Text != bag || data == null || data.BagDetail == null)
-                return false;
-            optArrival = data;
-            Bag_Origin.Text = data.BagDetail.Bag_Origin;
-            Van_No.Text = data.BagDetail.Van_No;
-            Trans_Id.Text = data.BagDetail.Trans_Id.ToString();
-            FillGrid(data.ListBagItems);
-            return true;
-        }
-
-        /// <summary>
-        /// Items not yet arrived show as PENDING at the bottom; arrived ones as ARRIVED, or EXTRA
-        /// when they are not on the manifest. The totals count the arrived ones.
-        /// </summary>
-        public void FillGrid(List<ArrivalModel> lst)
-        {
-            dgArrival.Rows.Clear();
-            foreach (var d in lst)
-            {
-                string status = d.Is_Arrived != 2 ? "PENDING" : (d.Is_Extra == 1 ? "EXTRA" : "ARRIVED");
-                dgArrival.Rows.Insert(0, new string[] { d.Item_No, d.Item_Type, d.Origin, d.Destination, d.Pcs.ToString(), d.Weight.ToString(), status });
-            }
-            dgArrival.ClearSelection();
-            var arrived = lst.Where(x => x.Is_Arrived == 2).ToList();
-            RefreshCounter(arrived.Count, arrived.Sum(x => x.Pcs), Convert.ToInt32(arrived.Sum(x => x.Weight)));
-        }
-        public void RefreshCounter(int total_ships, int total_pcs, int total_wgt)
-        {
-            Total_Shipments.Text = total_ships.ToString();
-            Total_Pcs.Text = total_pcs.ToString();
-            Total_Weight.Text = Convert.ToDouble(Convert.ToDouble(total_wgt) / 1000).ToString("N3");
-        }
-        public void ClearControl()
-        {
-            Item_No.Text = "";
-            Pcs.Text = "";
-            Weight.Text = "";
-            Item_No.Select();
-            Item_No.Focus();
-        }
-        #endregion
     }
 }
