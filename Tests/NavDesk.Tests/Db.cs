@@ -3,6 +3,9 @@ using Dapper;
 using MySql.Data.MySqlClient;
 using TalroFen;
 
+// The tests share one database, and Mono can crash when many threads load assemblies at once.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace NavDesk.Tests
 {
     /// <summary>
