@@ -16,8 +16,8 @@ namespace NavDesk.ReportParam
     public partial class frmGatepassReport : Form
     {
         #region Fields
-        UserModel usr = null;
-        private readonly IDispatchGatepassLogic _IDispatchGatepassLogic;
+        protected UserModel usr = null;
+        protected readonly IDispatchGatepassLogic _IDispatchGatepassLogic;
         #endregion
 
         #region Constructor
@@ -32,6 +32,7 @@ namespace NavDesk.ReportParam
         private void frmGatepassReport_Load(object sender, EventArgs e)
         {
             usr = JsonConvert.DeserializeObject<UserModel>(GConst.USER_DETAIL);
+            groupBox3.Text = Text;
         }
 
         /// <summary>
@@ -59,11 +60,19 @@ namespace NavDesk.ReportParam
                 Trans_Id.Focus();
                 return;
             }
-            GatepassManifest(n);
+            Print(n);
         }
         #endregion
 
         #region Methods
+        /// <summary>
+        /// The report of this screen; the gatepass summary prints its own.
+        /// </summary>
+        protected virtual void Print(long Trans_Id)
+        {
+            GatepassManifest(Trans_Id);
+        }
+
         /// <summary>
         /// The items loaded on one of the branch's gatepasses, with the gatepass's van, route,
         /// driver and seal as the report's parameters.

@@ -31,87 +31,15 @@ namespace NavDesk.ReportParam
         /// </summary>
         private void InitializeComponent()
         {
-            groupBox3 = new GroupBox();
-            label1 = new Label();
-            Trans_Id = new TextBox();
-            btnPrint = new Button();
-            groupBox3.SuspendLayout();
             SuspendLayout();
-            // 
-            // groupBox3
-            // 
-            groupBox3.Controls.Add(label1);
-            groupBox3.Controls.Add(Trans_Id);
-            groupBox3.Controls.Add(btnPrint);
-            groupBox3.Font = new Font("Calibri", 12F, FontStyle.Bold, GraphicsUnit.Point, 0);
-            groupBox3.Location = new Point(15, 13);
-            groupBox3.Margin = new Padding(4);
-            groupBox3.Name = "groupBox3";
-            groupBox3.Padding = new Padding(4);
-            groupBox3.Size = new Size(470, 118);
-            groupBox3.TabIndex = 0;
-            groupBox3.TabStop = false;
-            groupBox3.Text = "Gatepass Summary";
-            // 
-            // label1
-            // 
-            label1.BackColor = SystemColors.ControlLight;
-            label1.Font = new Font("Calibri", 11.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
-            label1.Location = new Point(12, 34);
-            label1.Name = "label1";
-            label1.Padding = new Padding(2);
-            label1.Size = new Size(116, 27);
-            label1.TabIndex = 100;
-            label1.Text = "Gatepass ID:";
-            label1.TextAlign = ContentAlignment.MiddleRight;
-            // 
-            // Trans_Id
-            // 
-            Trans_Id.Font = new Font("Calibri", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Trans_Id.Location = new Point(134, 34);
-            Trans_Id.Margin = new Padding(4);
-            Trans_Id.MaxLength = 15;
-            Trans_Id.Name = "Trans_Id";
-            Trans_Id.Size = new Size(180, 27);
-            Trans_Id.TabIndex = 1;
-            Trans_Id.KeyDown += txt_KeyDown;
-            // 
-            // btnPrint
-            // 
-            btnPrint.BackColor = Color.FromArgb(255, 193, 7);
-            btnPrint.FlatStyle = FlatStyle.Flat;
-            btnPrint.Font = new Font("Calibri", 12F, FontStyle.Bold, GraphicsUnit.Point, 0);
-            btnPrint.Location = new Point(330, 71);
-            btnPrint.Margin = new Padding(4);
-            btnPrint.Name = "btnPrint";
-            btnPrint.Size = new Size(124, 30);
-            btnPrint.TabIndex = 2;
-            btnPrint.Text = "&Print";
-            btnPrint.UseVisualStyleBackColor = false;
-            btnPrint.Click += btnPrint_Click;
             // 
             // frmGatepassSummary
             // 
-            AutoScaleDimensions = new SizeF(6F, 13F);
-            AutoScaleMode = AutoScaleMode.Font;
-            BackColor = Color.White;
-            ClientSize = new Size(500, 146);
-            Controls.Add(groupBox3);
-            FormBorderStyle = FormBorderStyle.FixedSingle;
-            MaximizeBox = false;
             Name = "frmGatepassSummary";
-            StartPosition = FormStartPosition.CenterScreen;
             Text = "Gatepass Summary";
-            Load += frmGatepassSummary_Load;
-            groupBox3.ResumeLayout(false);
-            groupBox3.PerformLayout();
             ResumeLayout(false);
         }
 
         #endregion
-        private GroupBox groupBox3;
-        private Label label1;
-        private TextBox Trans_Id;
-        private Button btnPrint;
     }
 }

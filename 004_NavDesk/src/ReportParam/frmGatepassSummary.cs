@@ -1,66 +1,27 @@
-using Newtonsoft.Json;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using ELROLIA_IBusinessLogics.Oms;
-using QuataTor.Oms;
-using TalroFen;
 using ELROLIA_Models.Global;
 using NavDesk.Common;
 using CrystalDecisions.CrystalReports.Engine;
-using ELROLIA_Models.User;
 
 namespace NavDesk.ReportParam
 {
-    public partial class frmGatepassSummary : Form
+    /// <summary>
+    /// Gatepass summary: the Gatepass Manifest Report's screen, printing the gatepass's
+    /// summary instead of its manifest.
+    /// </summary>
+    public partial class frmGatepassSummary : frmGatepassReport
     {
-        #region Fields
-        UserModel usr = null;
-        private readonly IDispatchGatepassLogic _IDispatchGatepassLogic;
-        #endregion
-
-        #region Constructor
         public frmGatepassSummary()
         {
             InitializeComponent();
-            this._IDispatchGatepassLogic = new DispatchGatepassLogic();
-        }
-        #endregion
-
-        #region Events
-        private void frmGatepassSummary_Load(object sender, EventArgs e)
-        {
-            usr = JsonConvert.DeserializeObject<UserModel>(GConst.USER_DETAIL);
         }
 
-        /// <summary>
-        /// Enter becomes a Tab, as on the other screens.
-        /// </summary>
-        private void txt_KeyDown(object sender, KeyEventArgs e)
+        protected override void Print(long Trans_Id)
         {
-            if (e.KeyCode == Keys.Enter)
-            {
-                SendKeys.Send("{Tab}");
-            }
+            GatepassSummary(Trans_Id);
         }
-
-        private void btnPrint_Click(object sender, EventArgs e)
-        {
-            if (String.IsNullOrEmpty(Trans_Id.Text.Trim()))
-            {
-                MessageBox.Show("Gatepass Id required.", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                return;
-            }
-            long n;
-            if (!long.TryParse(Trans_Id.Text.Trim(), out n) || n <= 0)
-            {
-                MessageBox.Show("Invalid Gatepass ID", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                Trans_Id.Focus();
-                return;
-            }
-            GatepassSummary(n);
-        }
-        #endregion
 
         #region Methods
         /// <summary>
