@@ -321,9 +321,7 @@ CREATE TABLE IF NOT EXISTS oms_leopards.oms_nav_pincode (
 -- oms_leopards: booking and receiving
 -- =====================================================================
 
--- CN book issued to a courier. origin_id is VARCHAR because
--- PacketReceiveRepository.CheckCodRange inserts Origin_Id = 'CB' (and a courier
--- name into status); the other writers put a branch id there.
+-- CN book issued to a courier.
 CREATE TABLE IF NOT EXISTS oms_leopards.book_courier (
   cn_number       VARCHAR(20)  NOT NULL,
   book_type_id    INT UNSIGNED NULL DEFAULT 0,
@@ -332,7 +330,7 @@ CREATE TABLE IF NOT EXISTS oms_leopards.book_courier (
   book_for_id     INT UNSIGNED NULL DEFAULT 0,
   issue_date      DATE         NULL DEFAULT NULL,
   issue_time      TIME         NULL DEFAULT NULL,
-  origin_id       VARCHAR(10)  NULL DEFAULT '0',
+  origin_id       INT UNSIGNED NULL DEFAULT 0,
   status          VARCHAR(100) NULL DEFAULT 'CB',
   courier_id      INT UNSIGNED NULL DEFAULT 0,
   cour_code       VARCHAR(10)  NULL DEFAULT '',

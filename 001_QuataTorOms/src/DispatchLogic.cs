@@ -23,8 +23,9 @@ namespace QuataTor.Oms
         }
 
         /// <summary>
-        /// Saves one item into a bag: a CN into a P bag (Bag_Type "P", bag in Bag_No), or a P bag
-        /// into an M bag (Bag_Type "M", bag in Mbag). The item is checked first (see CheckItem).
+        /// Saves one item into a bag: a CN into a P bag (no Bag_Type, bag in Bag_No: the repository
+        /// cuts the short number of a Bag_Type "M" or "P" item as a bag's), or a P bag into an M bag
+        /// (Bag_Type "M", bag in Mbag). The item is checked first (see CheckItem).
         /// A response with IsValid false and a GenericObject asks the user to confirm (reforward);
         /// calling again with reforward true saves it.
         /// </summary>

@@ -39,7 +39,7 @@ namespace NavDesk.Tests
 
         static DispatchModel Cn(string cn, string bag, int pcs = 1, decimal weight = 100) => new DispatchModel
         {
-            Item_No = cn, Bag_No = bag, Bag_Type = "P", Item_Type = "0", Pcs = pcs, Weight = weight, Bag_Seal = "S1",
+            Item_No = cn, Bag_No = bag, Item_Type = "0", Pcs = pcs, Weight = weight, Bag_Seal = "S1",
             Bag_Dest_Id = Dest, Dest_Id = Dest, Bag_Origin_Id = Br, Branch_Id = Br, User_Id = 1
         };
 
@@ -68,6 +68,7 @@ namespace NavDesk.Tests
             Assert.Equal(5, list.Sum(x => x.Pcs));
             Assert.Equal(1200m, list.Sum(x => x.Weight));
             Assert.All(list, x => Assert.Equal(("DP", Br, "DSP ORIGIN", "DSP DEST", "S1"), (x.Status, x.Origin_Id, x.Origin, x.Destination, x.Bag_Seal)));
+            Assert.Equal(cn1.Substring(2), Db.Scalar<string>("SELECT short_cn FROM oms_leopards.dispatch_details WHERE item_no = @cn1", new { cn1 }));
         }
 
         [Fact]

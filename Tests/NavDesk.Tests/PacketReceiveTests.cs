@@ -16,6 +16,7 @@ namespace NavDesk.Tests
         public PacketReceiveTests()
         {
             Db.Exec(@"DELETE FROM oms_leopards.courier_receive WHERE branch_id = 1401;
+                DELETE FROM elrolia.cod_ranges WHERE start_cn = 'KI400000005';
                 DELETE FROM oms_leopards.book_courier WHERE branch_id = 1401;
                 DELETE FROM oms_leopards.dispatch_details WHERE branch_id = 1401;
                 DELETE FROM oms_leopards.courier WHERE branch_id = 1401;
@@ -58,6 +59,18 @@ namespace NavDesk.Tests
 
             Assert.True(await logic.DeleteCN("KI400000001", "", 1401));
             Assert.DoesNotContain(await logic.GetCourierReceiveByDate(today), r => r.CN_Number == "KI400000001");
+        }
+
+        [Fact]
+        public async Task CN_in_a_COD_range_is_issued_to_the_branch_and_received()
+        {
+            Db.Exec("INSERT INTO elrolia.cod_ranges (start_cn, end_cn) VALUES ('KI400000005', 'KI400000006')");
+
+            var gr = await new PacketReceiveLogic().AddCourierReceive(Receive("KI400000005", "4001"));
+
+            Assert.True(gr.IsSuccessfullyExecuted && gr.GenericObject != null, gr.Message);
+            Assert.Equal("RC", Db.Scalar<string>("SELECT status FROM oms_leopards.courier_receive WHERE cn_number = 'KI400000005'"));
+            Assert.Equal("1401 CB", Db.Scalar<string>("SELECT CONCAT(origin_id, ' ', status) FROM oms_leopards.book_courier WHERE cn_number = 'KI400000005'"));
         }
 
         [Theory]

@@ -726,7 +726,7 @@ namespace MelbeFen.Oms
                     if (Convert.ToInt32(rowscounts) == 0)
                     {
                         // The issue date is set to yesterday, the book type is fixed as COD/ECOMM
-                        // 111, and the status column is filled from the courier name.
+                        // 111, the branch is the origin and the status is CB (booked).
                         query = @"INSERT INTO oms_leopards.book_courier
                          (CN_Number, Book_Type_Id, book_type_code,book_type_old,book_for_id, Issue_Date, Issue_Time, Origin_Id, Status, Courier_Id, User_Id, Remarks,  Branch_Id, cour_code,Mail_No)
                          VALUES
@@ -739,10 +739,10 @@ namespace MelbeFen.Oms
                            book_type_code = "ECOMM",
                            book_type_old = "COD",
                            book_for_id = 1,
-                           Origin_Id = "CB",
+                           Origin_Id = model.Branch_Id,
                            Courier_Id = model.Courier_Id,
                            cour_code = model.Cour_Code,
-                           Status = !String.IsNullOrEmpty(model.Cour_Name) ? model.Cour_Name.ToUpper() : "",
+                           Status = "CB",
                            Branch_Id = model.Branch_Id,
                            Remarks = !String.IsNullOrEmpty(model.Remarks) ? model.Remarks.ToUpper() : "",
                            User_Id = model.User_Id,

@@ -165,7 +165,6 @@ namespace NavDesk.Outbound
                     DispatchModel mod = new DispatchModel();
                     mod.Item_No = Item_No.Text.ToUpper();
                     mod.Bag_No = Bag_No.Text.ToUpper();
-                    mod.Bag_Type = "P";
                     mod.Item_Type = "0";
                     mod.Pcs = Convert.ToInt32(Pcs.Text);
                     // Weight is a whole number of grams, as on the other screens.
