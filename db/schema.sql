@@ -245,7 +245,6 @@ CREATE TABLE IF NOT EXISTS oms_leopards.cn_reference (
 -- =====================================================================
 
 -- Login compares user_password = @pass as plain text.
--- userid is the same id under the name UserRepository.Logout uses.
 CREATE TABLE IF NOT EXISTS oms_leopards.oms_users (
   user_id             INT UNSIGNED NOT NULL AUTO_INCREMENT,
   user_name           VARCHAR(50)  NOT NULL,
@@ -270,7 +269,6 @@ CREATE TABLE IF NOT EXISTS oms_leopards.oms_users (
   modified_by         VARCHAR(50)  NULL DEFAULT '',
   modified_date       DATETIME     NULL DEFAULT NULL,
   lut                 BIGINT       NULL DEFAULT 0,
-  userid              INT UNSIGNED AS (user_id) VIRTUAL,
   PRIMARY KEY (user_id),
   UNIQUE KEY ux_oms_users_name (user_name)
 ) ENGINE=InnoDB;

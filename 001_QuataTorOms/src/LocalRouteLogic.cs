@@ -15,17 +15,9 @@ namespace QuataTor.Oms
     public class LocalRouteLogic : ILocalRouteLogic
     {
         ILocalRouteRepository repo;
-        /// <summary>
-        /// This one response object is shared by every method on this instance, and each call
-        /// writes into it. Any field a method does not set keeps the value left by an earlier call.
-        /// For example, TypeOfMessage stays Exception after a caught error, and IsValid keeps
-        /// whatever an earlier call set.
-        /// </summary>
-        GenericResponse gr;
         public LocalRouteLogic()
         {
             repo = new LocalRouteRepository();
-            gr = new GenericResponse();
         }
 
         #region Local Route
@@ -46,6 +38,7 @@ namespace QuataTor.Oms
 
         public async Task<GenericResponse> GetLocalMasterRouteList(uint Station_Id, uint Hub_Id)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 List<LocalRouteHeadModel> res = await repo.GetLocalMasterRouteList(Station_Id, Hub_Id);
@@ -78,6 +71,7 @@ namespace QuataTor.Oms
 
         public async Task<GenericResponse> GetLocalMasterRouteByCode(int Route_Head_Code, uint Station_Id, uint Hub_Id)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 LocalRouteHeadModel res = await repo.GetLocalMasterRouteByCode(Route_Head_Code, Station_Id, Hub_Id);
@@ -109,6 +103,7 @@ namespace QuataTor.Oms
         }
         public async Task<GenericResponse> GetLocalMasterRouteByName(string Route_Head_Name, uint Station_Id, uint Hub_Id)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 LocalRouteHeadModel res = await repo.GetLocalMasterRouteByName(Route_Head_Name, Station_Id, Hub_Id);
@@ -143,6 +138,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> GetLocalDetailsRouteByName(LocalRouteDetailsModel model)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 LocalRouteDetailsModel res = await repo.GetLocalDetailsRouteByName(model);
@@ -176,6 +172,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> GetLocalDetailsRouteById(int LocalRouteHead_Id, int LocaRouteDetailsId, uint Branch_Id)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 LocalRouteDetailsModel res = await repo.GetLocalDetailsRouteById(LocalRouteHead_Id, LocaRouteDetailsId, Branch_Id);
@@ -206,6 +203,7 @@ namespace QuataTor.Oms
 
         public async Task<GenericResponse> AddLocalRouteHead(LocalRouteHeadModel model)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 int res = await repo.AddLocalRouteHead(model);
@@ -238,6 +236,7 @@ namespace QuataTor.Oms
         }
         public async Task<GenericResponse> AddLocalRouteDetails(LocalRouteDetailsModel model)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 int res = await repo.AddLocalRouteDetails(model);
@@ -275,6 +274,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> AddLocalRouteAreas(List<LocalAreaModel> model)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 int res = await repo.AddLocalRouteAreas(model);
@@ -316,6 +316,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> AddLeopardRouteAssign(LocalRouteAssignModel model)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
 
@@ -460,6 +461,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> UpdateLeopardAssignedRoute(LocalRouteAssignModel model)
         {
+            GenericResponse gr = new GenericResponse();
             if (model.Emp_No == 0)
             {
                 gr.IsSuccessfullyExecuted = false;
@@ -499,13 +501,14 @@ namespace QuataTor.Oms
                 return gr;
             }
 
-            // This child route check runs even when Is_Active is false. So while another active
-            // row exists on the child route, even a deactivation is turned away here. A negative
-            // Hub_Id throws OverflowException here without being caught.
+            // This child route check runs even when Is_Active is false, and the employee's own row
+            // on the child route does not count. So while another employee's active row exists on
+            // the child route, even a deactivation is turned away here. A negative Hub_Id throws
+            // OverflowException here without being caught.
             List<LocalRouteAssignModel> leop_route_list = await repo.GetLeopardsAssigRoutesByChildCode(model.Local_Route_Details_Code, Convert.ToUInt32(model.Hub_Id));
             if (leop_route_list != null && leop_route_list.Count() > 0)
             {
-                LocalRouteAssignModel mod = leop_route_list.Where(x => x.Hub_Id == model.Hub_Id && x.Local_Route_Details_Code == model.Local_Route_Details_Code && (x.Is_Active == true)).FirstOrDefault();
+                LocalRouteAssignModel mod = leop_route_list.Where(x => x.Hub_Id == model.Hub_Id && x.Local_Route_Details_Code == model.Local_Route_Details_Code && (x.Is_Active == true) && x.Emp_No != model.Emp_No).FirstOrDefault();
                 if (mod != null)
                 {
                     gr.IsSuccessfullyExecuted = false;
@@ -563,7 +566,6 @@ namespace QuataTor.Oms
                 gr.IsSuccessfullyExecuted = true;
                 gr.Message = "ok";
                 gr.GenericObject = res;
-                gr.IsValid = false;
             }
             else
             {
@@ -581,6 +583,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> CheckLeopardRouteAlreadyAssigned(int Head_Id, int Details_Id, string Emp_No, int Hub_Id)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 List<LocalRouteAssignModel> lst = await repo.CheckLeopardRouteAlreadyAssigned(Head_Id, Details_Id, Emp_No, Hub_Id);
@@ -654,6 +657,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> ChangeMasterRouteStatus(LocalRouteAssignModel model)
         {
+            GenericResponse gr = new GenericResponse();
             bool res = await repo.ChangeMasterRouteStatus(model);
             if (res)
             {
@@ -677,6 +681,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> ChangeChildRouteStatus(LocalRouteAssignModel model)
         {
+            GenericResponse gr = new GenericResponse();
             bool res = await repo.ChangeChildRouteStatus(model);
             if (res)
             {
@@ -700,6 +705,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> GetAreasByChildRoute(LocalRouteDetailsModel model)
         {
+            GenericResponse gr = new GenericResponse();
             List<LocalAreaModel> res = await repo.GetAreasByChildRoute(model);
 
             try
@@ -724,6 +730,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> GetOldRouteCode(string Old_Route_Code, string Branch_Id, string Hub_Id)
         {
+            GenericResponse gr = new GenericResponse();
             CourierModel res = await repo.GetOldRouteCode(Old_Route_Code, Branch_Id, Hub_Id);
             try
             {
@@ -747,6 +754,7 @@ namespace QuataTor.Oms
         /// </summary>
         public async Task<GenericResponse> CheckOldRouteAvailable(string Old_Route_Code, string Employee_No, int Hub_Id)
         {
+            GenericResponse gr = new GenericResponse();
             try
             {
                 List<LocalRouteAssignModel> lst = await repo.CheckOldRouteAvailable(Old_Route_Code, Employee_No, Hub_Id);

@@ -266,7 +266,7 @@ namespace QuataTor.Oms
         {
             try
             {
-                if (!string.IsNullOrEmpty(model.Cour_Code) && !string.IsNullOrEmpty(model.Van_No))
+                if (string.IsNullOrEmpty(model.Cour_Code) && string.IsNullOrEmpty(model.Van_No))
                 {
                     gr.GenericObject = null;
                     gr.IsValid = false;
@@ -305,7 +305,7 @@ namespace QuataTor.Oms
         {
             try
             {
-                if (!string.IsNullOrEmpty(model.Cour_Code) && !string.IsNullOrEmpty(model.Van_No))
+                if (string.IsNullOrEmpty(model.Cour_Code) && string.IsNullOrEmpty(model.Van_No))
                 {
                     gr.GenericObject = null;
                     gr.IsValid = false;

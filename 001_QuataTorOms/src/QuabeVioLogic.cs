@@ -86,13 +86,13 @@ namespace QuataTor.Oms
 
                 }
 
-                if (result == null)
+                if (result == null && rcn.IsMatch(model.CN_Number))
                 {
                     model.Status = "RC";
 
                     model.Book_Type_Id = 4;
 
-                    if (model.Receive_Type_Id == 2)
+                    if (model.Receive_Type_Id == 2 && result != null)
                     {
                         model.Courier_Id = result.Courier_Id;
                         model.Cour_Code = result.Cour_Code;

@@ -112,8 +112,10 @@ namespace TalroFen
             // plaintext is never longer than ciphertext.
             byte[] _plainTextBytes = new byte[_cipherTextBytes.Length];
 
-            // Start decrypting.
-            int _decryptedByteCount = _objCryptoStream.Read(_plainTextBytes, 0, _plainTextBytes.Length);
+            // Start decrypting. A read may return only part of the data, so read until the end.
+            int _decryptedByteCount = 0, _readCount;
+            while ((_readCount = _objCryptoStream.Read(_plainTextBytes, _decryptedByteCount, _plainTextBytes.Length - _decryptedByteCount)) > 0)
+                _decryptedByteCount += _readCount;
 
             // Close both streams.
             _objMemoryStream.Close();

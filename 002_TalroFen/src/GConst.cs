@@ -33,8 +33,8 @@ namespace TalroFen
         public static int OLD_SHORT_BAG_LENGTH = 7;
 
         public static string conStringLocal = "server=dbserver.example;database=oms_db;uid=root;pwd=ROOT_PASSWORD_PLACEHOLDER;Port=3306;Allow User Variables=True;SslMode=none;Connection Timeout=120";
-        public static string conStringOnline = "server=oms.example;database=oms_db;uid=app_user;pwd=APP_PASSWORD_PLACEHOLDER;Port=3306;Allow User Variables=True;SslMode=none;Connection Timeout=120";
-        public static string conStringDR = "server=203.0.113.10;database=oms_db;uid=svc_user;pwd=SVC_PASSWORD_PLACEHOLDER;Port=3306;Allow User Variables=True;SslMode=none;Connection Timeout=900";
+        public static string conStringOnline = "server=oms.example;database=oms_db;uid=app_user;pwd=APP_PASSWORD_PLACEHOLDER;Port=3306;Allow User Variables=True;SslMode=Required;Connection Timeout=120";
+        public static string conStringDR = "server=203.0.113.10;database=oms_db;uid=svc_user;pwd=SVC_PASSWORD_PLACEHOLDER;Port=3306;Allow User Variables=True;SslMode=Required;Connection Timeout=900";
         public static string conStringBill = "server=billing.example;userid=root;password=ROOT_PASSWORD_PLACEHOLDER;database=admin_db; Max Pool Size=2000;AllowUserVariables=True;Connect Timeout=120";
         public static string conStringMIS = "server=mis.example;userid=svc_user;password=SVC_PASSWORD_PLACEHOLDER;database=billing_download_db; Max Pool Size=2000;AllowUserVariables=True;Connect Timeout=120";
     }

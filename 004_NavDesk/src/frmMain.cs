@@ -350,6 +350,8 @@ namespace NavDesk
 
         public void DownloadApplicationUpdate()
         {
+            // Set once the backup folder holds only the files that this update moves aside.
+            bool installing = false;
             try
             {
                 var navDeskURLs = _ICommonLogic.GetNavDeskUpdateURLs().Result;
@@ -433,6 +435,7 @@ namespace NavDesk
 
                         string zipPath = @savedPath;
                         string extractPath = @updateFolder.ToString();
+                        installing = true;
                         ZipFile.ExtractToDirectory(zipPath, extractPath);
                         var updateDirectoryName = updateFolder.GetFiles();
                         var forTime = TimeSpan.FromSeconds(2);
@@ -457,6 +460,17 @@ namespace NavDesk
             }
             catch (Exception ex)
             {
+                if (installing)
+                {
+                    // The files already moved aside are put back, so a failed update leaves the
+                    // program as it was.
+                    var appFolder = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6);
+                    foreach (FileInfo file in new DirectoryInfo(appFolder + "\\backup").GetFiles())
+                    {
+                        file.CopyTo(appFolder + "\\" + file.Name, true);
+                    }
+                    MessageBox.Show("The new version could not be installed.\n\n" + ex.Message, "Update Failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }
         }
         #endregion

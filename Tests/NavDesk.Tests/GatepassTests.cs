@@ -1,6 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ELROLIA_Models.Global;
 using ELROLIA_Models.Oms;
+using MelbeFen.Global;
 using QuataTor.Oms;
 using Xunit;
 
@@ -45,6 +49,33 @@ namespace NavDesk.Tests
             Assert.Equal("Closed", await logic.GatePassClose(id, 1701, gp.Local, false));
             Assert.DoesNotContain(await logic.GatepassOpenList(1701), g => g.Trans_Id == id);
             Assert.Equal("FAIL", await logic.GatePassClose(id, 1701, true, false));
+        }
+
+        [Fact]
+        public async Task Gatepasses_made_at_the_same_time_get_different_ids()
+        {
+            var made = await Task.WhenAll(Enumerable.Range(0, 6).Select(i => Task.Run(() => new DispatchGatepassLogic().Add(
+                new GatepassModel { Route_Id = 7001, Van_No = "KHI-7001", Driver_Name = "DRIVER " + i, Branch_Id = 1701, Dest_City_Id = 1702 }))));
+
+            Assert.All(made, gr => Assert.True(gr.IsSuccessfullyExecuted, gr.Message));
+            Assert.Equal(6, made.Select(gr => (long)gr.GenericObject).Distinct().Count());
+        }
+
+        [Fact]
+        public async Task Routes_added_at_the_same_time_get_different_ids_and_a_failed_add_leaves_the_repository_usable()
+        {
+            Db.Exec("DELETE h, d FROM oms_leopards.route_head h LEFT JOIN oms_leopards.route_details d USING (route_id) WHERE h.route_desc = 'GP PARALLEL'");
+            RouteModel Route(List<RouteDetailsModel> stops) => new RouteModel
+                { Route_Desc = "GP PARALLEL", Route_Short_Origin = "GPO", Route_Short_Dest = "GPD", Route_Origin_Id = 1701, Route_Dest_Id = 1702, Route_Detail = stops };
+            var oneStop = new List<RouteDetailsModel> { new RouteDetailsModel { Route_Ord = 1, Stop_Over_Loc_Id = 1702 } };
+            var repo = new RouteRepository();
+
+            await Assert.ThrowsAsync<NullReferenceException>(() => repo.Add(Route(null)));
+            Assert.True(await repo.Add(Route(oneStop)));
+
+            var added = await Task.WhenAll(Enumerable.Range(0, 6).Select(i => Task.Run(() => new RouteRepository().Add(Route(oneStop)))));
+            Assert.All(added, Assert.True);
+            Assert.Equal(7, Db.Scalar<int>("SELECT COUNT(DISTINCT route_id) FROM oms_leopards.route_head WHERE route_desc = 'GP PARALLEL'"));
         }
 
         [Theory]

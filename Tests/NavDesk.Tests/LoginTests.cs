@@ -1,6 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ELROLIA_Models.Global;
 using ELROLIA_Models.User;
+using MelbeFen.Global;
+using MelbeFen.User;
 using Newtonsoft.Json;
 using QuataTor.Global;
 using QuataTor.Oms;
@@ -15,7 +19,7 @@ namespace NavDesk.Tests
         static LoginTests()
         {
             Db.Exec(@"INSERT IGNORE INTO oms_leopards.oms_users (user_name, user_password, default_city_id, is_active)
-                      VALUES ('inactive_test', 'secret1', 1001, 0)");
+                      VALUES ('inactive_test', 'secret1', 1001, 0), ('update_test', 'secret2', 1001, 1)");
         }
 
         [Fact]
@@ -39,6 +43,36 @@ namespace NavDesk.Tests
             Assert.NotNull(await new ShipmentTypeLogic().GetAllShipmentTypes());
             Assert.NotNull(await new ClientLogic().GetAllClients());
             Assert.NotNull(await new VanLogic().GetAllVans((int)usr.Default_City_Id));
+        }
+
+        [Fact]
+        public async Task A_user_logs_out_and_is_updated_with_no_roles_or_cities()
+        {
+            uint id = Db.Scalar<uint>("SELECT user_id FROM oms_leopards.oms_users WHERE user_name = 'update_test'");
+            Db.Exec("UPDATE oms_leopards.oms_users SET is_login = 1 WHERE user_id = @id", new { id });
+
+            Assert.Equal(1, await new UserRepository().Logout(id));
+            Assert.Equal(0, Db.Scalar<int>("SELECT is_login FROM oms_leopards.oms_users WHERE user_id = @id", new { id }));
+
+            var usr = new UserModel { User_Id = id, Default_City_Id = 1001, Dept_Id = 2, Modified_By = "1", List_Of_App_Id = new List<string> { "1" },
+                List_Of_Role_Id = new List<string> { "1" }, List_User_Roles = new List<RoleModel>(), List_Of_Cities_Id = new List<string>() };
+            Assert.True(await new UserRepository().UpdateUser(usr));
+            Assert.Equal(2, Db.Scalar<int>("SELECT dept_id FROM oms_leopards.oms_users WHERE user_id = @id", new { id }));
+        }
+
+        [Fact]
+        public async Task Pin_codes_are_encoded_and_dimensions_keep_their_height()
+        {
+            Db.Exec(@"DELETE FROM oms_leopards.oms_nav_pincode WHERE pin_code = '7070'; INSERT INTO oms_leopards.oms_nav_pincode (pin_code) VALUES ('7070');
+                DELETE FROM oms_leopards.weight_dimension WHERE cn_number = 'KI100000099'");
+            var repo = new CommonRepository();
+
+            Assert.True(await repo.UpdateNavPincode());
+            Assert.Equal(await repo.Encrypt("7070"), Db.Scalar<string>("SELECT encrypted_code FROM oms_leopards.oms_nav_pincode WHERE pin_code = '7070'"));
+
+            var dim = new WeightDimentionModel { CN_Number = "KI100000099", Pcs = 1, Length = 10, Width = 20, Height = 30, Branch_Id = 1001, Activity_Date = "2026-01-01" };
+            Assert.True(await repo.AddWeightDimentions(new List<WeightDimentionModel> { dim }));
+            Assert.Equal(30m, Db.Scalar<decimal>("SELECT hight FROM oms_leopards.weight_dimension WHERE cn_number = 'KI100000099'"));
         }
 
         [Theory]

@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Collections.Generic;
 using ELROLIA_Models.Oms;
+using MelbeFen.Oms;
 using QuataTor.Oms;
 using Xunit;
 
@@ -71,6 +73,34 @@ namespace NavDesk.Tests
             Assert.True(gr.IsSuccessfullyExecuted && gr.GenericObject != null, gr.Message);
             Assert.Equal("RC", Db.Scalar<string>("SELECT status FROM oms_leopards.courier_receive WHERE cn_number = 'KI400000005'"));
             Assert.Equal("1401 CB", Db.Scalar<string>("SELECT CONCAT(origin_id, ' ', status) FROM oms_leopards.book_courier WHERE cn_number = 'KI400000005'"));
+        }
+
+        [Fact]
+        public async Task Todays_bookings_of_a_rider_are_listed_and_a_request_without_rider_or_van_is_refused()
+        {
+            Db.Exec(@"DELETE FROM elrolia.rms_cod_booking_dropship WHERE origin_city_id = 1401;
+                INSERT INTO elrolia.rms_cod_booking_dropship (booked_packet_cn, origin_city_id, staff_id, booked_packet_date) VALUES ('KI400000021', 1401, 4001, CURDATE())");
+            var logic = new PacketReceiveLogic();
+
+            var gr = await logic.GetEshipBookingByCourier(new PacketReceiveModel { Cour_Code = "4001", Branch_Id = 1401 }, false);
+            Assert.Equal("KI400000021", Assert.Single((List<PacketReceiveModel>)gr.GenericObject).CN_Number);
+
+            var none = new PacketReceiveModel { Branch_Id = 1401 };
+            Assert.Equal("Staff ID or Van No is Missing", (await logic.GetEshipBookingByCourier(none, false)).Message);
+            Assert.Equal("Staff ID or Van No is Missing", (await logic.GetRetailBookingByCourier(none, false)).Message);
+        }
+
+        [Fact]
+        public async Task Receive_reports_and_mail_numbering_leave_the_repository_usable()
+        {
+            var repo = new PacketReceiveRepository();
+            string rider = Rider("4001").ToString();
+
+            Assert.Single(repo.Report(rider, "", DateTime.Today, 1401, 1, 0, 1).Rows);
+            Assert.Single(repo.DateReport(rider, "", DateTime.Today, 1401, 1, 0).Rows);
+            repo.UpdateCourierReceived(rider, "", DateTime.Today, 1401, 1, 1);
+
+            Assert.True(await repo.DeleteCN("KI400000004", "", 1401));
         }
 
         [Theory]

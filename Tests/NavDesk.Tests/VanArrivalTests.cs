@@ -25,9 +25,11 @@ namespace NavDesk.Tests
                 DELETE FROM oms_leopards.arrival_bag WHERE branch_id = 1301;
                 DELETE FROM oms_leopards_online.dispatch_van_loading WHERE trans_id = @Gp;
                 DELETE FROM oms_leopards_online.dispatch_bag WHERE trans_id = @Gp;
+                DELETE FROM oms_leopards_online.dispatch_details WHERE trans_id = @Gp;
                 INSERT INTO oms_leopards_online.dispatch_van_loading (item, van_no, pcs, weight, trans_id, branch_id, route_dest_id, item_origin_id, item_destination_id)
                 VALUES ('KIM30000011', 'VAN-3', 1, 900, @Gp, 1302, 1301, 1302, 1301), ('KI300000011', 'VAN-3', 2, 700, @Gp, 1302, 1301, 1302, 1301);
-                INSERT INTO oms_leopards_online.dispatch_bag (mbag, item_no, branch_id, trans_id, bag_dest_id) VALUES ('KIM30000011', '0', 1302, @Gp, 1301);", new { Gp });
+                INSERT INTO oms_leopards_online.dispatch_bag (mbag, item_no, branch_id, trans_id, bag_dest_id) VALUES ('KIM30000011', '0', 1302, @Gp, 1301);
+                INSERT INTO oms_leopards_online.dispatch_details (item_no, branch_id, trans_id, dest_id) VALUES ('KI300000011', 1302, @Gp, 1301);", new { Gp });
             logic = new VanArrivalLogic(); // after Db has set the connection strings
         }
 
@@ -99,6 +101,10 @@ namespace NavDesk.Tests
             Assert.Equal((1, 0, "BAG"), (bag.Is_Arrived, bag.Is_Extra, bag.Item_Type));
             Assert.Equal(1, Db.Scalar<int>("SELECT is_arrived FROM oms_leopards_online.dispatch_bag WHERE mbag = 'KIM30000011' AND branch_id = 1302"));
             Assert.Equal("KIM30000011", (await logic.VanArrivalReport(Gp, false, 1301)).Single().Item_No);
+
+            // A CN that the gatepass does not carry is not received as loaded.
+            Assert.False((await logic.AddVanArrival(Item("KI300000013", Gp, 0))).IsSuccessfullyExecuted);
+            Assert.DoesNotContain((await logic.GetVanArrivalByTransId(Gp, 1301)).DpList, x => x.Item_No == "KI300000013");
         }
 
         [Fact]

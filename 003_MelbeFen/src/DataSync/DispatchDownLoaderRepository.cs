@@ -128,15 +128,13 @@ namespace MelbeFen.DataSync
 
                     });
                 }
-                // Reached only when every row succeeded. On an exception the shared connection is
-                // not closed here, so the next OpenAsync on this instance fails because it is
-                // still open.
                 await this._con.CloseAsync();
                 return true;
 
             }
             catch (Exception ex)
             {
+                _con.CloseAsync().Wait();
                 throw ex;
             }
         }
@@ -216,12 +214,10 @@ namespace MelbeFen.DataSync
                 await conn.OpenAsync();
                 foreach (var model in gatepasses)
                 {
-                    // The update part sets van_no, but the insert part does not include it, so
-                    // van_no is filled only when the row already exists.
                     query = @"INSERT INTO oms_leopards_online.dispatch_details
-                      (Item_No,Item_Type, Short_CN, Book_Type_Id, Origin_Id, Dest_Id, Status, Dispatch_Date, Dispatch_Time, Weight,Vol_Weight, Pcs, Amount, Courier_Id,  Client_Id, Remarks, Handling_Instruction, Heavy, Special_Instruction, Trans_Id, Bag_Origin_Id, Transit_Type,bag_no,bag_seal,bag_dest_id,Branch_Id, User_Id,bag_division,activity,lut,Route_Dest_Id,is_arrived)
+                      (Item_No,Item_Type, Short_CN, Book_Type_Id, Origin_Id, Dest_Id, Status, Dispatch_Date, Dispatch_Time, Weight,Vol_Weight, Pcs, Amount, Courier_Id,  Client_Id, Remarks, Handling_Instruction, Heavy, Special_Instruction, Trans_Id, Bag_Origin_Id, Transit_Type,bag_no,bag_seal,bag_dest_id,Branch_Id, User_Id,bag_division,activity,lut,Route_Dest_Id,is_arrived,van_no)
                         VALUES
-                        (@Item_No,@Item_Type, @Short_CN, @Book_Type_Id, @Origin_Id, @Dest_Id, @Status, @Dispatch_Date, @Dispatch_Time, @Weight,@Vol_Weight, @Pcs, @Amount, @Courier_Id, @Client_Id, @Remarks, @Handling_Instruction, @Heavy, @Special_Instruction, @Trans_Id, @Bag_Origin_Id, @Transit_Type,@bag_no,@bag_seal,@bag_dest_id,@Branch_Id, @User_Id,@bag_division,@activity,@lut,@Route_Dest_Id,@is_arrived)
+                        (@Item_No,@Item_Type, @Short_CN, @Book_Type_Id, @Origin_Id, @Dest_Id, @Status, @Dispatch_Date, @Dispatch_Time, @Weight,@Vol_Weight, @Pcs, @Amount, @Courier_Id, @Client_Id, @Remarks, @Handling_Instruction, @Heavy, @Special_Instruction, @Trans_Id, @Bag_Origin_Id, @Transit_Type,@bag_no,@bag_seal,@bag_dest_id,@Branch_Id, @User_Id,@bag_division,@activity,@lut,@Route_Dest_Id,@is_arrived,@van_no)
                         on duplicate key update Dest_Id=@dest_id, Dispatch_Date=@dispatch_date, Dispatch_Time=@Dispatch_Time, Weight=@weight, Pcs=@pcs, Amount=@amount, Courier_Id=@Courier_Id,  Client_Id=@Client_Id,
                         Remarks=@Remarks, Heavy=@Heavy,van_no=@van_no, Trans_Id=@Trans_Id,Bag_Origin_Id=@Bag_Origin_Id,Transit_Type=@Transit_Type,bag_no=@bag_no,bag_seal=@bag_seal,bag_dest_id=@bag_dest_id,User_Id=@User_Id,bag_division=@bag_division,lut=@lut,activity=@activity,Route_Dest_Id=@Route_Dest_Id";
 

@@ -39,12 +39,12 @@ namespace MelbeFen.DataSync
             }
             catch (Exception ex)
             {
+                await this._con.CloseAsync();
                 throw ex;
             }
         }
         /// <summary>
-        /// Any exception makes this return false, even if earlier rows were already marked, and the
-        /// connection is left open, so the next open on this instance fails.
+        /// Any exception makes this return false, even if earlier rows were already marked.
         /// </summary>
         public async Task<bool> UpdateDispatchDetails(List<DispatchResult> gatepasses)
         {
@@ -71,7 +71,7 @@ namespace MelbeFen.DataSync
 
             }
             catch (Exception)
-            { return false; }
+            { await this._con.CloseAsync(); return false; }
         }
         public async Task<List<GatepassAPIModel>> GetGatepass()
         {
@@ -87,6 +87,7 @@ namespace MelbeFen.DataSync
             }
             catch (Exception ex)
             {
+                await this._con.CloseAsync();
                 throw ex;
             }
         }
@@ -111,7 +112,7 @@ namespace MelbeFen.DataSync
 
             }
             catch (Exception)
-            { return false; }
+            { await this._con.CloseAsync(); return false; }
         }
 
         public async Task<List<VanLoadingAPIModel>> GetVanLoading()
@@ -127,6 +128,7 @@ namespace MelbeFen.DataSync
             }
             catch (Exception ex)
             {
+                await this._con.CloseAsync();
                 throw ex;
             }
         }
@@ -157,7 +159,7 @@ namespace MelbeFen.DataSync
 
             }
             catch (Exception)
-            { return false; }
+            { await this._con.CloseAsync(); return false; }
         }
         public async Task<List<BagDispatchAPIModel>> GetDispatchBag()
         {
@@ -172,6 +174,7 @@ namespace MelbeFen.DataSync
             }
             catch (Exception ex)
             {
+                await this._con.CloseAsync();
                 throw ex;
             }
         }
@@ -197,7 +200,7 @@ namespace MelbeFen.DataSync
 
             }
             catch (Exception)
-            { return false; }
+            { await this._con.CloseAsync(); return false; }
         }
     }
     /// <summary>

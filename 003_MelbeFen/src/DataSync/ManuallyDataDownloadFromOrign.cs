@@ -276,6 +276,7 @@ namespace MelbeFen.DataSync
             }
             catch (Exception ex)
             {
+                await conn.CloseAsync();
                 return false;
             }
         }

@@ -27,6 +27,7 @@ namespace MelbeFen.Global
             _con = new MySqlConnection(GConst.conStringLocal);
             _conOnline = new MySqlConnection(GConst.conStringOnline);
             _conBilling = new MySqlConnection(GConst.conStringBill);
+            _conLocal = new MySqlConnection(GConst.conStringLocal);
         }
         #endregion
 
@@ -246,7 +247,7 @@ namespace MelbeFen.Global
                     cmd.Parameters.AddWithValue("@pcs", item.Pcs);
                     cmd.Parameters.AddWithValue("@length", item.Length);
                     cmd.Parameters.AddWithValue("@width", item.Width);
-                    cmd.Parameters.AddWithValue("@hight", item.Width);
+                    cmd.Parameters.AddWithValue("@hight", item.Height);
                     cmd.Parameters.AddWithValue("@vol_weight", item.Vol_Weight);
                     cmd.Parameters.AddWithValue("@status", item.Status);
                     cmd.Parameters.AddWithValue("@activity_date", item.Activity_Date);
@@ -272,6 +273,7 @@ namespace MelbeFen.Global
             }
             catch (Exception ex)
             {
+                _con.CloseAsync().Wait();
                 MySqlConnection.ClearPool(_con);
                 throw ex;
             }
@@ -718,6 +720,7 @@ namespace MelbeFen.Global
             }
             catch (Exception ex)
             {
+                _conLocal.CloseAsync().Wait();
                 MySqlConnection.ClearPool(_conLocal);
                 throw ex;
             }

@@ -155,7 +155,7 @@ namespace MelbeFen.Global
                 await _conDR.OpenAsync();
                 var rs = await _conDR.QueryAsync<ReportsBookModel>(query, new
                 {
-                    Region = string.IsNullOrEmpty("") ? "" : "",
+                    Region = string.IsNullOrEmpty(Region) ? "" : Region,
                     status = string.IsNullOrEmpty(Status) ? "" : Status,
                     Zone = string.IsNullOrEmpty(Zone) ? "" : Zone,
                     Book_Type_Id = string.IsNullOrEmpty(Book_Type_Id) ? "0" : Book_Type_Id,
@@ -204,7 +204,7 @@ namespace MelbeFen.Global
                 await _conDR.OpenAsync();
                 var rs = await _conDR.QueryAsync<ReportsBookModel>(query, new
                 {
-                    Region = string.IsNullOrEmpty("") ? "" : "",
+                    Region = string.IsNullOrEmpty(Region) ? "" : Region,
                     Zone = string.IsNullOrEmpty(Zone) ? "" : Zone,
                     Book_Type_Id = string.IsNullOrEmpty(Book_Type_Id) ? "0" : Book_Type_Id,
                     Origin_Id = string.IsNullOrEmpty(Origin_Id) ? "0" : Origin_Id,

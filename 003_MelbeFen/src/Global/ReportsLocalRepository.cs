@@ -445,6 +445,7 @@ namespace MelbeFen.Global
             }
             catch (Exception ex)
             {
+                _con.CloseAsync().Wait();
                 throw ex;
             }
         }
@@ -485,6 +486,7 @@ namespace MelbeFen.Global
             }
             catch (Exception ex)
             {
+                _con.CloseAsync().Wait();
                 throw ex;
             }
         }
@@ -516,6 +518,7 @@ namespace MelbeFen.Global
             }
             catch (Exception ex)
             {
+                _con.CloseAsync().Wait();
                 throw ex;
             }
         }
@@ -544,6 +547,7 @@ namespace MelbeFen.Global
             }
             catch (Exception ex)
             {
+                _con.CloseAsync().Wait();
                 throw ex;
             }
         }
@@ -592,6 +596,7 @@ namespace MelbeFen.Global
             }
             catch (Exception ex)
             {
+                _con.CloseAsync().Wait();
                 throw ex;
             }
         }

@@ -152,8 +152,9 @@ namespace MelbeFen.Global
 
                 await this._con.OpenAsync();
 
-                // The next id is read before the transaction starts, so two callers adding routes
-                // at the same time can receive the same route_id.
+                // The next id is read under a named lock, held until the route is committed or
+                // rolled back, so two callers adding routes at the same time get different ids.
+                await this._con.ExecuteAsync("SELECT GET_LOCK('oms_leopards.route_head', 60)");
                 var Route_Id = await getMaxId();
 
                 tran = await _con.BeginTransactionAsync();
@@ -202,12 +203,14 @@ namespace MelbeFen.Global
                     if (res > 0)
                     {
                         tran.Commit();
+                        await this._con.ExecuteAsync("SELECT RELEASE_LOCK('oms_leopards.route_head')");
                         await _con.CloseAsync();
                         MySqlConnection.ClearPool(_con);
                         return true;
                     }
                 }
                 tran.Rollback();
+                await this._con.ExecuteAsync("SELECT RELEASE_LOCK('oms_leopards.route_head')");
                 await _con.CloseAsync();
                 MySqlConnection.ClearPool(_con);
                 return false;
@@ -216,8 +219,9 @@ namespace MelbeFen.Global
             catch (Exception ex)
             {
 
-                // The connection is not closed here, so an exception leaves it open and a later
-                // OpenAsync on this instance fails.
+                // Closing rolls back the open transaction, and clearing the pool ends the session,
+                // which releases the named lock.
+                _con.CloseAsync().Wait();
                 MySqlConnection.ClearPool(_con);
                 throw ex;
             }

@@ -121,6 +121,7 @@ namespace MelbeFen.Oms
             }
             catch (Exception ex)
             {
+                await _con.CloseAsync();
                 throw ex;
             }
         }
@@ -166,6 +167,7 @@ namespace MelbeFen.Oms
             }
             catch (Exception ex)
             {
+                await _con.CloseAsync();
                 throw ex;
             }
         }
@@ -351,6 +353,7 @@ namespace MelbeFen.Oms
                 else
                 {
                     transaction.Rollback();
+                    await _con.CloseAsync();
                     MySqlConnection.ClearPool(_con);
                     return false;
                 }
@@ -475,7 +478,7 @@ namespace MelbeFen.Oms
                      INSERT INTO oms_leopards.arrival_bag
                     (mbag, item_no, item_type, arrival_date, arrival_time, branch_id, pcs, status, weight,amount, vol_weight, bag_origin_id, bag_dest_id, origin_id, dest_id, Handling_Instruction, Special_Instruction, bag_seal, transit_type, bag_division, van_no, trans_id, route_dest_id, mbag_weight, is_print, user_id, sync, update_to_local, is_deleted, lut, is_extra,Screen_Id)
                     VALUES
-                    (@mbag, @item_no, @item_type, @arrival_date, @arrival_t, @branch_id, @pcs, @status, @weight,0, 0,       @origin_id,  0,   0, @dest_id, @Handling_Instruction, @Special_Instruction, @bag_seal, @transit_type, @bag_division, @van_no, @trans_id, @route_dest_id, @Weight, 1, @user_id, 0, 0, 0, 0, @is_extra,@Screen_Id)
+                    (@mbag, @item_no, @item_type, @arrival_date, @arrival_t, @branch_id, @pcs, @status, @weight,0, 0,       @origin_id,  @dest_id,   0, @dest_id, @Handling_Instruction, @Special_Instruction, @bag_seal, @transit_type, @bag_division, @van_no, @trans_id, @route_dest_id, @Weight, 1, @user_id, 0, 0, 0, 0, @is_extra,@Screen_Id)
                     on duplicate key update  arrival_date=@arrival_date, arrival_time= @arrival_t, pcs=@pcs, status=@status, weight=@weight,bag_origin_id=@origin_id,  dest_id=@dest_id,  transit_type=@transit_type, bag_division=@bag_division, van_no=@van_no, trans_id=@trans_id, route_dest_id=@route_dest_id, mbag_weight=@mbag_weight, user_id=@user_id, sync=0, update_to_local=0, is_extra=@is_extra,Screen_Id=@screen_id";
 
 

@@ -587,11 +587,13 @@ namespace MelbeFen.Oms
             catch (MySqlException ex)
             {
                 _con.CloseAsync().Wait();
+                _conOnline.CloseAsync().Wait();
                 return null;
             }
             catch (Exception ex)
             {
                 _con.CloseAsync().Wait();
+                _conOnline.CloseAsync().Wait();
                 return null;
             }
         }
@@ -666,11 +668,13 @@ namespace MelbeFen.Oms
             catch (MySqlException ex)
             {
                 _con.CloseAsync().Wait();
+                _conOnline.CloseAsync().Wait();
                 return null;
             }
             catch (Exception ex)
             {
                 _con.CloseAsync().Wait();
+                _conOnline.CloseAsync().Wait();
                 return null;
             }
         }

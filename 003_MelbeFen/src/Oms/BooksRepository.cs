@@ -44,10 +44,10 @@ namespace MelbeFen.Oms
             try
             {
                 await _conOnline.OpenAsync();
-                //Getting MaxOrderNo
-                var q1 = "select if(max(order_no) is null,1,max(order_no)+1)order_no from oms_leopards.book_order_details;";
-                var rs = await _conOnline.QueryAsync<long>(q1);
                 MySqlTransaction trans = await _conOnline.BeginTransactionAsync();
+                //Getting MaxOrderNo
+                var q1 = "select if(max(order_no) is null,1,max(order_no)+1)order_no from oms_leopards.book_order_details for update;";
+                var rs = await _conOnline.QueryAsync<long>(q1, transaction: trans);
                 string query = "";
                 var affectedrows = 0;
                 MySqlCommand cmd = _conOnline.CreateCommand();
@@ -64,8 +64,8 @@ namespace MelbeFen.Oms
                     {
                         End_cn = start_cn + mod.Denom - 1;
                         // Each tuple must keep the same column order as the INSERT list below.
-                        // Every row of one detail shares the order number read before the
-                        // transaction.
+                        // Every row of one detail shares the order number read and locked
+                        // inside the transaction.
                         books = books + "(" + rs.FirstOrDefault() + ",curdate()," + mod.Category_Id + "," + mod.Book_Type_Id + ",'" + EscapeSql(mod.Book_Type_Code) + "','" + EscapeSql(mod.Book_Type_Old) + "'," + mod.Book_For_Id + ",'" + EscapeSql(mod.Book_For) + "', " + start_cn + "," + End_cn + ",'" + EscapeSql(lst.BooksHead.Status) + "','" + EscapeSql(mod.Province) + "'," + lst.BooksHead.Denom + "," + lst.BooksHead.Created_By + "," + lst.BooksHead.Branch_Id + "),";
                         start_cn = End_cn + 1;
                     }
@@ -111,10 +111,10 @@ namespace MelbeFen.Oms
                 // keeps the rows as they were before the status change. ST marks stock received
                 // and stamps the receive date and branch.
                 if (books.Status_Updated == "ST")
-                    query = "insert into  oms_leopards.book_order_details_log select * from oms_leopards.book_order_details where start_cn_range between " + books.Start_Cn_Range + " and " + books.End_Cn_Range + " and book_type_id=" + books.Book_Type_Id + " and status='" + EscapeSql(books.Status) + "';" +
+                    query = "insert into  oms_leopards.book_order_details_log select * from oms_leopards.book_order_details where start_cn_range between " + books.Start_Cn_Range + " and " + books.End_Cn_Range + " and book_type_id=" + books.Book_Type_Id + " and status='" + EscapeSql(books.Status) + "' and province='" + EscapeSql(books.Province) + "';" +
                         "update oms_leopards.book_order_details set stock_receive_date=curdate(),modified_by=" + books.Modified_By + ",status='" + EscapeSql(books.Status_Updated) + "',branch_id=" + books.Branch_Id + " where start_cn_range between " + books.Start_Cn_Range + " and " + books.End_Cn_Range + " and book_type_id=" + books.Book_Type_Id + " and status='" + EscapeSql(books.Status) + "' and province='" + EscapeSql(books.Province) + "';";
                 else if (books.Status_Updated == "IS")
-                    query = "insert into  oms_leopards.book_order_details_log select * from oms_leopards.book_order_details where start_cn_range between " + books.Start_Cn_Range + " and " + books.End_Cn_Range + " and book_type_id=" + books.Book_Type_Id + " and status='" + EscapeSql(books.Status) + "';" +
+                    query = "insert into  oms_leopards.book_order_details_log select * from oms_leopards.book_order_details where start_cn_range between " + books.Start_Cn_Range + " and " + books.End_Cn_Range + " and book_type_id=" + books.Book_Type_Id + " and status='" + EscapeSql(books.Status) + "' and province='" + EscapeSql(books.Province) + "';" +
                         "update oms_leopards.book_order_details set origin_assign_date=curdate(), modified_by=" + books.Modified_By + ",status='" + EscapeSql(books.Status_Updated) + "',Origin_city_id=" + books.Origin_City_Id + ",origin_barcode='" + EscapeSql(books.Origin_Barcode) + "',start_cn = CONCAT('" + EscapeSql(books.Origin_Barcode) + "',lpad(start_cn_range," + GConst.SHORT_CN_LENGTH + ",'0')), end_cn = CONCAT('" + EscapeSql(books.Origin_Barcode) + "',lpad(end_cn_range," + GConst.SHORT_CN_LENGTH + ",'0')),  branch_id=" + books.Branch_Id + " where start_cn_range between " + books.Start_Cn_Range + " and " + books.End_Cn_Range + " and book_type_id=" + books.Book_Type_Id + " and status='" + EscapeSql(books.Status) + "' and province='" + EscapeSql(books.Province) + "';";
 
                 // Any other Status_Updated leaves query empty before it is executed.
@@ -535,9 +535,7 @@ namespace MelbeFen.Oms
                     // again replaces its rows instead of failing.
                     query = @"replace into oms_leopards.book_courier (CN_Number, short_cn, Book_Type_Id, book_type_code, Issue_Date, 
                         Issue_Time, Origin_Id, Status, Courier_Id, User_Id, Remarks,  Branch_Id, via_procedure, cour_code, lut,book_for_id) values" + values;
-                    // This statement runs on _con, not on _conOnline, so it is not covered by the
-                    // transaction opened above.
-                    var result = await _con.ExecuteAsync(query);
+                    var result = await _conOnline.ExecuteAsync(query, transaction: trans);
                     values = "";
                 }
                 trans.Commit();
@@ -546,6 +544,7 @@ namespace MelbeFen.Oms
             }
             catch (Exception ex)
             {
+                _conOnline.CloseAsync().Wait();
                 throw ex;
             }
         }

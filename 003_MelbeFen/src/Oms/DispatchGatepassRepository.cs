@@ -33,9 +33,12 @@ namespace MelbeFen.Oms
                         VALUES
                         (@van_no,@trans_id,@route_id, @division, @driver_id, @driver_name, @gc_id, @gc_name, @branch_id, @dest_city_id, @seal_no, @open_date, @close_date, @is_open, @transport_mode, @sync, @is_deleted, @created_by, @created_date,@remarks,@is_combined);
                          ";
-                double Transid = Convert.ToDouble(model.Branch_Id.ToString() + DateTime.Now.ToString("yyMMdd") + getMaxTransit_Id().ToString().PadLeft(3, '0'));
-
                 await _con.OpenAsync();
+
+                // The transit number is read under a named lock, held until the gatepass is
+                // saved, so two gatepasses made at the same time get different numbers.
+                await _con.ExecuteAsync("SELECT GET_LOCK('oms_leopards.dispatch_gatepass', 60)");
+                double Transid = Convert.ToDouble(model.Branch_Id.ToString() + DateTime.Now.ToString("yyMMdd") + getMaxTransit_Id().ToString().PadLeft(3, '0'));
 
                 int result = await _con.ExecuteAsync(query, new
                 {
@@ -62,6 +65,7 @@ namespace MelbeFen.Oms
                     is_combined = model.Is_Combined
                 });
 
+                await _con.ExecuteAsync("SELECT RELEASE_LOCK('oms_leopards.dispatch_gatepass')");
                 await _con.CloseAsync();
 
                 MySqlConnection.ClearPool(_con);
@@ -70,7 +74,9 @@ namespace MelbeFen.Oms
             }
             catch (Exception ex)
             {
+                // Clearing the pool ends the session, which releases the named lock.
                 _con.CloseAsync().Wait();
+                MySqlConnection.ClearPool(_con);
 
                 throw ex;
             }
@@ -88,11 +94,8 @@ namespace MelbeFen.Oms
             {
                 string query = @"SELECT if(max(cast(right(trans_id,3) as unsigned)) is null,1,max(cast(right(trans_id,3) as unsigned))+1) as trans_id FROM dispatch_gatepass where date(open_date)=curdate()";
 
-                _con.Open();
-
+                // Add has the connection open already.
                 IEnumerable<int> result = _con.Query<int>(query);
-
-                _con.Close();
 
                 return result.FirstOrDefault();
             }

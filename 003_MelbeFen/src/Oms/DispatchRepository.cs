@@ -993,6 +993,7 @@ namespace MelbeFen.Oms
             }
             catch (Exception ex)
             {
+                _con.CloseAsync().Wait();
                 throw ex;
             }
         }

@@ -58,7 +58,7 @@ namespace MelbeFen.Oms
                                         LEFT JOIN oms_leopards.courier c on (a.booking_route = cast(c.cour_code as unsigned) and a.origin_city_id = c.branch_id and c.status='A' and is_deleted=0)
                                         LEFt JOIN oms_leopards.city ct on a.origin_city_id = ct.city_id
                                         WHERE case when @branch_id=0 then 1=1 else a.origin_city_id = @Branch_Id end 
-                                        and case when @CourierId=0 then 1=1 else a.booking_route = @CourierId end 
+                                        and case when @CourierId=0 then 1=1 else c.courier_id = @CourierId end 
                                         and case when @Zone='' then 1=1 else ct.zone = @Zone end  and a.booking_date= @Book_Date   
                                         union
                                         SELECT ct.zone, ct.city_name,courier_id,CN_number,Receive_Date as report_date, 'RETAIL' as Status, branch_id

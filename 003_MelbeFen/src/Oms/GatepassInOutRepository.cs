@@ -313,8 +313,7 @@ namespace MelbeFen.Oms
             }
         }
         /// <summary>
-        /// Online version of the report. The query never uses BranchId, so it returns movements for
-        /// every branch within the date range.
+        /// Online version of the report, for one branch between two dates, inclusive.
         /// </summary>
         public async Task<List<GatepassInOutModel>> GPInOutOnlineReport(string DateFrom, string DateTo, uint BranchId)
         {
@@ -326,7 +325,7 @@ namespace MelbeFen.Oms
                 from(SELECT g.*,o.route_desc as route_name, concat(if(g.checkin_remarks is null,'', g.checkin_remarks),'',if(g.checkout_remarks is null,'',g.checkout_remarks)) as remarks,
                 DATE_FORMAT(time_in,'%d-%m-%Y %H:%i:%s') as timein, DATE_FORMAT(time_out,'%d-%m-%Y %H:%i:%s') as timeout,v.route_dest_id,sum(round((weight/1000),3))Weight,sum(pcs)pcs,route_ord
                 FROM oms_leopards_online.gatepass_in_out g,oms_leopards.route_head o,oms_leopards_online.dispatch_van_loading v,oms_leopards.route_details rd
-                where (date(g.create_date) between @DateFrom and @DateTo ) and g.route_id=o.route_id and o.route_id=rd.route_id  and v.route_dest_id=rd.stop_over_loc_id
+                where (date(g.create_date) between @DateFrom and @DateTo ) and g.branch_id = @BranchId and g.route_id=o.route_id and o.route_id=rd.route_id  and v.route_dest_id=rd.stop_over_loc_id
                 and g.trans_id=v.trans_id and g.branch_id=v.branch_id
                 group by g.trans_id,g.van_no,g.route_id,time_in,time_out,g.branch_id,v.route_dest_id order by trans_id,route_ord) a
                 left join oms_leopards.city c on a. branch_id = c.city_id

@@ -349,7 +349,7 @@ namespace MelbeFen.Oms
                 left join oms_syvifen.city fr on (forward_to=fr.city_id)
                 left join oms_syvifen.city va on (van_origin_id=va.city_id)
                 left join oms_syvifen.oms_users u using (user_id) 
-                where date(i.incident_date) between @DateFrom and @DateTo and i.incident_type=@IncidentType  and b.billing.branch_id =@city";
+                where date(i.incident_date) between @DateFrom and @DateTo and i.incident_type=@IncidentType  and b.billing_branch_id =@city";
                 }
                 else if (TransId == 0 && !string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(DateTo) && !string.IsNullOrEmpty(IncidentType) && !string.IsNullOrEmpty(Zone) && !string.IsNullOrEmpty(City) && !string.IsNullOrEmpty(Hub))
                 {
@@ -407,7 +407,7 @@ namespace MelbeFen.Oms
                 left join oms_syvifen.city fr on (forward_to=fr.city_id)
                 left join oms_syvifen.city va on (van_origin_id=va.city_id)
                 left join oms_syvifen.oms_users u using (user_id) 
-                where date(i.incident_date) between @DateFrom and @DateTo  and b.billing.branch_id =@city";
+                where date(i.incident_date) between @DateFrom and @DateTo  and b.billing_branch_id =@city";
                 }
                 else if(TransId == 0 && !string.IsNullOrEmpty(DateFrom) && !string.IsNullOrEmpty(DateTo) && string.IsNullOrEmpty(IncidentType) && !string.IsNullOrEmpty(Zone) && !string.IsNullOrEmpty(City) && !string.IsNullOrEmpty(Hub))
                 {

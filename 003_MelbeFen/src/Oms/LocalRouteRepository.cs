@@ -976,11 +976,11 @@ namespace MelbeFen.Oms
                 // having touched a row.
                 int dd = Convert.ToInt32(res);
 
-                if (dd > 0)
+                if (dd > 0 && !model.Is_Active)
                 {
 
-                    // Ended assignments get today's date as end_date and a fixed remark marking
-                    // them as closed along with the child route.
+                    // When the child route is deactivated, its assignments end with today's date
+                    // as end_date and a fixed remark marking them as closed along with the route.
                     query = "UPDATE oms_leopards.leopard_route_assign " +
                        "SET is_active = false, end_date = curdate()," +
                        "modified_by = " + model.Created_By.ToString() +

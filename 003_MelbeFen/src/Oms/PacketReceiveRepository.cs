@@ -393,7 +393,7 @@ namespace MelbeFen.Oms
             try
             {
                 cmd.CommandTimeout = 0;
-                _con.OpenAsync();
+                _con.Open();
                 cmd.Parameters.AddWithValue("@van_no", Van_No);
                 cmd.Parameters.AddWithValue("@cour_id", Cour_Id);
                 if (!String.IsNullOrEmpty(Van_No))
@@ -412,10 +412,12 @@ namespace MelbeFen.Oms
                 MySqlDataReader dr = cmd.ExecuteReader();
                 DataTable dt = new DataTable("CourierRcv");
                 dt.Load(dr);
+                _con.Close();
                 return dt;
             }
             catch (Exception ex)
             {
+                _con.Close();
                 throw ex;
             }
         }
@@ -430,7 +432,7 @@ namespace MelbeFen.Oms
             try
             {
                 cmd.CommandTimeout = 0;
-                _con.OpenAsync();
+                _con.Open();
                 cmd.Parameters.AddWithValue("@van_no", Van_No);
                 cmd.Parameters.AddWithValue("@cour_id", Cour_Id);
                 if (!String.IsNullOrEmpty(Van_No))
@@ -479,10 +481,12 @@ namespace MelbeFen.Oms
                 MySqlDataReader dr = cmd.ExecuteReader();
                 DataTable dt = new DataTable("CourierRcv");
                 dt.Load(dr);
+                _con.Close();
                 return dt;
             }
             catch (Exception ex)
             {
+                _con.Close();
                 throw ex;
             }
         }
@@ -558,10 +562,12 @@ namespace MelbeFen.Oms
                     x = Convert.ToInt32(cmd.ExecuteScalar());
                 }
                 else { x = -1; }
+                _con.Close();
                 return x;
             }
             catch (Exception ex)
             {
+                _con.Close();
                 throw ex;
             }
         }
@@ -607,7 +613,7 @@ namespace MelbeFen.Oms
             }
         }
         /// <summary>
-        /// Runs the updateoms statement on the local database with no timeout. Returns false on any
+        /// Runs the updateoms stored procedure on the local database with no timeout. Returns false on any
         /// error and discards the result.
         /// </summary>
         public async Task<bool> UpdateDataToElroliaDB()
@@ -618,6 +624,7 @@ namespace MelbeFen.Oms
                 var cmd = _con.CreateCommand();
                 cmd.CommandTimeout = 0;
                 cmd.CommandText = "updateoms";
+                cmd.CommandType = CommandType.StoredProcedure;
                 var rs = await cmd.ExecuteScalarAsync();
                 await _con.CloseAsync();
                 return true;
@@ -1014,7 +1021,7 @@ namespace MelbeFen.Oms
                 }
 
                 await _con.OpenAsync();
-                var rs = await _con.QueryAsync<PacketReceiveModel>(query, new { Courier_Id = model.Courier_Id, Cour_Code = model.Cour_Code, Branch_Id = model.Branch_Id }, commandTimeout: 0);
+                var rs = await _con.QueryAsync<PacketReceiveModel>(query, new { Courier_Id = model.Courier_Id, Cour_Code = model.Cour_Code, Staff_Id = Convert.ToInt32(model.Cour_Code), Branch_Id = model.Branch_Id }, commandTimeout: 0);
                 await _con.CloseAsync();
                 MySqlConnection.ClearPool(_con);
                 if (rs != null)

@@ -191,6 +191,7 @@ namespace MelbeFen.Oms
                     }
                     
                 }
+                await _conOnline.CloseAsync();
                 // The receive record is written only when the quabevio update or insert touched a
                 // row; otherwise the method returns an empty string.
                 if (result > 0)
@@ -290,11 +291,13 @@ namespace MelbeFen.Oms
             }
             catch (MySqlException ex)
             {
+                _conOnline.CloseAsync().Wait();
                 _con.CloseAsync().Wait();
                 throw ex;
             }
             catch (Exception ex)
             {
+                _conOnline.CloseAsync().Wait();
                 _con.CloseAsync().Wait();
                 throw ex;
             }
@@ -325,15 +328,18 @@ namespace MelbeFen.Oms
                     query = @"delete from oms_leopards.courier_receive  WHERE cn_number=@CN_Number";
                     var res = await _con.ExecuteAsync(query, new { CN_Number = model.CN_Number });
                 }
+                await _conOnline.CloseAsync();
                 return true;
             }
             catch (MySqlException ex)
             {
+                _conOnline.CloseAsync().Wait();
                 _con.CloseAsync().Wait();
                 throw ex;
             }
             catch (Exception ex)
             {
+                _conOnline.CloseAsync().Wait();
                 _con.CloseAsync().Wait();
                 throw ex;
             }
@@ -349,7 +355,7 @@ namespace MelbeFen.Oms
             try
             {
                 cmd.CommandTimeout = 0;
-                _con.OpenAsync();
+                _con.Open();
                 cmd.CommandText = @"SELECT r.cn_number,r.receive_date,receive_time,pcs,(weight/1000)weight,vol_weight, van_no,Handling_Instruction,Special_Instruction,remarks,b.book_type,user_name,city_name as Station,mail_no 
                     FROM oms_leopards.courier_receive r
                     left join oms_leopards.book_type b on(r.book_type_id=b.book_type_id)
@@ -365,10 +371,12 @@ namespace MelbeFen.Oms
                 MySqlDataReader rdr = cmd.ExecuteReader();
                 DataTable dt = new DataTable("CourierRcv");
                 dt.Load(rdr);
+                _con.Close();
                 return dt;
             }
             catch (Exception ex)
             {
+                _con.Close();
                 throw ex;
             }
         }

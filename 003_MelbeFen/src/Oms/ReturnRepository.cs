@@ -39,17 +39,17 @@ namespace MelbeFen.Oms
                     d.city_name as Destination, d.city_short_name as Dest_Short_Name,
                     bo.branch_name as bag_Origin,bo.branch_code as Bag_Short_Origin
                     from
-                    (SELECT   mbag, item_no, r.branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, 0,
+                    (SELECT   mbag, item_no, r.branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, dest_id, 0,
                     dispatch_Date, dispatch_time
                     FROM oms_leopards.dispatch_bag r
                     where mbag = @bag and status = 'RO' 
                     union
-                    SELECT   mbag, item_no, r.branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, is_extra,
+                    SELECT   mbag, item_no, r.branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, dest_id, is_extra,
                     Arrival_Date as Dispatch_Date, Arrival_time as Dispatch_Time
                     FROM oms_leopards.arrival_bag r
                     where mbag = @bag ) u
                     LEFT JOIN oms_leopards.branch o on o.branch_id = u.origin_id
-                    LEFT JOIN oms_leopards.city d on d.city_id = u.origin_id
+                    LEFT JOIN oms_leopards.city d on d.city_id = u.dest_id
                     LEFT JOIN oms_leopards.branch bo on bo.branch_id = u.bag_origin_id
                     group by item_no";
                 }
@@ -61,17 +61,17 @@ namespace MelbeFen.Oms
                     d.city_name as Destination, d.city_short_name as Dest_Short_Name,
                     bo.branch_name as bag_Origin,bo.branch_code as Bag_Short_Origin
                     from
-                    (SELECT   bag_no, item_no, r.branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, 0,
+                    (SELECT   bag_no, item_no, r.branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, dest_id, 0,
                     dispatch_Date, dispatch_time
                     FROM oms_leopards.dispatch_details r
                     where bag_no = @bag and status = 'RO' 
                     union
-                    SELECT   bag_no, item_no, r.branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, is_extra,
+                    SELECT   bag_no, item_no, r.branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, dest_id, is_extra,
                     Arrival_Date as Dispatch_Date, Arrival_time as Dispatch_Time
                     FROM oms_leopards.arrival_details r
                     where bag_no = @bag ) u
                     LEFT JOIN oms_leopards.branch o on o.branch_id = u.origin_id
-                    LEFT JOIN oms_leopards.city d on d.city_id = u.origin_id
+                    LEFT JOIN oms_leopards.city d on d.city_id = u.dest_id
                     LEFT JOIN oms_leopards.branch bo on bo.branch_id = u.bag_origin_id
                     group by item_no";
                 }

@@ -123,7 +123,7 @@ namespace MelbeFen.Oms
                             query = "select * from  oms_leopards_online.dispatch_details where trans_id = @trans_id and item_no = @item_no and is_arrived=1 ";
                         else
                             query = "select * from  oms_leopards_online.dispatch_bag where trans_id = @trans_id and mbag = @item_no and is_arrived=1";
-                        affectedrow = await _con.ExecuteAsync(query, itemParams);
+                        affectedrow = (await _con.QueryAsync(query, itemParams)).Count();
 
                         if (affectedrow == 0)
                         {

@@ -50,8 +50,8 @@ namespace MelbeFen.Oms
                 object gpresult = await cmdgp.ExecuteScalarAsync();
                 if (Convert.ToInt32(gpresult) == 0)
                 {
-                    // The transaction is neither rolled back nor the connection closed on this
-                    // early return, so the connection is left open with the transaction pending.
+                    transaction.Rollback();
+                    await _con.CloseAsync();
                     return "Gatepass Closed";
 
                 }
@@ -239,6 +239,7 @@ namespace MelbeFen.Oms
                 else
                 {
                     transaction.Rollback();
+                    await _con.CloseAsync();
                     MySqlConnection.ClearPool(_con);
                     // An empty string means nothing was saved; "Save" means committed. Any other
                     // text is a database or runtime error message.
@@ -340,6 +341,7 @@ namespace MelbeFen.Oms
                 object gpresult = await cmdgp.ExecuteScalarAsync();
                 if (Convert.ToInt32(gpresult) == 0)
                 {
+                    await _con.CloseAsync();
                     return false;
                 }
                 if (Cn.Substring(2, 1).ToUpper() == "M")

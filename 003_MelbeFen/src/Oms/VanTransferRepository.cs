@@ -36,8 +36,8 @@ namespace MelbeFen.Oms
 			MySqlTransaction trans = _con.BeginTransaction();
 			try
 			{
-				// Only the last statement's row count survives the loop, so commit or rollback
-				// depends on the final item's bag or consignment update alone.
+				// An item whose bag or consignment update matches no row stops the loop with a
+				// count of 0, so the whole transfer is rolled back.
 				int affectedrows = 0;
 				//UPDATE TRANS_ID,VAN_NO FROM EVERY TABLE
 				foreach (VanTransferModel md in model.ListTranferTo)
@@ -88,6 +88,7 @@ namespace MelbeFen.Oms
 						cmd.CommandText = query; cmd.Transaction = trans;
 						affectedrows = await cmd.ExecuteNonQueryAsync();
 					}
+					if (affectedrows == 0) break;
 				}
 				// An empty list never runs a statement, leaves the count at 0 and rolls back with
 				// a false result.
@@ -98,8 +99,7 @@ namespace MelbeFen.Oms
 				else
 				{
 					trans.Rollback();
-					// This path returns without closing the connection, so the next call on this
-					// instance finds it already open.
+					await _con.CloseAsync();
 					MySqlConnection.ClearPool(_con);
 					return false;
 				}
@@ -148,8 +148,8 @@ namespace MelbeFen.Oms
 			catch (Exception ex)
 			{
 
-				// Rethrowing this way resets the stack trace to this line, and the connection
-				// stays open after a failure.
+				await _con.CloseAsync();
+				// Rethrowing this way resets the stack trace to this line.
 				throw ex;
 			}
 		}
@@ -172,6 +172,7 @@ namespace MelbeFen.Oms
 			}
 			catch (Exception ex)
 			{
+				await _con.CloseAsync();
 				throw ex;
 			}
 		}

@@ -169,17 +169,17 @@ namespace MelbeFen.User
                 return rs.ToList();
 
             }
-            catch (MySqlException)
+            catch (MySqlException ex)
             {
                 _con.CloseAsync().Wait();
                 MySqlConnection.ClearPool(_con);
-                return null;
+                throw ex;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 _con.CloseAsync().Wait();
                 MySqlConnection.ClearPool(_con);
-                return null;
+                throw ex;
             }
         }
     }

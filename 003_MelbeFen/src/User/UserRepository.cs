@@ -78,7 +78,7 @@ namespace MelbeFen.User
 
         public async Task<int> Logout(uint userid)
         {
-            string query = "update oms_leopards.oms_users set Is_Login = 0 where userid = @userid ";
+            string query = "update oms_leopards.oms_users set Is_Login = 0 where user_id = @userid ";
 
             await _con.OpenAsync();
             int affectedrows = await _con.ExecuteAsync(query, new { userid = userid });
@@ -567,7 +567,7 @@ namespace MelbeFen.User
                 if (affectedrows > 0)
                 {
                     cmd.CommandText = "DELETE FROM oms_leopards.oms_user_roles where user_id = " + model.User_Id.ToString() + ";";
-                    affectedrows = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
                     foreach (RoleModel role in model.List_User_Roles)
                     {
@@ -583,7 +583,7 @@ namespace MelbeFen.User
                     }
 
                     cmd.CommandText = "DELETE FROM oms_leopards.oms_user_cities where user_id = " + model.User_Id.ToString() + ";";
-                    affectedrows = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
 
                     foreach (string city in model.List_Of_Cities_Id)

@@ -113,9 +113,10 @@ namespace NavDesk.Inbound
 
         /// <summary>
         /// The order of checks matters. A short numeric entry is first swapped for its consignment
-        /// number, and only the swapped text is checked against the patterns and the grid.
+        /// number, and only the swapped text is checked against the patterns and the grid. The
+        /// lookup is waited for, so that e.Cancel is set before the event returns.
         /// </summary>
-        private async void Item_No_Validating(object sender, CancelEventArgs e)
+        private void Item_No_Validating(object sender, CancelEventArgs e)
         {
             try
             {
@@ -126,7 +127,8 @@ namespace NavDesk.Inbound
                 // checks.
                 if (Item_No.Text.Length < 10 && isNumeric)
                 {
-                    var lanteRioResult = await _ILanterioLogic.WithoutPrefixLanterio(Item_No.Text);
+                    string reference = Item_No.Text;
+                    var lanteRioResult = Task.Run(() => _ILanterioLogic.WithoutPrefixLanterio(reference)).Result;
                     if (lanteRioResult != null)
                     {
                         if (lanteRioResult.Is_Valid && lanteRioResult.CN_Number != null)
@@ -327,7 +329,10 @@ namespace NavDesk.Inbound
                     RefreshCounter(data.DpList.Count, data.DpList.Sum(x => x.Pcs), Convert.ToInt32(data.DpList.Sum(x => x.Weight)));
                 }
                 else
+                {
                     optArrival = null;
+                    RefreshCounter(0, 0, 0);
+                }
                 return optArrival;
             }
             else
@@ -548,7 +553,7 @@ namespace NavDesk.Inbound
                 MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
-        private void dgUnLoadng_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        private async void dgUnLoadng_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             var senderGrid = (DataGridView)sender;
             // Only clicks on the Del button column act. Header clicks have RowIndex -1 and are
@@ -560,8 +565,10 @@ namespace NavDesk.Inbound
                 {
                     // Cell index 1 is the Item # column, as fixed by the column order in the
                     // designer.
-                    var res = DeleteCn(dgUnLoadng[1, e.RowIndex].Value.ToString());
-                    dgUnLoadng.Rows.Remove(dgUnLoadng.Rows[e.RowIndex]);
+                    if (await DeleteCn(dgUnLoadng[1, e.RowIndex].Value.ToString()))
+                        dgUnLoadng.Rows.Remove(dgUnLoadng.Rows[e.RowIndex]);
+                    else
+                        MessageBox.Show("Delete failed", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
             }
         }
