@@ -465,9 +465,13 @@ namespace NavDesk
                     // The files already moved aside are put back, so a failed update leaves the
                     // program as it was.
                     var appFolder = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6);
-                    foreach (FileInfo file in new DirectoryInfo(appFolder + "\\backup").GetFiles())
+                    var backupFolder = new DirectoryInfo(appFolder + "\\backup");
+                    if (backupFolder.Exists)
                     {
-                        file.CopyTo(appFolder + "\\" + file.Name, true);
+                        foreach (FileInfo file in backupFolder.GetFiles())
+                        {
+                            file.CopyTo(appFolder + "\\" + file.Name, true);
+                        }
                     }
                     MessageBox.Show("The new version could not be installed.\n\n" + ex.Message, "Update Failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
