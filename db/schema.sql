@@ -1,6 +1,6 @@
 -- NavDesk database schema (MariaDB 10.11).
 --
--- Written from the SQL in the repositories of the build (003_MelbeFen/src): the
+-- Written from the SQL in the repositories of the build (MelbeFen): the
 -- tables and columns that those queries name, with the keys that their
 -- ON DUPLICATE KEY UPDATE / log-then-upsert statements imply.
 --
