@@ -127,7 +127,7 @@ namespace NavDesk
 
                     tsStatuslbl.Text = "User Name: " + f.txtUserName.Text.ToUpper();
                     tsStatuslblServer.Text = "Server Name: " + cnnStrBuilder.Server.ToString().ToUpper();
-                    tsStatuslblStation.Text = "Station: " + GlobalModel.ListBranches.Where(x => x.Branch_Id == GConst.Defalut_City_Id).FirstOrDefault().Branch_Name;
+                    tsStatuslblStation.Text = "Station: " + GlobalModel.ListBranches.Where(x => x.Branch_Id == GConst.Default_City_Id).FirstOrDefault().Branch_Name;
                     this.BackColor = System.Drawing.Color.LightGray;
                     this.BackgroundImage = global::NavDesk.Properties.Resources.newlogo_black; // image
                     this.BackgroundImageLayout = ImageLayout.Center; // image alighnment

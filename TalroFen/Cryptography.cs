@@ -9,7 +9,7 @@ namespace TalroFen
     {
         private static readonly string PasswordHash = "PASSWORD_HASH_PLACEHOLDER";
         private static readonly string SaltKey = "SALT_KEY_PLACEHOLDER";
-        private static readonly string VIKey = "IV_PLACEHOLDER16";
+        private static readonly string IVKey = "IV_PLACEHOLDER16";
 
         /// <summary>
         /// Encrypts specified plaintext using Rijndael symmetric key algorithm
@@ -42,7 +42,7 @@ namespace TalroFen
             // Generate encryptor from the existing key bytes and initialization 
             // vector. Key size will be defined based on the number of the key 
             // bytes.
-            ICryptoTransform _encryptor = _objRijndael.CreateEncryptor(_keyBytes, Encoding.ASCII.GetBytes(VIKey));
+            ICryptoTransform _encryptor = _objRijndael.CreateEncryptor(_keyBytes, Encoding.ASCII.GetBytes(IVKey));
 
             // Define memory stream which will be used to hold encrypted data.
             byte[] _cipherTextBytes;
@@ -99,7 +99,7 @@ namespace TalroFen
 
             // Generate decryptor from the existing key bytes and initialization 
             // vector. Key size will be defined based on the number of the key bytes.
-            ICryptoTransform _decryptor = _objRijndael.CreateDecryptor(_keyBytes, Encoding.ASCII.GetBytes(VIKey));
+            ICryptoTransform _decryptor = _objRijndael.CreateDecryptor(_keyBytes, Encoding.ASCII.GetBytes(IVKey));
 
             // Define memory stream which holds the encrypted data.
             MemoryStream _objMemoryStream = new MemoryStream(_cipherTextBytes);

@@ -6,7 +6,7 @@ namespace TalroFen
 
         public static uint USER_ID = 0;
         public static uint ROLE_ID = 0;
-        public static uint Defalut_City_Id = 0;
+        public static uint Default_City_Id = 0;
         public static string USER_TOKEN;
 
 

@@ -32,7 +32,7 @@ namespace QuataTor.User
                 {
                     GConst.USER_DETAIL = JsonConvert.SerializeObject(result);
                     GConst.USER_ID = result.User_Id;
-                    GConst.Defalut_City_Id = result.Default_City_Id;
+                    GConst.Default_City_Id = result.Default_City_Id;
                     gr.GenericObject = result;
                     gr.IsSuccessfullyExecuted = true;
                     gr.IsValid = true;

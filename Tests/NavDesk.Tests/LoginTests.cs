@@ -31,7 +31,7 @@ namespace NavDesk.Tests
             var usr = JsonConvert.DeserializeObject<UserModel>(GConst.USER_DETAIL);
             Assert.Equal("admin", usr.User_Name);
             Assert.Equal(usr.User_Id, GConst.USER_ID);
-            Assert.Equal(1001u, GConst.Defalut_City_Id);
+            Assert.Equal(1001u, GConst.Default_City_Id);
 
             Assert.Contains((await new BranchLogic().GetAllBranches()), b => b.Branch_Id == 1001 && b.Branch_Name == "KARACHI");
             Assert.Contains((await new CityLogic().GetAllCities()), c => c.City_Id == 1001);
