@@ -387,7 +387,6 @@ namespace QuataTor.Oms
                     // Any active row in the result blocks the assignment, whichever employee or
                     // route it belongs to.
                     LocalRouteAssignModel active_route = lst.Where(x => x.Is_Active == true).FirstOrDefault();
-                    LocalRouteAssignModel emp_route = lst.Where(x => x.Emp_No == model.Emp_No).FirstOrDefault();
                     if (active_route != null)
                     {
                         gr.IsValid = false;
@@ -409,9 +408,6 @@ namespace QuataTor.Oms
                 if (lst2 != null && lst2.Count() > 0)
                 {
                     LocalRouteAssignModel active_route = lst2.Where(x => x.Is_Active == true).FirstOrDefault();
-                    // PadLeft(5, '0') compares the code in five-digit form. For example, "12"
-                    // becomes "00012", while codes of five or more characters stay unchanged.
-                    LocalRouteAssignModel emp_route = lst2.Where(x => x.Old_Route_Code == model.Old_Route_Code.PadLeft(5, '0')).FirstOrDefault();
                     if (active_route != null)
                     {
                         gr.IsValid = false;

@@ -64,7 +64,7 @@ namespace QuataTor.Oms
                 PacketReceiveModel result;
                 if (string.IsNullOrEmpty(model.CN_Ref))
                 {
-                    result = await repo.GetLastStatus(model.CN_Number, (uint)model.Branch_Id);
+                    result = await repo.GetLastStatus(model.CN_Number, model.Branch_Id);
                 }
                 else
                 {

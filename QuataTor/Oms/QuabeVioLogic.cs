@@ -27,8 +27,7 @@ namespace QuataTor.Oms
             try
             {
                 string cnlist = string.Join("','", model.Select(a => a.Syvifen_AWB).ToList());
-                List<QuabeVioModel> CN = await repo.GetByAWB(cnlist);
-                List<QuabeVioModel> result = CN;
+                List<QuabeVioModel> result = await repo.GetByAWB(cnlist);
                 List<QuabeVioModel> modeldiff = model
                     .Where(a => !result.Any(b => b.Syvifen_AWB == a.Syvifen_AWB && b.AWB == a.AWB))
                     .ToList();
@@ -71,7 +70,7 @@ namespace QuataTor.Oms
                 PacketReceiveModel result;
                 if (string.IsNullOrEmpty(model.CN_Ref))
                 {
-                    result = await new PacketReceiveRepository().GetLastStatus(model.CN_Number, (uint)model.Branch_Id);
+                    result = await new PacketReceiveRepository().GetLastStatus(model.CN_Number, model.Branch_Id);
                 }
                 else
                 {
