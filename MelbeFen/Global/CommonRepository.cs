@@ -694,13 +694,13 @@ namespace MelbeFen.Global
                 var pincodes = await _conLocal.QueryAsync<PincodeModel>(query, new { });
                 foreach (var item in pincodes)
                 {
-                    string encpt = await Encrypt(item.Pin_Code);
+                    string encryptedCode = await Encrypt(item.Pin_Code);
                     query = @"UPDATE oms_leopards.oms_nav_pincode
                     SET Encrypted_Code = @encrypted_code where pin_code = @pin_code ;";
 
                     MySqlCommand cmd = _conLocal.CreateCommand();
                     cmd.CommandText = query;
-                    cmd.Parameters.AddWithValue("@encrypted_code", encpt);
+                    cmd.Parameters.AddWithValue("@encrypted_code", encryptedCode);
                     cmd.Parameters.AddWithValue("@pin_code", item.Pin_Code);
                     affectedrows = await cmd.ExecuteNonQueryAsync();
                 }
