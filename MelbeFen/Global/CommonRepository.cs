@@ -42,8 +42,8 @@ namespace MelbeFen.Global
 
         public async Task<string> Decrypt(string encryptedString)
         {
-            UTF8Encoding encoderr = new UTF8Encoding();
-            System.Text.Decoder utf8Decode = encoderr.GetDecoder();
+            UTF8Encoding encoding = new UTF8Encoding();
+            System.Text.Decoder utf8Decode = encoding.GetDecoder();
             byte[] decoded_byte = Convert.FromBase64String(encryptedString);
             int charCount = utf8Decode.GetCharCount(decoded_byte, 0, decoded_byte.Length);
             char[] decoded_char = new char[charCount];
