@@ -230,7 +230,6 @@ namespace MelbeFen.Global
             try
             {
                 string query = string.Empty;
-                long lut = (long)((DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds);
                 int affectedrows = 0;
                 await _con.OpenAsync();
                 MySqlTransaction tran = await _con.BeginTransactionAsync();
@@ -284,7 +283,6 @@ namespace MelbeFen.Global
             try
             {
                 string query = string.Empty;
-                long lut = (long)((DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds);
                 int affectedrows = 0;
                 await _con.OpenAsync();
                 if (IsOnline)
@@ -686,7 +684,6 @@ namespace MelbeFen.Global
             try
             {
                 string query = string.Empty;
-                long lut = (long)((DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds);
                 int affectedrows = 0;
                 await _conLocal.OpenAsync();
 
