@@ -175,8 +175,7 @@ namespace MelbeFen.Global
                         Lut = lut
 
                     });
-                var dd = Convert.ToInt32(affectedrows);
-                if (dd > 0)
+                if (affectedrows > 0)
                 {
                     query = @"INSERT INTO oms_leopards.route_details
                      (route_id, route_ord, stop_over_loc_id, stop_over_type)
