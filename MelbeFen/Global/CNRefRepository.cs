@@ -134,7 +134,6 @@ namespace MelbeFen.Global
 				string query = "";
 				query = @"delete from oms_leopards.cn_reference 
                 where cn_number = @CN_Number and branch_id=@branch_id";
-				MySqlCommand cmd = _con.CreateCommand();
 				await _con.OpenAsync();
 				int affectedrows = await _con.ExecuteAsync(query, new { CN_Number = Cn_Number, Branch_Id = Branch_Id }).ConfigureAwait(false);
 				await _con.CloseAsync();
