@@ -557,7 +557,7 @@ namespace MelbeFen.Global
         /// </summary>
         public async Task<BranchWiseLoadSummery> BranchWiseLoadSummery(string Trans_Id, uint Branch_Id)
         {
-            BranchWiseLoadSummery summery = new BranchWiseLoadSummery();
+            BranchWiseLoadSummery summary = new BranchWiseLoadSummery();
             try
             {
                 
@@ -588,9 +588,9 @@ namespace MelbeFen.Global
 				// a null Gatepass when no gatepass row matched.
 				if (result != null)
                 {
-                    summery.Gatepass = result.FirstOrDefault();
-                    summery.branchload = res.ToList();
-                    return summery;
+                    summary.Gatepass = result.FirstOrDefault();
+                    summary.branchload = res.ToList();
+                    return summary;
                 }
                 return null;
             }
