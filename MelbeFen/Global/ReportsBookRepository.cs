@@ -230,10 +230,10 @@ namespace MelbeFen.Global
         }
 
         /// <summary>
-        /// Unused booklet numbers held by staff of one branch, issued in the range. A Courer_Id or
+        /// Unused booklet numbers held by staff of one branch, issued in the range. A Courier_Id or
         /// Book_Type_Id of 0 means all.
         /// </summary>
-        public async Task<List<ReportsBookModel>> BooksBalanceByCourier(string Courer_Id, int Book_Type_Id, string DateFrom, string DateTo, uint Branch_Id)
+        public async Task<List<ReportsBookModel>> BooksBalanceByCourier(string Courier_Id, int Book_Type_Id, string DateFrom, string DateTo, uint Branch_Id)
         {
             try
             {
@@ -263,7 +263,7 @@ namespace MelbeFen.Global
                 await _conDR.OpenAsync();
                 var list = await _conDR.QueryAsync<ReportsBookModel>(query, new
                 {
-                    Courer_Id = Courer_Id,
+                    Courer_Id = Courier_Id,
                     Book_Type_Id = Book_Type_Id,
                     DateFrom = DateFrom,
                     DateTo = DateTo,
