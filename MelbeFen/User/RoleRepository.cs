@@ -76,9 +76,6 @@ namespace MelbeFen.User
             MySqlTransaction myTrans;
             try
             {
-                // lut holds milliseconds since 1970 measured from local time, not UTC, and nothing
-                // below uses it.
-                long lut = (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds;
 
 
 

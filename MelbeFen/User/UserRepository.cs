@@ -91,7 +91,6 @@ namespace MelbeFen.User
         {
             try
             {
-                var lut = (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds;
 
                 await _con.OpenAsync();
                 MySqlTransaction trans = await _con.BeginTransactionAsync();
@@ -645,7 +644,6 @@ namespace MelbeFen.User
         {
             try
             {
-                var lut = (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds;
 
                 await _con.OpenAsync();
                 MySqlTransaction trans = await _con.BeginTransactionAsync();
