@@ -143,7 +143,7 @@ namespace MelbeFen.User
             {
                 string app_ids = string.Join(",", model.List_Of_App_Id);
                 string app_name = string.IsNullOrEmpty(app_ids) ? "" : app_ids == "1,3" ? "NAV,OMS" : app_ids == "1" ? "NAV" : app_ids == "3" ? "OMS" : "";
-                long LastInterserUserId = 0;
+                long LastInsertedUserId = 0;
                 var lut = (long)(DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds;
 
                 await _con.OpenAsync();
@@ -178,7 +178,7 @@ namespace MelbeFen.User
 
                 if (affectedrows > 0)
                 {
-                    LastInterserUserId = cmd.LastInsertedId;
+                    LastInsertedUserId = cmd.LastInsertedId;
 
 
                     foreach (RoleModel role in model.List_User_Roles)
@@ -186,7 +186,7 @@ namespace MelbeFen.User
                         if (role != null && role.Role_Id > 0)
                         {
                             cmd.CommandText = "insert into oms_leopards.oms_user_roles ( user_id,role_id, app_id) VALUES(@user_id,@role_id, @app_id)";
-                            cmd.Parameters.AddWithValue("@user_id", LastInterserUserId);
+                            cmd.Parameters.AddWithValue("@user_id", LastInsertedUserId);
                             cmd.Parameters.AddWithValue("@role_id", role.Role_Id);
                             cmd.Parameters.AddWithValue("@app_id", role.App_Id);
                             affectedrows = cmd.ExecuteNonQuery();
@@ -199,7 +199,7 @@ namespace MelbeFen.User
                         if (!string.IsNullOrEmpty(city))
                         {
                             cmd.CommandText = "insert into oms_leopards.oms_user_cities ( user_id,city_id) VALUES(@user_id,@city_id)";
-                            cmd.Parameters.AddWithValue("@user_id", LastInterserUserId);
+                            cmd.Parameters.AddWithValue("@user_id", LastInsertedUserId);
                             cmd.Parameters.AddWithValue("@city_id", city);
                             affectedrows = cmd.ExecuteNonQuery();
                             cmd.Parameters.Clear();
