@@ -313,7 +313,7 @@ namespace MelbeFen.User
                         cmd3.Parameters.AddWithValue("@User_Password", model.User_Password);
                         cmd3.Parameters.AddWithValue("@Modified_By", model.Modified_By);
                         cmd3.Parameters.AddWithValue("@User_id", model.User_Id);
-                        var ress = await cmd3.ExecuteNonQueryAsync();
+                        await cmd3.ExecuteNonQueryAsync();
 
                         await _con.CloseAsync();
                         MySqlConnection.ClearPool(_con);
