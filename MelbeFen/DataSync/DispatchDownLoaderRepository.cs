@@ -39,7 +39,7 @@ namespace MelbeFen.DataSync
                 // open_date and created_date come from this machine's clock at save time, not from
                 // the model, so each re-download moves them forward; remarks is always stored
                 // empty.
-                var result = await _con.ExecuteAsync(query, new
+                await _con.ExecuteAsync(query, new
                 {
                     van_no = model.Van_No,
                     trans_id = model.Trans_Id,
@@ -101,7 +101,7 @@ namespace MelbeFen.DataSync
                          on duplicate key update van_no=@van_no, pcs= @pcs, weight=@weight, dispatch_date=@dispatch_date, dispatch_time=@dispatch_time, Route_Dest_Id=@Route_Dest_Id,item_origin_id=@item_origin_id, item_destination_id=@item_destination_id, remarks=@remarks,bag_serial=@bag_serial, created_by=@created_by, created_date=@created_date,is_deleted=@is_deleted,lut=@lut,trans_id_from=@trans_id_from,Is_Extra=@Is_Extra,status=@status;";
                     // courier_id is passed but the SQL never refers to it. Dapper sends only the
                     // members the statement names.
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         bag_serial = model.Bag_Serial,
                         branch_id = model.Branch_Id,
@@ -163,7 +163,7 @@ namespace MelbeFen.DataSync
                     // MySQL parameter names are matched without regard to case, so @Dispatch_Date
                     // and @dispatch_date in the SQL both bind to Dispatch_Date here. Activity is
                     // passed but never used in the SQL.
-                    var result = await conn.ExecuteAsync(query, new
+                    await conn.ExecuteAsync(query, new
                     {
                         short_no = model.Short_No,
                         Bag_Dest_Id = model.Bag_Dest_Id,
@@ -223,7 +223,7 @@ namespace MelbeFen.DataSync
 
                     // Bag_Type, Category, Mbag, Pbag, Station_Id, Is_Deleted and Is_Print are
                     // passed but never referenced, and only the names the SQL uses are sent.
-                    var result = await conn.ExecuteAsync(query, new
+                    await conn.ExecuteAsync(query, new
                     {
                         Amount = model.Amount,
                         Bag_Dest_Id = model.Bag_Dest_Id,
@@ -294,7 +294,7 @@ namespace MelbeFen.DataSync
 
                 // The member named Sync with a capital S still binds to @sync, because parameter
                 // names are matched without regard to case.
-                var result = await conn.ExecuteAsync(query, new
+                await conn.ExecuteAsync(query, new
                 {
                     sync_key = model.Sync_Key,
                     user_id = model.User_Id,

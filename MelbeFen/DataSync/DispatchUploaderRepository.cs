@@ -57,7 +57,7 @@ namespace MelbeFen.DataSync
                     // A row counts as confirmed by branch, item and dispatch date. van_no and
                     // trans_id are passed but not used in the match.
                     query = @"update oms_leopards.dispatch_details set sync=1 where  branch_id=@branch_id and item_no=@item and dispatch_date=@dispatch_date";
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         van_no = model.Van_No,
                         trans_id = model.Trans_Id,
@@ -100,7 +100,7 @@ namespace MelbeFen.DataSync
                 foreach (var model in gatepasses)
                 {
                     query = @"update oms_leopards.dispatch_gatepass set sync=1 where van_no=@van_no and trans_id=@trans_id and branch_id=@branch_id";
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         van_no = model.Van_No,
                         trans_id = model.Trans_Id,
@@ -145,7 +145,7 @@ namespace MelbeFen.DataSync
                     // will be sent again.
                     query = @"update oms_leopards.dispatch_Van_loading set sync=1 where van_no=@van_no and trans_id=@trans_id 
                             and branch_id=@branch_id and item=@item and Created_Date=@Created_Date";
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         van_no = model.Van_No,
                         trans_id = model.Trans_Id,
@@ -187,7 +187,7 @@ namespace MelbeFen.DataSync
                 foreach (var model in gatepasses)
                 {
                     query = @"update oms_leopards.dispatch_bag set sync=1 where  mbag=@mbag and branch_id=@branch_id and item_no=@item and dispatch_date=@dispatch_date";
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         branch_id = model.Branch_Id,
                         item = model.Item,
