@@ -139,7 +139,6 @@ namespace MelbeFen.DataSync
         {
             var query = string.Empty;
             var conn = new MySqlConnection(connStringLocal);
-            List<VanLoadingResult> result = new List<VanLoadingResult>();
             try
             {
                 await conn.OpenAsync();
@@ -156,7 +155,7 @@ namespace MelbeFen.DataSync
                     // Lut is pinned to 999999999 and Sync to 1 on every downloaded row, and
                     // is_extra is always 0, whatever the source row held. Courier_Id is passed but
                     // the statement has no @courier_id, so it is never written.
-                    var Result = await conn.ExecuteAsync(query, new { model.Bag_Serial, model.Branch_Id, model.Courier_Id, model.Dispatch_Date, model.Dispatch_Time, model.Item, model.Item_Destination_Id, model.Item_Origin_Id, model.Pcs, model.Remarks, model.Short_No, model.Trans_Id, model.Route_Dest_Id, model.Van_No, model.Weight, model.Is_Deleted, model.Created_By, model.Created_Date, Lut = 999999999, Sync = 1, model.Modified_By, model.Modified_Date, model.Trans_Id_From, is_extra = 0, model.Screen_Id });
+                    await conn.ExecuteAsync(query, new { model.Bag_Serial, model.Branch_Id, model.Courier_Id, model.Dispatch_Date, model.Dispatch_Time, model.Item, model.Item_Destination_Id, model.Item_Origin_Id, model.Pcs, model.Remarks, model.Short_No, model.Trans_Id, model.Route_Dest_Id, model.Van_No, model.Weight, model.Is_Deleted, model.Created_By, model.Created_Date, Lut = 999999999, Sync = 1, model.Modified_By, model.Modified_Date, model.Trans_Id_From, is_extra = 0, model.Screen_Id });
                 }
                 await conn.CloseAsync();
 
@@ -194,7 +193,7 @@ namespace MelbeFen.DataSync
                 // is_open is forced to true and update_to_local is written as 0. Only the
                 // receiving branch's own gatepass keeps its source open/closed state and gets
                 // update_to_local = 1.
-                var result = await conn.ExecuteAsync(query, new { model.Van_No, model.Route_Id, model.Trans_Id, model.Division, model.Driver_Id, Branch_Id = Branchid, model.Driver_Name, model.Gc_Id, model.Gc_Name, model.Dest_City_Id, model.Seal_No, Open_date = DateTime.Now, Close_date = model.Is_Open ? Convert.ToDateTime("01/01/1999") : model.Close_Date, Is_Open = model.Branch_Id == Branchid ? model.Is_Open : true, model.Transport_Mode, model.Sync, Update_To_Local = model.Branch_Id == Branchid ? 1 : 0, model.Is_Deleted, model.Created_By, model.Created_Date, Lut = 999999999, model.Is_Combined });
+                await conn.ExecuteAsync(query, new { model.Van_No, model.Route_Id, model.Trans_Id, model.Division, model.Driver_Id, Branch_Id = Branchid, model.Driver_Name, model.Gc_Id, model.Gc_Name, model.Dest_City_Id, model.Seal_No, Open_date = DateTime.Now, Close_date = model.Is_Open ? Convert.ToDateTime("01/01/1999") : model.Close_Date, Is_Open = model.Branch_Id == Branchid ? model.Is_Open : true, model.Transport_Mode, model.Sync, Update_To_Local = model.Branch_Id == Branchid ? 1 : 0, model.Is_Deleted, model.Created_By, model.Created_Date, Lut = 999999999, model.Is_Combined });
                 await conn.CloseAsync();
                 return true;
             }
@@ -212,8 +211,6 @@ namespace MelbeFen.DataSync
         {
             var query = string.Empty;
             var conn = new MySqlConnection(connStringLocal);
-            List<BagDispatchResult> result = new List<BagDispatchResult>();
-            long Result = 0;
             try
             {
                 await conn.OpenAsync();
@@ -232,7 +229,7 @@ namespace MelbeFen.DataSync
                     // short_no is always stored as "0", and Lut is pinned to 999999999. Status,
                     // Is_Deleted and Activity are passed but never used: the SQL writes the
                     // literal 'DP' status, sync = 0 and is_deleted = 0.
-                    Result = await conn.ExecuteAsync(query, new { model.Bag_Dest_Id, model.Bag_Division, short_no = "0", model.Mbag, model.Bag_Origin_Id, model.Bag_Seal, model.Branch_Id, model.Dest_Id, model.Dispatch_Date, model.Dispatch_Time, model.Is_Deleted, model.Is_Print, model.Item_No, model.Item_Type, model.Origin_Id, model.Pcs, model.Status, model.Trans_Id, model.Transit_Type, model.User_Id, model.Van_No, model.Weight, model.Vol_Weight, model.Handling_Instruction, model.Special_Instruction, model.Activity, model.Route_Dest_Id, model.Mbag_Weight, Lut = 999999999 });
+                    await conn.ExecuteAsync(query, new { model.Bag_Dest_Id, model.Bag_Division, short_no = "0", model.Mbag, model.Bag_Origin_Id, model.Bag_Seal, model.Branch_Id, model.Dest_Id, model.Dispatch_Date, model.Dispatch_Time, model.Is_Deleted, model.Is_Print, model.Item_No, model.Item_Type, model.Origin_Id, model.Pcs, model.Status, model.Trans_Id, model.Transit_Type, model.User_Id, model.Van_No, model.Weight, model.Vol_Weight, model.Handling_Instruction, model.Special_Instruction, model.Activity, model.Route_Dest_Id, model.Mbag_Weight, Lut = 999999999 });
                 }
                 await conn.CloseAsync();
                 return true;
@@ -250,7 +247,6 @@ namespace MelbeFen.DataSync
         {
             var query = string.Empty;
             var conn = new MySqlConnection(connStringLocal);
-            List<DispatchResult> result = new List<DispatchResult>();
             try
             {
                 await conn.OpenAsync();
@@ -269,7 +265,7 @@ namespace MelbeFen.DataSync
                     // Is_Deleted, Is_Print) have no matching placeholder and are ignored. The
                     // statement also names @id, which this object does not supply, so the id
                     // column is bound without a value from the model.
-                    var Result = await conn.ExecuteAsync(query, new { model.Amount, model.Bag_Dest_Id, model.Bag_Division, model.Bag_No, model.Bag_Origin_Id, model.Bag_Seal, model.Bag_Type, model.Book_Type_Id, model.Branch_Id, model.Category, model.Client_Id, model.Courier_Id, model.Dest_Id, model.Dispatch_Date, model.Dispatch_Time, model.Is_Deleted, model.Is_Print, model.Item_No, model.Item_Type, model.Mbag, model.Origin_Id, model.Pbag, model.Pcs, model.Remarks, model.Short_CN, model.Station_Id, model.Status, model.Trans_Id, model.Transit_Type, model.User_Id, model.Van_No, model.Weight, model.Handling_Instruction, model.Heavy, model.Special_Instruction, model.Vol_Weight, model.Activity, model.Route_Dest_Id, Lut = 999999999 });
+                    await conn.ExecuteAsync(query, new { model.Amount, model.Bag_Dest_Id, model.Bag_Division, model.Bag_No, model.Bag_Origin_Id, model.Bag_Seal, model.Bag_Type, model.Book_Type_Id, model.Branch_Id, model.Category, model.Client_Id, model.Courier_Id, model.Dest_Id, model.Dispatch_Date, model.Dispatch_Time, model.Is_Deleted, model.Is_Print, model.Item_No, model.Item_Type, model.Mbag, model.Origin_Id, model.Pbag, model.Pcs, model.Remarks, model.Short_CN, model.Station_Id, model.Status, model.Trans_Id, model.Transit_Type, model.User_Id, model.Van_No, model.Weight, model.Handling_Instruction, model.Heavy, model.Special_Instruction, model.Vol_Weight, model.Activity, model.Route_Dest_Id, Lut = 999999999 });
                 }
                 await conn.CloseAsync();
                 return true;
@@ -299,7 +295,7 @@ namespace MelbeFen.DataSync
                     // row.
                     query = @"replace INTO elrolia.oms_shipper_advice (id, cn_number, origin_id, courier_id, cour_date, cour_time, dest_id, product, status, reason, client_id, shipper_name, shipper_mobile, shipper_address, consignee_name, consignee_mobile, consignee_address, shipper_advice_status, shipper_remarks, order_id, created_date, created_time, modified_date, remarks, delete_type, attempt_counter, user_id, station_id, activity, last_updated_on) 
                             values (@id, @cn_number, @origin_id, @courier_id, @cour_date, @cour_time, @dest_id, @product, @status, @reason, @client_id, @shipper_name, @shipper_mobile, @shipper_address, @consignee_name, @consignee_mobile, @consignee_address, @shipper_advice_status, @shipper_remarks, @order_id, @created_date, @created_time,@modified_date, @remarks,'', 0, @user_id, @station_id, @activity, @last_updated_on)";
-                    var result = await conn.ExecuteAsync(query, new
+                    await conn.ExecuteAsync(query, new
                     {
                         model.Activity,
                         model.Client_Id,
