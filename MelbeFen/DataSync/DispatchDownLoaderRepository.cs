@@ -83,13 +83,13 @@ namespace MelbeFen.DataSync
         /// earlier rows written. An empty list only opens and closes the connection and returns
         /// true.
         /// </summary>
-        public async Task<bool> SaveVanLoading(List<VanLoadingAPIModel> gatepasses)
+        public async Task<bool> SaveVanLoading(List<VanLoadingAPIModel> vanLoadings)
         {
             var query = string.Empty;
             try
             {
                 await this._con.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in vanLoadings)
                 {
                     // On a duplicate key, Item, short_no, trans_id and branch_id keep their stored
                     // values because the update list leaves them out. modified_date is set to
@@ -141,14 +141,14 @@ namespace MelbeFen.DataSync
         /// <summary>
         /// Each call creates a new connection. On an exception it is neither closed nor disposed.
         /// </summary>
-        public async Task<bool> SaveDispatchBag(List<BagDispatchAPIModel> gatepasses)
+        public async Task<bool> SaveDispatchBag(List<BagDispatchAPIModel> bags)
         {
             var query = string.Empty;
             MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["LeopardConnectionString"].ConnectionString);
             try
             {
                 await conn.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in bags)
                 {
                     // Status, sync and is_deleted are fixed in the SQL as 'DP', 0 and 0, so the
                     // model's Status and Is_Deleted are ignored. On a duplicate key, mbag,
@@ -205,14 +205,14 @@ namespace MelbeFen.DataSync
                 throw ex;
             }
         }
-        public async Task<bool> SaveDispatchDetails(List<DispatchAPIModel> gatepasses)
+        public async Task<bool> SaveDispatchDetails(List<DispatchAPIModel> details)
         {
             var query = string.Empty;
             MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["LeopardConnectionString"].ConnectionString);
             try
             {
                 await conn.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in details)
                 {
                     query = @"INSERT INTO oms_leopards_online.dispatch_details
                       (Item_No,Item_Type, Short_CN, Book_Type_Id, Origin_Id, Dest_Id, Status, Dispatch_Date, Dispatch_Time, Weight,Vol_Weight, Pcs, Amount, Courier_Id,  Client_Id, Remarks, Handling_Instruction, Heavy, Special_Instruction, Trans_Id, Bag_Origin_Id, Transit_Type,bag_no,bag_seal,bag_dest_id,Branch_Id, User_Id,bag_division,activity,lut,Route_Dest_Id,is_arrived,van_no)

@@ -46,13 +46,13 @@ namespace MelbeFen.DataSync
         /// <summary>
         /// Any exception makes this return false, even if earlier rows were already marked.
         /// </summary>
-        public async Task<bool> UpdateDispatchDetails(List<DispatchResult> gatepasses)
+        public async Task<bool> UpdateDispatchDetails(List<DispatchResult> details)
         {
             var query = string.Empty;
             try
             {
                 await this._con.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in details)
                 {
                     // A row counts as confirmed by branch, item and dispatch date. van_no and
                     // trans_id are passed but not used in the match.
@@ -132,13 +132,13 @@ namespace MelbeFen.DataSync
                 throw ex;
             }
         }
-        public async Task<bool> UpdateVanLoading(List<VanLoadingResult> gatepasses)
+        public async Task<bool> UpdateVanLoading(List<VanLoadingResult> vanLoadings)
         {
             var query = string.Empty;
             try
             {
                 await this._con.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in vanLoadings)
                 {
                     // Created_Date must match the stored value exactly, so the server has to
                     // return the same date and time it received, or the row stays unsynced and
@@ -178,13 +178,13 @@ namespace MelbeFen.DataSync
                 throw ex;
             }
         }
-        public async Task<bool> UpdateBagDispatch(List<BagDispatchResult> gatepasses)
+        public async Task<bool> UpdateBagDispatch(List<BagDispatchResult> bags)
         {
             var query = string.Empty;
             try
             {
                 await this._con.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in bags)
                 {
                     query = @"update oms_leopards.dispatch_bag set sync=1 where  mbag=@mbag and branch_id=@branch_id and item_no=@item and dispatch_date=@dispatch_date";
                     await _con.ExecuteAsync(query, new

@@ -135,14 +135,14 @@ namespace MelbeFen.DataSync
         /// local table, since each statement commits on its own. An empty list opens and closes the
         /// connection and returns true.
         /// </summary>
-        public async Task<bool> SaveLoading(List<VanLoadingAPIModel> gatepasses)
+        public async Task<bool> SaveLoading(List<VanLoadingAPIModel> vanLoadings)
         {
             var query = string.Empty;
             var conn = new MySqlConnection(connStringLocal);
             try
             {
                 await conn.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in vanLoadings)
                 {
                     // REPLACE deletes any row with the same key and inserts a fresh one. Columns
                     // not in this list fall back to their defaults rather than keeping their old
@@ -207,14 +207,14 @@ namespace MelbeFen.DataSync
         /// Same contract as SaveLoading: returns true on success, and false on the first failing
         /// row, with earlier rows kept.
         /// </summary>
-        public async Task<bool> SaveBag(List<BagDispatchAPIModel> gatepasses)
+        public async Task<bool> SaveBag(List<BagDispatchAPIModel> bags)
         {
             var query = string.Empty;
             var conn = new MySqlConnection(connStringLocal);
             try
             {
                 await conn.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in bags)
                 {
                     // Mbag, item_no and the instruction columns are not in the update list. When
                     // the row already exists they keep their first stored values, and only the
@@ -243,14 +243,14 @@ namespace MelbeFen.DataSync
         /// Writes dispatch details into the local online schema. Returns true on success, and false
         /// on the first failing row, with earlier rows kept.
         /// </summary>
-        public async Task<bool> Save(List<DispatchAPIModel> gatepasses)
+        public async Task<bool> Save(List<DispatchAPIModel> details)
         {
             var query = string.Empty;
             var conn = new MySqlConnection(connStringLocal);
             try
             {
                 await conn.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in details)
                 {
                     // The update list leaves Item_No, Item_Type, Short_CN, Book_Type_Id,
                     // Origin_Id, Status and the instructions untouched on a duplicate key. Only
