@@ -39,7 +39,7 @@ namespace MelbeFen.DataSync
                 // open_date and created_date come from this machine's clock at save time, not from
                 // the model, so each re-download moves them forward; remarks is always stored
                 // empty.
-                var result = await _con.ExecuteAsync(query, new
+                await _con.ExecuteAsync(query, new
                 {
                     van_no = model.Van_No,
                     trans_id = model.Trans_Id,
@@ -83,13 +83,13 @@ namespace MelbeFen.DataSync
         /// earlier rows written. An empty list only opens and closes the connection and returns
         /// true.
         /// </summary>
-        public async Task<bool> SaveVanLoading(List<VanLoadingAPIModel> gatepasses)
+        public async Task<bool> SaveVanLoading(List<VanLoadingAPIModel> vanLoadings)
         {
             var query = string.Empty;
             try
             {
                 await this._con.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in vanLoadings)
                 {
                     // On a duplicate key, Item, short_no, trans_id and branch_id keep their stored
                     // values because the update list leaves them out. modified_date is set to
@@ -101,7 +101,7 @@ namespace MelbeFen.DataSync
                          on duplicate key update van_no=@van_no, pcs= @pcs, weight=@weight, dispatch_date=@dispatch_date, dispatch_time=@dispatch_time, Route_Dest_Id=@Route_Dest_Id,item_origin_id=@item_origin_id, item_destination_id=@item_destination_id, remarks=@remarks,bag_serial=@bag_serial, created_by=@created_by, created_date=@created_date,is_deleted=@is_deleted,lut=@lut,trans_id_from=@trans_id_from,Is_Extra=@Is_Extra,status=@status;";
                     // courier_id is passed but the SQL never refers to it. Dapper sends only the
                     // members the statement names.
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         bag_serial = model.Bag_Serial,
                         branch_id = model.Branch_Id,
@@ -141,14 +141,14 @@ namespace MelbeFen.DataSync
         /// <summary>
         /// Each call creates a new connection. On an exception it is neither closed nor disposed.
         /// </summary>
-        public async Task<bool> SaveDispatchBag(List<BagDispatchAPIModel> gatepasses)
+        public async Task<bool> SaveDispatchBag(List<BagDispatchAPIModel> bags)
         {
             var query = string.Empty;
             MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["LeopardConnectionString"].ConnectionString);
             try
             {
                 await conn.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in bags)
                 {
                     // Status, sync and is_deleted are fixed in the SQL as 'DP', 0 and 0, so the
                     // model's Status and Is_Deleted are ignored. On a duplicate key, mbag,
@@ -163,7 +163,7 @@ namespace MelbeFen.DataSync
                     // MySQL parameter names are matched without regard to case, so @Dispatch_Date
                     // and @dispatch_date in the SQL both bind to Dispatch_Date here. Activity is
                     // passed but never used in the SQL.
-                    var result = await conn.ExecuteAsync(query, new
+                    await conn.ExecuteAsync(query, new
                     {
                         short_no = model.Short_No,
                         Bag_Dest_Id = model.Bag_Dest_Id,
@@ -205,14 +205,14 @@ namespace MelbeFen.DataSync
                 throw ex;
             }
         }
-        public async Task<bool> SaveDispatchDetails(List<DispatchAPIModel> gatepasses)
+        public async Task<bool> SaveDispatchDetails(List<DispatchAPIModel> details)
         {
             var query = string.Empty;
             MySqlConnection conn = new MySqlConnection(ConfigurationManager.ConnectionStrings["LeopardConnectionString"].ConnectionString);
             try
             {
                 await conn.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in details)
                 {
                     query = @"INSERT INTO oms_leopards_online.dispatch_details
                       (Item_No,Item_Type, Short_CN, Book_Type_Id, Origin_Id, Dest_Id, Status, Dispatch_Date, Dispatch_Time, Weight,Vol_Weight, Pcs, Amount, Courier_Id,  Client_Id, Remarks, Handling_Instruction, Heavy, Special_Instruction, Trans_Id, Bag_Origin_Id, Transit_Type,bag_no,bag_seal,bag_dest_id,Branch_Id, User_Id,bag_division,activity,lut,Route_Dest_Id,is_arrived,van_no)
@@ -223,7 +223,7 @@ namespace MelbeFen.DataSync
 
                     // Bag_Type, Category, Mbag, Pbag, Station_Id, Is_Deleted and Is_Print are
                     // passed but never referenced, and only the names the SQL uses are sent.
-                    var result = await conn.ExecuteAsync(query, new
+                    await conn.ExecuteAsync(query, new
                     {
                         Amount = model.Amount,
                         Bag_Dest_Id = model.Bag_Dest_Id,
@@ -294,7 +294,7 @@ namespace MelbeFen.DataSync
 
                 // The member named Sync with a capital S still binds to @sync, because parameter
                 // names are matched without regard to case.
-                var result = await conn.ExecuteAsync(query, new
+                await conn.ExecuteAsync(query, new
                 {
                     sync_key = model.Sync_Key,
                     user_id = model.User_Id,

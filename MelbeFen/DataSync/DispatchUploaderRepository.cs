@@ -46,18 +46,18 @@ namespace MelbeFen.DataSync
         /// <summary>
         /// Any exception makes this return false, even if earlier rows were already marked.
         /// </summary>
-        public async Task<bool> UpdateDispatchDetails(List<DispatchResult> gatepasses)
+        public async Task<bool> UpdateDispatchDetails(List<DispatchResult> details)
         {
             var query = string.Empty;
             try
             {
                 await this._con.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in details)
                 {
                     // A row counts as confirmed by branch, item and dispatch date. van_no and
                     // trans_id are passed but not used in the match.
                     query = @"update oms_leopards.dispatch_details set sync=1 where  branch_id=@branch_id and item_no=@item and dispatch_date=@dispatch_date";
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         van_no = model.Van_No,
                         trans_id = model.Trans_Id,
@@ -100,7 +100,7 @@ namespace MelbeFen.DataSync
                 foreach (var model in gatepasses)
                 {
                     query = @"update oms_leopards.dispatch_gatepass set sync=1 where van_no=@van_no and trans_id=@trans_id and branch_id=@branch_id";
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         van_no = model.Van_No,
                         trans_id = model.Trans_Id,
@@ -132,20 +132,20 @@ namespace MelbeFen.DataSync
                 throw ex;
             }
         }
-        public async Task<bool> UpdateVanLoading(List<VanLoadingResult> gatepasses)
+        public async Task<bool> UpdateVanLoading(List<VanLoadingResult> vanLoadings)
         {
             var query = string.Empty;
             try
             {
                 await this._con.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in vanLoadings)
                 {
                     // Created_Date must match the stored value exactly, so the server has to
                     // return the same date and time it received, or the row stays unsynced and
                     // will be sent again.
                     query = @"update oms_leopards.dispatch_Van_loading set sync=1 where van_no=@van_no and trans_id=@trans_id 
                             and branch_id=@branch_id and item=@item and Created_Date=@Created_Date";
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         van_no = model.Van_No,
                         trans_id = model.Trans_Id,
@@ -178,16 +178,16 @@ namespace MelbeFen.DataSync
                 throw ex;
             }
         }
-        public async Task<bool> UpdateBagDispatch(List<BagDispatchResult> gatepasses)
+        public async Task<bool> UpdateBagDispatch(List<BagDispatchResult> bags)
         {
             var query = string.Empty;
             try
             {
                 await this._con.OpenAsync();
-                foreach (var model in gatepasses)
+                foreach (var model in bags)
                 {
                     query = @"update oms_leopards.dispatch_bag set sync=1 where  mbag=@mbag and branch_id=@branch_id and item_no=@item and dispatch_date=@dispatch_date";
-                    var result = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         branch_id = model.Branch_Id,
                         item = model.Item,

@@ -42,8 +42,8 @@ namespace MelbeFen.Global
 
         public async Task<string> Decrypt(string encryptedString)
         {
-            UTF8Encoding encoderr = new UTF8Encoding();
-            System.Text.Decoder utf8Decode = encoderr.GetDecoder();
+            UTF8Encoding encoding = new UTF8Encoding();
+            System.Text.Decoder utf8Decode = encoding.GetDecoder();
             byte[] decoded_byte = Convert.FromBase64String(encryptedString);
             int charCount = utf8Decode.GetCharCount(decoded_byte, 0, decoded_byte.Length);
             char[] decoded_char = new char[charCount];
@@ -230,7 +230,6 @@ namespace MelbeFen.Global
             try
             {
                 string query = string.Empty;
-                long lut = (long)((DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds);
                 int affectedrows = 0;
                 await _con.OpenAsync();
                 MySqlTransaction tran = await _con.BeginTransactionAsync();
@@ -284,7 +283,6 @@ namespace MelbeFen.Global
             try
             {
                 string query = string.Empty;
-                long lut = (long)((DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds);
                 int affectedrows = 0;
                 await _con.OpenAsync();
                 if (IsOnline)
@@ -686,7 +684,6 @@ namespace MelbeFen.Global
             try
             {
                 string query = string.Empty;
-                long lut = (long)((DateTime.Now - new DateTime(1970, 1, 1)).TotalMilliseconds);
                 int affectedrows = 0;
                 await _conLocal.OpenAsync();
 
@@ -694,13 +691,13 @@ namespace MelbeFen.Global
                 var pincodes = await _conLocal.QueryAsync<PincodeModel>(query, new { });
                 foreach (var item in pincodes)
                 {
-                    string encpt = await Encrypt(item.Pin_Code);
+                    string encryptedCode = await Encrypt(item.Pin_Code);
                     query = @"UPDATE oms_leopards.oms_nav_pincode
                     SET Encrypted_Code = @encrypted_code where pin_code = @pin_code ;";
 
                     MySqlCommand cmd = _conLocal.CreateCommand();
                     cmd.CommandText = query;
-                    cmd.Parameters.AddWithValue("@encrypted_code", encpt);
+                    cmd.Parameters.AddWithValue("@encrypted_code", encryptedCode);
                     cmd.Parameters.AddWithValue("@pin_code", item.Pin_Code);
                     affectedrows = await cmd.ExecuteNonQueryAsync();
                 }
