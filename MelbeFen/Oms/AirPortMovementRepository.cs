@@ -229,7 +229,7 @@ namespace MelbeFen.Oms
                 // characters from index 2. Item must be at least 11 characters for a bag, or 2 +
                 // SHORT_CN_LENGTH for a parcel, or Substring throws and the catch rolls the
                 // transaction back.
-                cmd.Parameters.AddWithValue("@short_no", (model.Item.Substring(2, 1).ToUpper() == "M") ? (model.Item.Substring(3, 8)) : (model.Item.Substring(2, TalroFen.GConst.SHORT_CN_LENGTH)));
+                cmd.Parameters.AddWithValue("@short_no", (model.Item.Substring(2, 1).ToUpper() == "M") ? (model.Item.Substring(3, TalroFen.GConst.SHORT_BAG_LENGTH)) : (model.Item.Substring(2, TalroFen.GConst.SHORT_CN_LENGTH)));
                 cmd.Parameters.AddWithValue("@pcs", model.Pcs);
                 cmd.Parameters.AddWithValue("@weight", model.Weight);
                 cmd.Parameters.AddWithValue("@dispatch_date", DateTime.Now.Date);
@@ -315,7 +315,7 @@ namespace MelbeFen.Oms
                     cmd.CommandText = query;
                     cmd.Parameters.AddWithValue("@Item_No", model.Item.ToUpper());
                     cmd.Parameters.AddWithValue("@Item_Type", 0);
-                    cmd.Parameters.AddWithValue("@Short_CN", (model.Item.Substring(2, 1).ToUpper() == "M") ? (model.Item.Substring(3, 8)) : (model.Item.Substring(2, TalroFen.GConst.SHORT_CN_LENGTH)));
+                    cmd.Parameters.AddWithValue("@Short_CN", (model.Item.Substring(2, 1).ToUpper() == "M") ? (model.Item.Substring(3, TalroFen.GConst.SHORT_BAG_LENGTH)) : (model.Item.Substring(2, TalroFen.GConst.SHORT_CN_LENGTH)));
                     cmd.Parameters.AddWithValue("@Book_Type_Id", 0);
                     cmd.Parameters.AddWithValue("@Origin_Id", model.Item_Origin_Id);
                     cmd.Parameters.AddWithValue("@Dest_Id", model.Item_Destination_Id);

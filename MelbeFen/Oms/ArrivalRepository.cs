@@ -231,7 +231,7 @@ namespace MelbeFen.Oms
                 // index 2. An item number shorter than start plus length makes Substring throw,
                 // and the catch rethrows it. Only a null or empty Item_No gives "0", but the
                 // ToUpper call for @item_no runs first and throws on null.
-                cmd.Parameters.AddWithValue("@short_cn", string.IsNullOrEmpty(model.Item_No) ? "0" : (model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, 8) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH));
+                cmd.Parameters.AddWithValue("@short_cn", string.IsNullOrEmpty(model.Item_No) ? "0" : (model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH));
 
                 cmd.Parameters.AddWithValue("@Book_Type_Id", model.Book_Type_Id);
                 cmd.Parameters.AddWithValue("@origin_id", model.Origin_Id);

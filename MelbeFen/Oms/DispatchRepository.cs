@@ -109,7 +109,7 @@ namespace MelbeFen.Oms
                         Item_No = !string.IsNullOrEmpty(model.Item_No) ? model.Item_No.ToUpper() : "",
                         Item_Type = model.Item_Type == "P" ? 1 : 0,
                         // condition on basis of customer bag and master bag
-                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : ((model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, 8) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH)),
+                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : ((model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH)),
                         model.Book_Type_Id,
                         model.Origin_Id,
                         model.Dest_Id,
@@ -1089,7 +1089,7 @@ namespace MelbeFen.Oms
                         Item_No = !string.IsNullOrEmpty(model.Item_No) ? model.Item_No.ToUpper() : "",
                         Item_Type = model.Item_Type == "P" ? 1 : 0,
                         // condition on basis of customer bag and master bag
-                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : ((model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, 8) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH)),
+                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : ((model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH)),
                         model.Book_Type_Id,
                         model.Origin_Id,
                         model.Dest_Id,

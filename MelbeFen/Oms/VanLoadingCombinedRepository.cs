@@ -117,7 +117,7 @@ namespace MelbeFen.Oms
                     // This branch only runs for non-"M" items, so the short number is always taken
                     // from index 2 with length GConst.SHORT_CN_LENGTH. The item must be at least 2
                     // + that length characters long, or Substring throws.
-                    cmd.Parameters.AddWithValue("@Short_CN", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, 8) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
+                    cmd.Parameters.AddWithValue("@Short_CN", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
                     cmd.Parameters.AddWithValue("@Book_Type_Id", 0);
                     cmd.Parameters.AddWithValue("@Origin_Id", model.Item_Origin_Id);
                     cmd.Parameters.AddWithValue("@Dest_Id", model.Item_Destination_Id);
@@ -202,7 +202,7 @@ namespace MelbeFen.Oms
                     cmd.CommandText = query;
                     cmd.Parameters.AddWithValue("@van_no", model.Van_No);
                     cmd.Parameters.AddWithValue("@Item", model.Item.ToUpper());
-                    cmd.Parameters.AddWithValue("@short_no", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, 8) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
+                    cmd.Parameters.AddWithValue("@short_no", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
                     cmd.Parameters.AddWithValue("@pcs", model.Item.Substring(2, 1).ToUpper() == "M" ? 1 : model.Pcs);
                     cmd.Parameters.AddWithValue("@weight", model.Weight);
                     cmd.Parameters.AddWithValue("@dispatch_date", DateTime.Now.Date);

@@ -73,7 +73,7 @@ namespace MelbeFen.Oms
                 // A 'M' as the third character marks a bag: its short number is the 8 characters
                 // from index 3. Any other item takes SHORT_CN_LENGTH characters from index 2. An
                 // item too short for either throws and is rolled back.
-                cmd.Parameters.AddWithValue("@short_no", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, 8) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
+                cmd.Parameters.AddWithValue("@short_no", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
                 // A bag always counts as one piece, whatever Pcs the caller sent.
                 cmd.Parameters.AddWithValue("@pcs", (model.Item.Substring(2, 1).ToUpper() == "M" ? 1 : model.Pcs));
                 cmd.Parameters.AddWithValue("@weight", model.Weight);
@@ -150,7 +150,7 @@ namespace MelbeFen.Oms
                     cmd.Transaction = tran;
                     cmd.Parameters.AddWithValue("@Item_No", model.Item.ToUpper());
                     cmd.Parameters.AddWithValue("@Item_Type", 0);
-                    cmd.Parameters.AddWithValue("@Short_CN", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, 8) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
+                    cmd.Parameters.AddWithValue("@Short_CN", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
                     cmd.Parameters.AddWithValue("@Book_Type_Id", 0);
                     cmd.Parameters.AddWithValue("@Origin_Id", model.Item_Origin_Id);
                     cmd.Parameters.AddWithValue("@Dest_Id", model.Item_Destination_Id);
