@@ -400,7 +400,6 @@ namespace MelbeFen.Oms
         {
             string query = string.Empty;
 
-            int affectedrows = 0;
             try
             {
                 await _con.OpenAsync();
@@ -427,7 +426,7 @@ namespace MelbeFen.Oms
 
                 // Like the master insert, is_active is written as the literal 1 regardless of
                 // model.Is_Active.
-                int route_details_id = await _con.ExecuteAsync(query, new
+                int affectedrows = await _con.ExecuteAsync(query, new
                 {
                     local_route_details_id = Convert.ToInt32(max_id) + 1,
                     local_route_details_code = route_detail_code,
@@ -446,7 +445,7 @@ namespace MelbeFen.Oms
 
                 await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
 
-                int dd = Convert.ToInt32(route_details_id);
+                int dd = Convert.ToInt32(affectedrows);
                 // ExecuteAsync returns the affected-row count of the batch, not the LAST_INSERT_ID
                 // value. A positive count returns the child code as an int, so "12005" becomes
                 // 12005, and zero rows returns 0. Convert.ToInt32 throws OverflowException once
