@@ -416,7 +416,7 @@ namespace MelbeFen.Oms
                 // number padded to three digits. For example, master code 12 with a current
                 // maximum detail id of 4 gives "12" + "005" = "12005". From the thousandth child
                 // on, the suffix grows to four digits: 12 and 999 give "121000".
-                string route_detail_code = model.Local_Route_Head_Code.ToString() + (Convert.ToInt32(max_id) + 1).ToString().PadLeft(3, '0');
+                string route_detail_code = model.Local_Route_Head_Code.ToString() + (max_id + 1).ToString().PadLeft(3, '0');
 
                 query = @"INSERT INTO oms_leopards.local_route_details 
                          (local_route_details_id, local_route_head_id,local_route_details_code, local_route_details,Old_Route_Code, hub_id, route_Type_id, route_Type,route_category,incentive, expiry_date, is_active, branch_id)
@@ -428,7 +428,7 @@ namespace MelbeFen.Oms
                 // model.Is_Active.
                 int affectedrows = await _con.ExecuteAsync(query, new
                 {
-                    local_route_details_id = Convert.ToInt32(max_id) + 1,
+                    local_route_details_id = max_id + 1,
                     local_route_details_code = route_detail_code,
                     Local_Route_Head_Id=(int)model.Local_Route_Head_Id,
                     Local_Route_Details = model.Local_Route_Details.ToUpper(),
@@ -445,12 +445,11 @@ namespace MelbeFen.Oms
 
                 await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
 
-                int dd = Convert.ToInt32(affectedrows);
                 // ExecuteAsync returns the affected-row count of the batch, not the LAST_INSERT_ID
                 // value. A positive count returns the child code as an int, so "12005" becomes
                 // 12005, and zero rows returns 0. Convert.ToInt32 throws OverflowException once
                 // the concatenated code exceeds Int32.MaxValue.
-                return dd > 0 ? Convert.ToInt32(route_detail_code) : 0;
+                return affectedrows > 0 ? Convert.ToInt32(route_detail_code) : 0;
 
             }
             catch (MySqlException ex)
@@ -504,8 +503,7 @@ namespace MelbeFen.Oms
                 // An empty list opens and closes the connection and returns 0.
                 await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
 
-                int dd = Convert.ToInt32(affectedrows);
-                return dd > 0 ? dd: 0;
+                return affectedrows > 0 ? affectedrows: 0;
 
             }
             catch (MySqlException ex)
@@ -563,9 +561,8 @@ namespace MelbeFen.Oms
                     model.Created_By,
                     model.lut                  
                 });
-                int dd = Convert.ToInt32(affectedrows);
 
-                if (dd > 0)
+                if (affectedrows > 0)
                 {
                     myTrans.Commit();
                 }
@@ -576,7 +573,7 @@ namespace MelbeFen.Oms
 
                 await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
 
-                return dd > 0 ? dd : 0;
+                return affectedrows > 0 ? affectedrows : 0;
 
             }
             catch (MySqlException ex)
@@ -641,7 +638,6 @@ namespace MelbeFen.Oms
                 await _con.OpenAsync();
                 myTrans = _con.BeginTransaction();
 
-                int active = model.Is_Active ? 1 : 0;
                 
                 // A snapshot of the current assignment row goes to the log before it is changed,
                 // with now() stamped as the activity time. If no row matches the key and start
@@ -690,9 +686,8 @@ namespace MelbeFen.Oms
                     // Commit happens only when the update touched a row. Otherwise the log insert
                     // is rolled back with it.
                     affectedrows = await _con.ExecuteAsync(query, new { model.Start_Date });
-                    int dd = Convert.ToInt32(affectedrows);
 
-                    if (dd > 0)
+                    if (affectedrows > 0)
                     {
                         myTrans.Commit();
                     }
@@ -703,7 +698,7 @@ namespace MelbeFen.Oms
 
                     await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
 
-                    return dd > 0 ? true : false;
+                    return affectedrows > 0 ? true : false;
 
                 }
                 else
@@ -868,7 +863,6 @@ namespace MelbeFen.Oms
                 await _con.OpenAsync();
                 myTrans = _con.BeginTransaction();
 
-                int active = model.Is_Active ? 1 : 0;
 
 
                 // This always sets the master inactive, whatever model.Is_Active holds, and
@@ -890,7 +884,7 @@ namespace MelbeFen.Oms
                      ", modified_date = now(), remarks = 'AUTO DELETED ALONGWITH MASTER ROUTE' " +
                      " where local_route_head_id = " + model.Local_Route_Head_Id.ToString() +
                      " and hub_id = " + model.Hub_Id.ToString() + "  ";
-                    var res2 = await _con.ExecuteAsync(query, new { });
+                    await _con.ExecuteAsync(query, new { });
 
                     query = "UPDATE oms_leopards.leopard_route_assign " +
                        "SET is_active = false, end_date = curdate()," +
@@ -900,13 +894,12 @@ namespace MelbeFen.Oms
                        " and hub_id = " + model.Hub_Id.ToString() + "  ";
                     // The child-route and assignment counts do not affect the outcome. A master
                     // with no children still commits and returns true.
-                    var res3 = await _con.ExecuteAsync(query, new { });
+                    await _con.ExecuteAsync(query, new { });
                 }
 
                 // The result reflects only the master update. Zero rows (wrong id or hub) rolls
                 // back and returns false.
-                int dd = Convert.ToInt32(affectedrows);
-                if (dd > 0)
+                if (affectedrows > 0)
                 {
                     myTrans.Commit();
                 }
@@ -917,7 +910,7 @@ namespace MelbeFen.Oms
 
                 await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
 
-                return dd > 0 ? true : false;
+                return affectedrows > 0 ? true : false;
 
             }
             catch (MySqlException ex)
@@ -942,7 +935,6 @@ namespace MelbeFen.Oms
                 await _con.OpenAsync();
                 myTrans = _con.BeginTransaction();
 
-                int active = model.Is_Active ? 1 : 0;
 
                 string query = "";
 
@@ -973,9 +965,7 @@ namespace MelbeFen.Oms
 
                 // The assignment update and the commit depend only on this child-route update
                 // having touched a row.
-                int dd = Convert.ToInt32(res);
-
-                if (dd > 0 && !model.Is_Active)
+                if (res > 0 && !model.Is_Active)
                 {
 
                     // When the child route is deactivated, its assignments end with today's date
@@ -987,13 +977,12 @@ namespace MelbeFen.Oms
                        " where local_route_head_id = " + model.Local_Route_Head_Id.ToString() +
                        " and local_route_details_id = " + model.Local_Route_Details_Id.ToString() +
                        " and hub_id = " + model.Hub_Id.ToString() + "  ";
-                    var res2 = await _con.ExecuteAsync(query, new { });
+                    await _con.ExecuteAsync(query, new { });
                 }
 
                 
 
-                int dd2 = Convert.ToInt32(dd);
-                if (dd2 > 0)
+                if (res > 0)
                 {
                     myTrans.Commit();
                 }
@@ -1004,7 +993,7 @@ namespace MelbeFen.Oms
 
                 await _con.CloseAsync(); MySqlConnection.ClearPool(_con);
 
-                return dd2 > 0 ? true : false;
+                return res > 0 ? true : false;
 
             }
             catch (MySqlException ex)
