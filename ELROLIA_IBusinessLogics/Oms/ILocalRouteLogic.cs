@@ -16,7 +16,7 @@ namespace ELROLIA_IBusinessLogics.Oms
         Task<GenericResponse> GetLocalMasterRouteByCode(int Route_Head_Code, uint Station_Id, uint Hub_Id);
         Task<GenericResponse> GetLocalMasterRouteByName(string Route_Head_Name, uint Station_Id, uint Hub_Id);
         Task<GenericResponse> GetLocalDetailsRouteByName(LocalRouteDetailsModel model);
-        Task<GenericResponse> GetLocalDetailsRouteById(int LocalRouteHead_Id, int LocaRouteDetailsId, uint Branch_Id);
+        Task<GenericResponse> GetLocalDetailsRouteById(int LocalRouteHead_Id, int LocalRouteDetailsId, uint Branch_Id);
         Task<GenericResponse> AddLocalRouteHead(LocalRouteHeadModel model);
         Task<GenericResponse> AddLocalRouteDetails(LocalRouteDetailsModel model);
         Task<GenericResponse> AddLocalRouteAreas(List<LocalAreaModel> model);

@@ -15,7 +15,7 @@ namespace ELROLIA_IRepositories.Oms
         Task<LocalRouteHeadModel> GetLocalMasterRouteByName(string LocalRouteHead, uint Station_Id, uint Hub_Id);
         Task<LocalRouteHeadModel> GetLocalMasterRouteByCode(int LocalRouteHeadCode, uint Station_Id, uint Hub_Id);
         Task<LocalRouteDetailsModel> GetLocalDetailsRouteByName(LocalRouteDetailsModel model);
-        Task<LocalRouteDetailsModel> GetLocalDetailsRouteById(int LocalRouteHeadId, int LocaRouteDetailsId, uint Branch_Id);
+        Task<LocalRouteDetailsModel> GetLocalDetailsRouteById(int LocalRouteHeadId, int LocalRouteDetailsId, uint Branch_Id);
         Task<int> AddLocalRouteHead(LocalRouteHeadModel model);
         Task<int> AddLocalRouteDetails(LocalRouteDetailsModel model);
         Task<int> AddLocalRouteAreas(List<LocalAreaModel> lst);

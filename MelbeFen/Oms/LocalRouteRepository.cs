@@ -295,7 +295,7 @@ namespace MelbeFen.Oms
             }
         }
 
-        public async Task<LocalRouteDetailsModel> GetLocalDetailsRouteById(int LocalRouteHeadId, int LocaRouteDetailsId, uint Branch_Id)
+        public async Task<LocalRouteDetailsModel> GetLocalDetailsRouteById(int LocalRouteHeadId, int LocalRouteDetailsId, uint Branch_Id)
         {
             try
             {
@@ -305,7 +305,7 @@ namespace MelbeFen.Oms
                 await _con.OpenAsync();
 
                 var rs = await _con.QueryAsync<LocalRouteDetailsModel>(query, new { LocalRouteHeadId = LocalRouteHeadId, 
-                    LocaRouteDetails = LocaRouteDetailsId, branch_id = Branch_Id });
+                    LocaRouteDetails = LocalRouteDetailsId, branch_id = Branch_Id });
 
                 if (rs.Count() > 0)
                 {

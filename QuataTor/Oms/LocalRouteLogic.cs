@@ -170,12 +170,12 @@ namespace QuataTor.Oms
         /// This is an existence check by id, with the same meaning as the lookup by name: a
         /// non-null result means the child route exists.
         /// </summary>
-        public async Task<GenericResponse> GetLocalDetailsRouteById(int LocalRouteHead_Id, int LocaRouteDetailsId, uint Branch_Id)
+        public async Task<GenericResponse> GetLocalDetailsRouteById(int LocalRouteHead_Id, int LocalRouteDetailsId, uint Branch_Id)
         {
             GenericResponse gr = new GenericResponse();
             try
             {
-                LocalRouteDetailsModel res = await repo.GetLocalDetailsRouteById(LocalRouteHead_Id, LocaRouteDetailsId, Branch_Id);
+                LocalRouteDetailsModel res = await repo.GetLocalDetailsRouteById(LocalRouteHead_Id, LocalRouteDetailsId, Branch_Id);
 
                 if (res != null)
                 {
