@@ -36,7 +36,7 @@ namespace MelbeFen.Oms
                      VALUES
                      (@CN_Number,@File_Name, @File_Path, @ImgByte, @Photo,@User_id, @Branch_Id);
                      SELECT LAST_INSERT_ID()";
-                var affectedrows = await _con.ExecuteScalarAsync(query, new
+                var insertedId = await _con.ExecuteScalarAsync(query, new
                 {
                     model.CN_Number,
                     model.File_Name,
@@ -46,14 +46,14 @@ namespace MelbeFen.Oms
                     model.User_Id,
                     model.Branch_Id
                 });
-                int dd = Convert.ToInt32(affectedrows);
-                if (dd > 0)
+                int imgId = Convert.ToInt32(insertedId);
+                if (imgId > 0)
                 {
                     // Every incident_log row with this CN number gets the image id, which replaces
                     // any id already stored there. Only CN_Number is used from the parameter
                     // object.
-                    query = "Update oms_leopards.incident_log Set img_id = " + dd + " where cn_number = @CN_Number;";
-                    var affectedrows2 = await _con.ExecuteScalarAsync(query, new
+                    query = "Update oms_leopards.incident_log Set img_id = " + imgId + " where cn_number = @CN_Number;";
+                    await _con.ExecuteScalarAsync(query, new
                     {
                         model.CN_Number,
                         model.File_Name,
@@ -66,7 +66,7 @@ namespace MelbeFen.Oms
                 }
                 await _con.CloseAsync();
                 MySqlConnection.ClearPool(_con);
-                return dd;
+                return imgId;
             }
             catch (Exception ex)
             {
