@@ -350,17 +350,17 @@ namespace MelbeFen.Oms
                     // The row is copied to the log before its van and trans id are reset to 0, so
                     // the log keeps the loaded state. These statements run without a transaction,
                     // so a failure part way through leaves the earlier statements applied.
-                    string quer = @"insert into oms_main.dispatch_bag_log select * from oms_main.dispatch_bag where mbag=@item and trans_id=@trans_id and branch_id=@branch_id;
+                    string resetQuery = @"insert into oms_main.dispatch_bag_log select * from oms_main.dispatch_bag where mbag=@item and trans_id=@trans_id and branch_id=@branch_id;
                                     update oms_main.dispatch_bag set van_no=0,trans_id=0 where mbag=@item and trans_id=@trans_id and branch_id=@branch_id";
-                    int rstt = await _con.ExecuteAsync(quer, new { item = Cn, trans_id = TransId, branch_id = BranchId });
+                    await _con.ExecuteAsync(resetQuery, new { item = Cn, trans_id = TransId, branch_id = BranchId });
                     #endregion
                 }
                 else
                 {
                     #region Combined 
-                    string quer = @"insert into oms_main.dispatch_details_log select * from oms_main.dispatch_details where item_no=@item and trans_id=@trans_id and branch_id=@branch_id;
+                    string resetQuery = @"insert into oms_main.dispatch_details_log select * from oms_main.dispatch_details where item_no=@item and trans_id=@trans_id and branch_id=@branch_id;
                                     update oms_main.dispatch_details set van_no=0,trans_id=0 where item_no=@item and trans_id=@trans_id and branch_id=@branch_id";
-                    int rstr = await _con.ExecuteAsync(quer, new { item = Cn, trans_id = TransId, branch_id = BranchId });
+                    await _con.ExecuteAsync(resetQuery, new { item = Cn, trans_id = TransId, branch_id = BranchId });
                     #endregion
                 }
                 // The van loading row is logged and then deleted. The result is true only if this
