@@ -42,7 +42,7 @@ namespace MelbeFen.Oms
                 if(model.Is_Extra== 0)
                 {
                     query = "update oms_leopards_online.dispatch_bag set is_arrived = 2 where item_no = @item_no;";
-                    var affectedrow = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         item_no = model.Item_No
                     });
@@ -133,7 +133,7 @@ namespace MelbeFen.Oms
                 // before OpenAsync and relies on Dapper opening and closing the connection for
                 // this call.
                 query = "update oms_leopards.arrival_bag a,oms_leopards_online.dispatch_bag b set a.is_extra =0,a.sync=0 where a.mbag=b.mbag and a.item_no=b.item_no and b.bag_dest_id=a.branch_id and a.mbag=@mbag and a.branch_id=@branch_id and a.is_extra=1";
-                var result_ = await _con.ExecuteAsync(query, new
+                await _con.ExecuteAsync(query, new
                 {
                     mbag = bag_no,
                     branch_id = branch_id
@@ -210,7 +210,7 @@ namespace MelbeFen.Oms
                 if (model.Is_Extra == 0)
                 {
                     query = "update oms_leopards_online.dispatch_details set is_arrived = 3 where item_no = @item_no;";
-                    var affectedrow = await _con.ExecuteAsync(query, new
+                    await _con.ExecuteAsync(query, new
                     {
                         item_no = model.Item_No
                     });
@@ -307,7 +307,7 @@ namespace MelbeFen.Oms
             try
             {
                 query = "update oms_leopards.arrival_details a,oms_leopards_online.dispatch_details b set a.is_extra =0,a.sync=0 where a.bag_no=b.bag_no and a.item_no=b.item_no and b.bag_dest_id=a.branch_id and a.bag_no=@bag and a.branch_id=@branch and a.is_extra=1";
-                var result_ = await _con.ExecuteAsync(query, new
+                await _con.ExecuteAsync(query, new
                 {
                     bag = bag_no,
                     branch = branch_id
@@ -380,7 +380,7 @@ namespace MelbeFen.Oms
                 //update
                 string query = "update oms_leopards_online.dispatch_bag set is_arrived=1 where mbag=@bag and item_no=@item and (route_dest_id=@BranchId or bag_dest_id=@BranchId)";
                 
-                var rs = await _con.ExecuteAsync(query, new
+                await _con.ExecuteAsync(query, new
                 {
                     item=Item,
                     bag=Bag,
@@ -395,10 +395,9 @@ namespace MelbeFen.Oms
                 Select mbag, item_no, item_type, arrival_date, arrival_time, branch_id, pcs, status, weight, vol_weight, bag_origin_id, bag_dest_id, origin_id, dest_id, Handling_Instruction, Special_Instruction, bag_seal, transit_type, bag_division, van_no, trans_id, route_dest_id, mbag_weight, is_print, user_id, sync, update_to_local, is_deleted, lut, is_extra 
                 from oms_leopards.arrival_bag 
                 where mbag=@bag and item_no=@item and branch_id=@BranchId";
-                var cmd = _con.CreateCommand();
 
 
-                var rs1 = await _con.ExecuteAsync(query, new
+                await _con.ExecuteAsync(query, new
                 {
                     item = Item,
                     bag = Bag,
@@ -466,10 +465,9 @@ namespace MelbeFen.Oms
                 Select item_no, item_type, Short_CN, Book_Type_Id, Origin_Id, Dest_Id, Status, arrival_Date, arrival_Time, Weight, vol_weight, Pcs, Amount, Courier_Id, Client_Id, Remarks, Handling_Instruction, Heavy, Special_Instruction, Van_No, Trans_Id, route_dest_id, Branch_Id, Transit_Type, bag_no, bag_seal, bag_origin_id, bag_dest_id, bag_division, Is_Print, User_Id, Sync, update_to_local, Is_Deleted, Activity, lut, is_extra 
                 FROM oms_leopards.arrival_details 
                 WHERE bag_no=@bag and item_no=@item and route_dest_id=@BranchId";
-                var cmd = _con.CreateCommand();
 
 
-                var rs1 = await _con.ExecuteAsync(query, new
+                await _con.ExecuteAsync(query, new
                 {
                     item = Item,
                     bag = Bag,
@@ -572,7 +570,7 @@ namespace MelbeFen.Oms
                     SET is_print = 1
                     where mbag = @bag1 ";
                         await _con.OpenAsync();
-                        var rs2 = await _con.QueryAsync<ArrivalModel>(query, new
+                        await _con.QueryAsync<ArrivalModel>(query, new
                         {
                             bag1 = cn.ToString()
                         });
@@ -653,7 +651,7 @@ namespace MelbeFen.Oms
                     SET is_print = 1
                     where bag_no = @bag1 ";
                         await _con.OpenAsync();
-                        var rs2 = await _con.QueryAsync<ArrivalModel>(query, new
+                        await _con.QueryAsync<ArrivalModel>(query, new
                         {
                             bag1 = cn.ToString()
                         });

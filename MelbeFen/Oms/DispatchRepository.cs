@@ -347,7 +347,7 @@ namespace MelbeFen.Oms
                         await _con.OpenAsync();
                         // The UPDATE is sent through QueryAsync and its empty result is ignored.
                         // Only the side effect matters.
-                        var rs1 = await _con.QueryAsync<DispatchModel>(
+                        await _con.QueryAsync<DispatchModel>(
                                      query1,
                                       new
                                       {
@@ -433,7 +433,7 @@ namespace MelbeFen.Oms
                     SET is_print = 1
                     where mbag = @bag1 ";
                         await _con.OpenAsync();
-                        var rs1 = await _con.QueryAsync<DispatchModel>(
+                        await _con.QueryAsync<DispatchModel>(
                                      query1,
                                       new
                                       {
@@ -1024,7 +1024,7 @@ namespace MelbeFen.Oms
                      (@CN_Number,@Receive_Type_Id,@Book_Type_Id, @Receive_Date, @Receive_Time, @Pcs, @Weight,@Vol_Weight,@Route_Id,@Van_No, 'RC', @Courier_Id, @Client_Id, @Origin_Id, @Amount, @Branch_Id, @Flyer_No, @Ref_No,@Remarks, @Handling_Instruction, @Special_Instruction, @User_Id,now(), @screen_id)
                      on duplicate key update Ref_No=@Ref_No,user_id=@user_id,Receive_Date=@Receive_Date,Receive_Time=@Receive_Time, screen_id = @screen_id";
 
-                    int rest = await _con.ExecuteAsync(
+                    await _con.ExecuteAsync(
                    query,
                    new
                    {

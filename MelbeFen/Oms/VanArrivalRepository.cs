@@ -196,7 +196,7 @@ namespace MelbeFen.Oms
                     cmd.Parameters.AddWithValue("@Short_CN", model.Item_No.Substring(2, SHORT_CN_LENGTH));
                     cmd.Parameters.AddWithValue("@Remarks", "Auto2secadd");
                     cmd.CommandText = query;
-                    var affectedrows2 = await cmd.ExecuteNonQueryAsync();
+                    await cmd.ExecuteNonQueryAsync();
                 }
                 else
                 {
@@ -213,7 +213,7 @@ namespace MelbeFen.Oms
                     cmd.Parameters["@item_no"].Value = "0";
                     cmd.Parameters.AddWithValue("@Remarks", model.Remarks);
                     cmd.CommandText = query;
-                    var affectedrows2 = await cmd.ExecuteNonQueryAsync();
+                    await cmd.ExecuteNonQueryAsync();
                 }
 
                 // Commit depends only on the van_arrival statement. The row count from
@@ -285,7 +285,7 @@ namespace MelbeFen.Oms
                 var rs = await _con.ExecuteAsync(query, new { item = item, branch = branch });
 
                 query = @"delete from oms_leopards.arrival_details where item_no = @item and branch_id=@branch";
-                var rs2 = await _con.ExecuteAsync(query, new { item = item, branch = branch });
+                await _con.ExecuteAsync(query, new { item = item, branch = branch });
 
                 query = @"delete from oms_leopards.arrival_bag where mbag = @item and item_no = '0' and branch_id=@branch";
                 await _con.ExecuteAsync(query, new { item = item, branch = branch });
@@ -302,7 +302,7 @@ namespace MelbeFen.Oms
                 if((long)result>0)
                 {
                     query = @"delete from oms_leopards_online.arrival_details where item_no = @item and branch_id=@branch";
-                    var rs3 = await _con.ExecuteAsync(query, new { item = item, branch = branch });
+                    await _con.ExecuteAsync(query, new { item = item, branch = branch });
                 }
 
                 await _con.CloseAsync();
