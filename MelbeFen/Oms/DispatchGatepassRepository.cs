@@ -40,7 +40,7 @@ namespace MelbeFen.Oms
                 await _con.ExecuteAsync("SELECT GET_LOCK('oms_leopards.dispatch_gatepass', 60)");
                 double Transid = Convert.ToDouble(model.Branch_Id.ToString() + DateTime.Now.ToString("yyMMdd") + getMaxTransit_Id().ToString().PadLeft(3, '0'));
 
-                int result = await _con.ExecuteAsync(query, new
+                await _con.ExecuteAsync(query, new
                 {
                     van_no = model.Van_No,
                     route_id = model.Route_Id,
@@ -309,8 +309,6 @@ namespace MelbeFen.Oms
             {
                 await _con.OpenAsync();
 
-                GatePassReportView gatePassReportView = new GatePassReportView();
-
                 string query = "";
 
 
@@ -371,7 +369,7 @@ namespace MelbeFen.Oms
 
                 MySqlConnection.ClearPool(_con);
 
-                if (Convert.ToInt32(res) == 0 && Convert.ToInt32(affectedrows) == 0)
+                if (res == 0 && affectedrows == 0)
                 {
                     return "FAIL";
                 }
