@@ -69,8 +69,7 @@ namespace MelbeFen.Oms
                 // Clearing the pool after closing makes the next open start a new physical
                 // connection instead of reusing a pooled one.
                 MySqlConnection.ClearPool(_con);
-                var res = rs.FirstOrDefault();
-                return res;
+                return rs.FirstOrDefault();
             }
             catch (MySqlException ex)
             {
@@ -241,7 +240,7 @@ namespace MelbeFen.Oms
                         cmd.Parameters.AddWithValue("@activity_date", recv_date);
                         cmd.Parameters.AddWithValue("@activity_time", recv_time);
                         cmd.Parameters.AddWithValue("@branch_id", model.Branch_Id);
-                        var res = await cmd.ExecuteNonQueryAsync();
+                        await cmd.ExecuteNonQueryAsync();
                         // A new command is created on each pass, and clearing the parameters keeps
                         // no values from an earlier piece.
                         cmd.Parameters.Clear();
@@ -257,7 +256,7 @@ namespace MelbeFen.Oms
                     var cmd = _con.CreateCommand();
                     cmd.CommandText = query;
                     cmd.Parameters.AddWithValue("@cn_number", model.CN_Number.ToUpper());
-                    var res = await cmd.ExecuteNonQueryAsync();
+                    await cmd.ExecuteNonQueryAsync();
                     cmd.Parameters.Clear();
                 }
                 await _con.CloseAsync();
@@ -301,7 +300,6 @@ namespace MelbeFen.Oms
                 // returns false and changes nothing else.
                 if (Result > 0)
                 {
-                    Result = 0;
                     // Old dimension rows are soft-deleted rather than removed, so earlier
                     // measurements stay in the table.
                     string query2 = @"update oms_leopards.weight_dimension set sync=0,is_deleted=1  
@@ -583,7 +581,7 @@ namespace MelbeFen.Oms
                 await _con.OpenAsync();
                 // Dimension rows are soft-deleted by CN and branch alone, whatever the cn_ref.
                 string Query1 = "update oms_leopards.weight_dimension set is_deleted = 1, sync = 0 where cn_number = @Cn and branch_id = @BranchId";
-                var rs1 = await _con.ExecuteAsync(Query1, new { Cn= Cn, BranchId= BranchId });
+                await _con.ExecuteAsync(Query1, new { Cn= Cn, BranchId= BranchId });
                 // The copy must come before the delete, or the logged row would be lost. The
                 // SELECT * relies on courier_receive_log having the same columns in the same
                 // order.
@@ -625,7 +623,7 @@ namespace MelbeFen.Oms
                 cmd.CommandTimeout = 0;
                 cmd.CommandText = "updateoms";
                 cmd.CommandType = CommandType.StoredProcedure;
-                var rs = await cmd.ExecuteScalarAsync();
+                await cmd.ExecuteScalarAsync();
                 await _con.CloseAsync();
                 return true;
             }
@@ -738,7 +736,7 @@ namespace MelbeFen.Oms
                          (CN_Number, Book_Type_Id, book_type_code,book_type_old,book_for_id, Issue_Date, Issue_Time, Origin_Id, Status, Courier_Id, User_Id, Remarks,  Branch_Id, cour_code,Mail_No)
                          VALUES
                          (@CN_Number, @Book_Type_Id, @book_type_code,@book_type_old,@book_for_id,adddate(CURDATE(),interval -1 day), CURTIME(), @Origin_Id, @Status, @Courier_Id, @User_Id, @Remarks,  @Branch_Id, @cour_code,@Mail_No)";
-                        var affectedrows = await _con.ExecuteAsync(query,
+                        await _con.ExecuteAsync(query,
                        new
                        {
                            CN_Number = model.CN_Number.ToUpper(),
