@@ -398,7 +398,7 @@ namespace MelbeFen.Oms
                     else
                         query = "update oms_leopards_online.dispatch_bag set is_arrived = 1 where trans_id = @Trans_Id and mbag = @Item ";
 
-                    var affectedrow = await _con.ExecuteAsync(query, new { Trans_Id = model.Trans_Id, Item = model.Item });
+                    await _con.ExecuteAsync(query, new { Trans_Id = model.Trans_Id, Item = model.Item });
                 }
 
 
@@ -468,7 +468,7 @@ namespace MelbeFen.Oms
                     cmd.Parameters.AddWithValue("@arrival_t", DateTime.Now.AddSeconds(-2).ToString("HH:mm:ss"));
 
                     cmd.CommandText = query;
-                    int affectedrows2 = await cmd.ExecuteNonQueryAsync();
+                    await cmd.ExecuteNonQueryAsync();
                 }
                 else
                 {
@@ -493,7 +493,7 @@ namespace MelbeFen.Oms
                     cmd.Parameters.AddWithValue("@arrival_t", DateTime.Now.AddSeconds(-2).ToString("HH:mm:ss"));
 
                     cmd.CommandText = query;
-                    int affectedrows2 = await cmd.ExecuteNonQueryAsync();
+                    await cmd.ExecuteNonQueryAsync();
                 }
 
 

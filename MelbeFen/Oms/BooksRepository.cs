@@ -535,7 +535,7 @@ namespace MelbeFen.Oms
                     // again replaces its rows instead of failing.
                     query = @"replace into oms_leopards.book_courier (CN_Number, short_cn, Book_Type_Id, book_type_code, Issue_Date, 
                         Issue_Time, Origin_Id, Status, Courier_Id, User_Id, Remarks,  Branch_Id, via_procedure, cour_code, lut,book_for_id) values" + values;
-                    var result = await _conOnline.ExecuteAsync(query, transaction: trans);
+                    await _conOnline.ExecuteAsync(query, transaction: trans);
                     values = "";
                 }
                 trans.Commit();

@@ -117,7 +117,6 @@ namespace MelbeFen.Oms
                 // Dapper's QueryAsync returns an empty sequence rather than null, so
                 // FirstOrDefault yields null when no row matched.
                 IEnumerable<GatepassInOutModel> rs = await _con.QueryAsync<GatepassInOutModel>(query, new { trans_id = model.Trans_Id, status = model.Status });
-                var data = rs.FirstOrDefault();
 
                 await _con.CloseAsync();
                 MySql.Data.MySqlClient.MySqlConnection.ClearPool(_con);
@@ -191,7 +190,6 @@ namespace MelbeFen.Oms
 
 
                 IEnumerable<GatepassInOutModel> rs = await _conOnline.QueryAsync<GatepassInOutModel>(query, new { trans_id = model.Trans_Id, status = model.Status });
-                var data = rs.FirstOrDefault();
 
                 await _conOnline.CloseAsync();
                 MySql.Data.MySqlClient.MySqlConnection.ClearPool(_conOnline);
@@ -241,7 +239,6 @@ namespace MelbeFen.Oms
                 IEnumerable<GatepassInOutModel> rs = await _con.QueryAsync<GatepassInOutModel>(query, new { });
                 // UNION gives no ordering, so when both databases hold the gate pass, which row
                 // comes first is not fixed.
-                var data = rs.FirstOrDefault();
 
                 await _con.CloseAsync();
                 MySql.Data.MySqlClient.MySqlConnection.ClearPool(_con);

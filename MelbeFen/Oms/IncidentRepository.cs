@@ -108,7 +108,7 @@ namespace MelbeFen.Oms
 
                 await _conOnline.OpenAsync();
 
-                var rs = await _conOnline.QueryAsync<IncidentModel>(query,
+                await _conOnline.QueryAsync<IncidentModel>(query,
                     new
                     {
                         incident_type = model.Incident_Type,

@@ -37,7 +37,7 @@ namespace MelbeFen.Oms
                 (Leopards_AWB, AWB, Sender_Name, Shipper_Address, Country, Sender_Number, Receiver_Info, Consignee_Address, Consignee_City, Consignee_Country, Contact_Number, Goods_Desc, No_of_Item, Weight, AGENT_CODE, AGENT_TRACKING_NUMBER, Customs_Value, Customs_Currency, MAWB, activity, user_id,status,branch_id,pcs,origin_id)
                 values
                 (@Leopards_AWB, @AWB, @Sender_Name, @Shipper_Address, @Country, @Sender_Number, @Receiver_Info, @Consignee_Address, @Consignee_City, @Consignee_Country, @Contact_Number, @Goods_Desc, @No_of_Item, @Weight, @AGENT_CODE, @AGENT_TRACKING_NUMBER, @Customs_Value, @Customs_Currency, @MAWB, now(), @user_id,@status,@branch_id,@pcs,@origin_id)";
-                    var rs = await _conOnline.ExecuteAsync(query, new
+                    await _conOnline.ExecuteAsync(query, new
                     {
                         AGENT_CODE = model.AGENT_CODE,
                         AGENT_TRACKING_NUMBER = model.AGENT_TRACKING_NUMBER,
@@ -259,7 +259,7 @@ namespace MelbeFen.Oms
                             cmd.Parameters.AddWithValue("@activity_time", recv_time);
                             cmd.Parameters.AddWithValue("@branch_id", model.Branch_Id);
 
-                            int res = await cmd.ExecuteNonQueryAsync();
+                            await cmd.ExecuteNonQueryAsync();
 
                             // The command is rebuilt on every pass, so this clear only empties
                             // parameters before the command is dropped.
@@ -278,7 +278,7 @@ namespace MelbeFen.Oms
                         cmd.Parameters.AddWithValue("@activity_time", recv_time);
                         cmd.Parameters.AddWithValue("@cn_number", model.CN_Number.ToUpper());
 
-                        int res = await cmd.ExecuteNonQueryAsync();
+                        await cmd.ExecuteNonQueryAsync();
 
                         cmd.Parameters.Clear();
                     }                   
@@ -326,7 +326,7 @@ namespace MelbeFen.Oms
                 if (result > 0)
                 {
                     query = @"delete from oms_leopards.courier_receive  WHERE cn_number=@CN_Number";
-                    var res = await _con.ExecuteAsync(query, new { CN_Number = model.CN_Number });
+                    await _con.ExecuteAsync(query, new { CN_Number = model.CN_Number });
                 }
                 await _conOnline.CloseAsync();
                 return true;

@@ -274,7 +274,7 @@ namespace MelbeFen.Oms
                     await _con.OpenAsync();
                     // QueryAsync is used for an UPDATE; it runs the statement and its empty result
                     // is discarded.
-                    var rs2 = await _con.QueryAsync<DispatchModel>(query2, new { bag1 = cn.ToString() });
+                    await _con.QueryAsync<DispatchModel>(query2, new { bag1 = cn.ToString() });
                     await _con.CloseAsync();
                     MySqlConnection.ClearPool(_con);
                 }
@@ -352,7 +352,7 @@ namespace MelbeFen.Oms
                     SET is_print = 1
                     where bag_no = @bag1 and status = 'RO'";
                     await _con.OpenAsync();
-                    var rs2 = await _con.QueryAsync<DispatchModel>(query2, new { bag1 = cn.ToString() });
+                    await _con.QueryAsync<DispatchModel>(query2, new { bag1 = cn.ToString() });
                     await _con.CloseAsync();
                     MySqlConnection.ClearPool(_con);
                 }
