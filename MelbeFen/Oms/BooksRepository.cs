@@ -39,7 +39,7 @@ namespace MelbeFen.Oms
                 return "";
             return MySqlHelper.EscapeString(value);
         }
-        public async Task<bool> AddBooksOrder(BooksViewModel lst)
+        public async Task<bool> AddBooksOrder(BooksViewModel order)
         {
             try
             {
@@ -51,7 +51,7 @@ namespace MelbeFen.Oms
                 string query = "";
                 var affectedrows = 0;
                 MySqlCommand cmd = _conOnline.CreateCommand();
-                foreach (BooksDetailsModel mod in lst.BooksDetails)
+                foreach (BooksDetailsModel mod in order.BooksDetails)
                 {
                     string books = "";
                     // Book count is the range length divided by Denom. For example, 1001..1100
@@ -66,7 +66,7 @@ namespace MelbeFen.Oms
                         // Each tuple must keep the same column order as the INSERT list below.
                         // Every row of one detail shares the order number read and locked
                         // inside the transaction.
-                        books = books + "(" + rs.FirstOrDefault() + ",curdate()," + mod.Category_Id + "," + mod.Book_Type_Id + ",'" + EscapeSql(mod.Book_Type_Code) + "','" + EscapeSql(mod.Book_Type_Old) + "'," + mod.Book_For_Id + ",'" + EscapeSql(mod.Book_For) + "', " + start_cn + "," + End_cn + ",'" + EscapeSql(lst.BooksHead.Status) + "','" + EscapeSql(mod.Province) + "'," + lst.BooksHead.Denom + "," + lst.BooksHead.Created_By + "," + lst.BooksHead.Branch_Id + "),";
+                        books = books + "(" + rs.FirstOrDefault() + ",curdate()," + mod.Category_Id + "," + mod.Book_Type_Id + ",'" + EscapeSql(mod.Book_Type_Code) + "','" + EscapeSql(mod.Book_Type_Old) + "'," + mod.Book_For_Id + ",'" + EscapeSql(mod.Book_For) + "', " + start_cn + "," + End_cn + ",'" + EscapeSql(order.BooksHead.Status) + "','" + EscapeSql(mod.Province) + "'," + order.BooksHead.Denom + "," + order.BooksHead.Created_By + "," + order.BooksHead.Branch_Id + "),";
                         start_cn = End_cn + 1;
                     }
                     query = @"INSERT INTO oms_leopards.book_order_details
