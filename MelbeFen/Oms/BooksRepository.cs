@@ -696,10 +696,9 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";
                 // Both ends must fall inside the same stored range row. A span that straddles two
                 // adjacent COD ranges counts as not a COD range.
-                query = @"select count(*)cn from oms_leopards.rms_cod_ranges 
+                string query = @"select count(*)cn from oms_leopards.rms_cod_ranges 
                 where (@Start_cn between start_range and end_range) and (@End_cn between start_range and end_range);";
                 
                 await _con.OpenAsync();
@@ -728,8 +727,7 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";
-                query = @"select count(*)cn from elrolia_db.cod_ranges 
+                string query = @"select count(*)cn from elrolia_db.cod_ranges 
                 where (@Start_cn between start_range and end_range) and (@End_cn between start_range and end_range);";
                 
                 await _con.OpenAsync();
@@ -802,10 +800,9 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";
                 // Only active users of type 2 in a real city (city_id > 0) are matched. The first
                 // match wins if several share a staff code.
-                query = @"SELECT city_id as Branch_Id, express_id, user_employee_no as Cour_Code 
+                string query = @"SELECT city_id as Branch_Id, express_id, user_employee_no as Cour_Code 
                 FROM leopardsadmin.users
                 WHERE user_employee_no  = @Staff_Code and city_id = @City_Id and user_type = 2 and inactive = 0 and city_id > 0;";
 

@@ -841,12 +841,11 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";
                 // Weight is divided by 1000, so a bag totalling 2500 is reported as 2.5. Master
                 // bags always report item_type 1. The join to branch is an inner join, so a bag
                 // whose bag_dest_id matches no branch is left out. The order is day, destination
                 // name, item type, then bag.
-                query = @"select a.*,b.branch_name as Bag_Destination from (
+                string query = @"select a.*,b.branch_name as Bag_Destination from (
                 SELECT bag_no,timestamp(dispatch_date,dispatch_time) as Dispatch_Date,bag_dest_id,item_type,sum(weight/1000)Weight,dispatch_date as cdate 
                 FROM dispatch_details where dispatch_details.dispatch_date between @datefrom and @dateto and trans_id = 0 and branch_id=@branchid
                 group by bag_no,dispatch_details.dispatch_date,bag_dest_id

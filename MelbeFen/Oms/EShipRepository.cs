@@ -34,7 +34,6 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = ""; 
                 // Each shipment can appear under several statuses. RC is every receipt. RETAIL is
                 // the subset with Receive_Type_Id 4, so those shipments also appear as RC. ESHIP
                 // is an electronic booking. DP is a dispatch from either dispatch_details or
@@ -43,7 +42,7 @@ namespace MelbeFen.Oms
                 // hold it. DP rows need the shipment received on @Book_Date at the same branch and
                 // dispatched on that day or later, so report_date on DP rows can be later than
                 // @Book_Date.
-                query = @"select zone as zone_name, city_name as station,c.cour_code, c.cour_name,a.*
+                string query = @"select zone as zone_name, city_name as station,c.cour_code, c.cour_name,a.*
                     from(
                                         SELECT ct.zone, ct.city_name,courier_id,CN_number,Receive_Date as report_date, 'RC' as Status, branch_id
                                         FROM oms_leopards_online.courier_receive cr

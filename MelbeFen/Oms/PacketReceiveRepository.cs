@@ -870,8 +870,7 @@ namespace MelbeFen.Oms
         {
             try
             {
-                var query = "";
-                query = @"select t.city_name as station,c.cour_code, c.cour_name,bt.book_type,balance.* from(
+                var query = @"select t.city_name as station,c.cour_code, c.cour_name,bt.book_type,balance.* from(
                     select a.* from (SELECT c.cn_number, c.origin_id, c.courier_id, c.branch_id,c.book_type_id
                     FROM oms_leopards.courier_receive c left join oms_leopards.dispatch_details d on(c.cn_number=d.item_no and c.branch_id=d.branch_id)
                     where c.receive_date = @Report_Date and c.branch_id = @Branch_Id and d.item_no is null) as a left join oms_leopards.dispatch_bag b on(a.cn_number=b.item_no and a.branch_id=b.branch_id)

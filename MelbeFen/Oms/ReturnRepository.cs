@@ -101,12 +101,11 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";                
                 // Gathers the item from van arrival, bag arrival and detail arrival. The bag
                 // column comes from mbag or bag_no, and van arrivals supply an empty string for
                 // it. Courier_Id is always 0 in every branch, so the courier join can only match a
                 // courier with id 0.
-                query = @"select t.*,c.cour_code,c.cour_name,t.branch_id, branch_name as Origin, branch_code as Origin_Short_Name from (
+                string query = @"select t.*,c.cour_code,c.cour_name,t.branch_id, branch_name as Origin, branch_code as Origin_Short_Name from (
                 SELECT item_no,0 as Book_Type_Id, Origin_Id, Status, 0 as Courier_Id, Van_No, Activity,pcs,weight,'', branch_id
                 FROM oms_leopards.van_arrival where item_no =  @ItemNo 
                 union
