@@ -39,7 +39,7 @@ namespace MelbeFen.Oms
                 return "";
             return MySqlHelper.EscapeString(value);
         }
-        public async Task<bool> AddBooksOrder(BooksViewModel lst)
+        public async Task<bool> AddBooksOrder(BooksViewModel order)
         {
             try
             {
@@ -51,7 +51,7 @@ namespace MelbeFen.Oms
                 string query = "";
                 var affectedrows = 0;
                 MySqlCommand cmd = _conOnline.CreateCommand();
-                foreach (BooksDetailsModel mod in lst.BooksDetails)
+                foreach (BooksDetailsModel mod in order.BooksDetails)
                 {
                     string books = "";
                     // Book count is the range length divided by Denom. For example, 1001..1100
@@ -66,7 +66,7 @@ namespace MelbeFen.Oms
                         // Each tuple must keep the same column order as the INSERT list below.
                         // Every row of one detail shares the order number read and locked
                         // inside the transaction.
-                        books = books + "(" + rs.FirstOrDefault() + ",curdate()," + mod.Category_Id + "," + mod.Book_Type_Id + ",'" + EscapeSql(mod.Book_Type_Code) + "','" + EscapeSql(mod.Book_Type_Old) + "'," + mod.Book_For_Id + ",'" + EscapeSql(mod.Book_For) + "', " + start_cn + "," + End_cn + ",'" + EscapeSql(lst.BooksHead.Status) + "','" + EscapeSql(mod.Province) + "'," + lst.BooksHead.Denom + "," + lst.BooksHead.Created_By + "," + lst.BooksHead.Branch_Id + "),";
+                        books = books + "(" + rs.FirstOrDefault() + ",curdate()," + mod.Category_Id + "," + mod.Book_Type_Id + ",'" + EscapeSql(mod.Book_Type_Code) + "','" + EscapeSql(mod.Book_Type_Old) + "'," + mod.Book_For_Id + ",'" + EscapeSql(mod.Book_For) + "', " + start_cn + "," + End_cn + ",'" + EscapeSql(order.BooksHead.Status) + "','" + EscapeSql(mod.Province) + "'," + order.BooksHead.Denom + "," + order.BooksHead.Created_By + "," + order.BooksHead.Branch_Id + "),";
                         start_cn = End_cn + 1;
                     }
                     query = @"INSERT INTO oms_leopards.book_order_details
@@ -535,7 +535,7 @@ namespace MelbeFen.Oms
                     // again replaces its rows instead of failing.
                     query = @"replace into oms_leopards.book_courier (CN_Number, short_cn, Book_Type_Id, book_type_code, Issue_Date, 
                         Issue_Time, Origin_Id, Status, Courier_Id, User_Id, Remarks,  Branch_Id, via_procedure, cour_code, lut,book_for_id) values" + values;
-                    var result = await _conOnline.ExecuteAsync(query, transaction: trans);
+                    await _conOnline.ExecuteAsync(query, transaction: trans);
                     values = "";
                 }
                 trans.Commit();
@@ -696,10 +696,9 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";
                 // Both ends must fall inside the same stored range row. A span that straddles two
                 // adjacent COD ranges counts as not a COD range.
-                query = @"select count(*)cn from oms_leopards.rms_cod_ranges 
+                string query = @"select count(*)cn from oms_leopards.rms_cod_ranges 
                 where (@Start_cn between start_range and end_range) and (@End_cn between start_range and end_range);";
                 
                 await _con.OpenAsync();
@@ -728,8 +727,7 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";
-                query = @"select count(*)cn from elrolia_db.cod_ranges 
+                string query = @"select count(*)cn from elrolia_db.cod_ranges 
                 where (@Start_cn between start_range and end_range) and (@End_cn between start_range and end_range);";
                 
                 await _con.OpenAsync();
@@ -802,10 +800,9 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";
                 // Only active users of type 2 in a real city (city_id > 0) are matched. The first
                 // match wins if several share a staff code.
-                query = @"SELECT city_id as Branch_Id, express_id, user_employee_no as Cour_Code 
+                string query = @"SELECT city_id as Branch_Id, express_id, user_employee_no as Cour_Code 
                 FROM leopardsadmin.users
                 WHERE user_employee_no  = @Staff_Code and city_id = @City_Id and user_type = 2 and inactive = 0 and city_id > 0;";
 

@@ -109,7 +109,7 @@ namespace MelbeFen.Oms
                         Item_No = !string.IsNullOrEmpty(model.Item_No) ? model.Item_No.ToUpper() : "",
                         Item_Type = model.Item_Type == "P" ? 1 : 0,
                         // condition on basis of customer bag and master bag
-                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : ((model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, 8) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH)),
+                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : ((model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH)),
                         model.Book_Type_Id,
                         model.Origin_Id,
                         model.Dest_Id,
@@ -347,7 +347,7 @@ namespace MelbeFen.Oms
                         await _con.OpenAsync();
                         // The UPDATE is sent through QueryAsync and its empty result is ignored.
                         // Only the side effect matters.
-                        var rs1 = await _con.QueryAsync<DispatchModel>(
+                        await _con.QueryAsync<DispatchModel>(
                                      query1,
                                       new
                                       {
@@ -433,7 +433,7 @@ namespace MelbeFen.Oms
                     SET is_print = 1
                     where mbag = @bag1 ";
                         await _con.OpenAsync();
-                        var rs1 = await _con.QueryAsync<DispatchModel>(
+                        await _con.QueryAsync<DispatchModel>(
                                      query1,
                                       new
                                       {
@@ -841,12 +841,11 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";
                 // Weight is divided by 1000, so a bag totalling 2500 is reported as 2.5. Master
                 // bags always report item_type 1. The join to branch is an inner join, so a bag
                 // whose bag_dest_id matches no branch is left out. The order is day, destination
                 // name, item type, then bag.
-                query = @"select a.*,b.branch_name as Bag_Destination from (
+                string query = @"select a.*,b.branch_name as Bag_Destination from (
                 SELECT bag_no,timestamp(dispatch_date,dispatch_time) as Dispatch_Date,bag_dest_id,item_type,sum(weight/1000)Weight,dispatch_date as cdate 
                 FROM dispatch_details where dispatch_details.dispatch_date between @datefrom and @dateto and trans_id = 0 and branch_id=@branchid
                 group by bag_no,dispatch_details.dispatch_date,bag_dest_id
@@ -1024,7 +1023,7 @@ namespace MelbeFen.Oms
                      (@CN_Number,@Receive_Type_Id,@Book_Type_Id, @Receive_Date, @Receive_Time, @Pcs, @Weight,@Vol_Weight,@Route_Id,@Van_No, 'RC', @Courier_Id, @Client_Id, @Origin_Id, @Amount, @Branch_Id, @Flyer_No, @Ref_No,@Remarks, @Handling_Instruction, @Special_Instruction, @User_Id,now(), @screen_id)
                      on duplicate key update Ref_No=@Ref_No,user_id=@user_id,Receive_Date=@Receive_Date,Receive_Time=@Receive_Time, screen_id = @screen_id";
 
-                    int rest = await _con.ExecuteAsync(
+                    await _con.ExecuteAsync(
                    query,
                    new
                    {
@@ -1089,7 +1088,7 @@ namespace MelbeFen.Oms
                         Item_No = !string.IsNullOrEmpty(model.Item_No) ? model.Item_No.ToUpper() : "",
                         Item_Type = model.Item_Type == "P" ? 1 : 0,
                         // condition on basis of customer bag and master bag
-                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : ((model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, 8) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH)),
+                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : ((model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH)),
                         model.Book_Type_Id,
                         model.Origin_Id,
                         model.Dest_Id,

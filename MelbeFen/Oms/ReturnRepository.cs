@@ -101,12 +101,11 @@ namespace MelbeFen.Oms
         {
             try
             {
-                string query = "";                
                 // Gathers the item from van arrival, bag arrival and detail arrival. The bag
                 // column comes from mbag or bag_no, and van arrivals supply an empty string for
                 // it. Courier_Id is always 0 in every branch, so the courier join can only match a
                 // courier with id 0.
-                query = @"select t.*,c.cour_code,c.cour_name,t.branch_id, branch_name as Origin, branch_code as Origin_Short_Name from (
+                string query = @"select t.*,c.cour_code,c.cour_name,t.branch_id, branch_name as Origin, branch_code as Origin_Short_Name from (
                 SELECT item_no,0 as Book_Type_Id, Origin_Id, Status, 0 as Courier_Id, Van_No, Activity,pcs,weight,'', branch_id
                 FROM oms_leopards.van_arrival where item_no =  @ItemNo 
                 union
@@ -188,7 +187,7 @@ namespace MelbeFen.Oms
                     {
                         Item_No = !string.IsNullOrEmpty(model.Item_No) ? model.Item_No.ToUpper() : "",
                         Item_Type = model.Item_Type == "P" ? 1 : 0,
-                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : (model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, 8) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH),
+                        Short_CN = string.IsNullOrEmpty(model.Item_No) ? "0" : (model.Bag_Type == "M" || model.Bag_Type == "P") ? model.Item_No.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item_No.Substring(2, GConst.SHORT_CN_LENGTH),
                         Book_Type_Id = model.Book_Type_Id,
                         Origin_Id = model.Origin_Id,
                         Dest_Id = model.Dest_Id,
@@ -274,7 +273,7 @@ namespace MelbeFen.Oms
                     await _con.OpenAsync();
                     // QueryAsync is used for an UPDATE; it runs the statement and its empty result
                     // is discarded.
-                    var rs2 = await _con.QueryAsync<DispatchModel>(query2, new { bag1 = cn.ToString() });
+                    await _con.QueryAsync<DispatchModel>(query2, new { bag1 = cn.ToString() });
                     await _con.CloseAsync();
                     MySqlConnection.ClearPool(_con);
                 }
@@ -352,7 +351,7 @@ namespace MelbeFen.Oms
                     SET is_print = 1
                     where bag_no = @bag1 and status = 'RO'";
                     await _con.OpenAsync();
-                    var rs2 = await _con.QueryAsync<DispatchModel>(query2, new { bag1 = cn.ToString() });
+                    await _con.QueryAsync<DispatchModel>(query2, new { bag1 = cn.ToString() });
                     await _con.CloseAsync();
                     MySqlConnection.ClearPool(_con);
                 }

@@ -117,7 +117,7 @@ namespace MelbeFen.Oms
                     // This branch only runs for non-"M" items, so the short number is always taken
                     // from index 2 with length GConst.SHORT_CN_LENGTH. The item must be at least 2
                     // + that length characters long, or Substring throws.
-                    cmd.Parameters.AddWithValue("@Short_CN", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, 8) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
+                    cmd.Parameters.AddWithValue("@Short_CN", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
                     cmd.Parameters.AddWithValue("@Book_Type_Id", 0);
                     cmd.Parameters.AddWithValue("@Origin_Id", model.Item_Origin_Id);
                     cmd.Parameters.AddWithValue("@Dest_Id", model.Item_Destination_Id);
@@ -202,7 +202,7 @@ namespace MelbeFen.Oms
                     cmd.CommandText = query;
                     cmd.Parameters.AddWithValue("@van_no", model.Van_No);
                     cmd.Parameters.AddWithValue("@Item", model.Item.ToUpper());
-                    cmd.Parameters.AddWithValue("@short_no", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, 8) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
+                    cmd.Parameters.AddWithValue("@short_no", model.Item.Substring(2, 1).ToUpper() == "M" ? model.Item.Substring(3, GConst.SHORT_BAG_LENGTH) : model.Item.Substring(2, GConst.SHORT_CN_LENGTH));
                     cmd.Parameters.AddWithValue("@pcs", model.Item.Substring(2, 1).ToUpper() == "M" ? 1 : model.Pcs);
                     cmd.Parameters.AddWithValue("@weight", model.Weight);
                     cmd.Parameters.AddWithValue("@dispatch_date", DateTime.Now.Date);
@@ -350,17 +350,17 @@ namespace MelbeFen.Oms
                     // The row is copied to the log before its van and trans id are reset to 0, so
                     // the log keeps the loaded state. These statements run without a transaction,
                     // so a failure part way through leaves the earlier statements applied.
-                    string quer = @"insert into oms_main.dispatch_bag_log select * from oms_main.dispatch_bag where mbag=@item and trans_id=@trans_id and branch_id=@branch_id;
+                    string resetQuery = @"insert into oms_main.dispatch_bag_log select * from oms_main.dispatch_bag where mbag=@item and trans_id=@trans_id and branch_id=@branch_id;
                                     update oms_main.dispatch_bag set van_no=0,trans_id=0 where mbag=@item and trans_id=@trans_id and branch_id=@branch_id";
-                    int rstt = await _con.ExecuteAsync(quer, new { item = Cn, trans_id = TransId, branch_id = BranchId });
+                    await _con.ExecuteAsync(resetQuery, new { item = Cn, trans_id = TransId, branch_id = BranchId });
                     #endregion
                 }
                 else
                 {
                     #region Combined 
-                    string quer = @"insert into oms_main.dispatch_details_log select * from oms_main.dispatch_details where item_no=@item and trans_id=@trans_id and branch_id=@branch_id;
+                    string resetQuery = @"insert into oms_main.dispatch_details_log select * from oms_main.dispatch_details where item_no=@item and trans_id=@trans_id and branch_id=@branch_id;
                                     update oms_main.dispatch_details set van_no=0,trans_id=0 where item_no=@item and trans_id=@trans_id and branch_id=@branch_id";
-                    int rstr = await _con.ExecuteAsync(quer, new { item = Cn, trans_id = TransId, branch_id = BranchId });
+                    await _con.ExecuteAsync(resetQuery, new { item = Cn, trans_id = TransId, branch_id = BranchId });
                     #endregion
                 }
                 // The van loading row is logged and then deleted. The result is true only if this
