@@ -146,7 +146,7 @@ namespace NavDesk
         }
 
         /// <summary>
-        /// Milestone 101: Method to load default configuration on startup.
+        /// Method to load default configuration on startup.
         /// Fetch Client Info, Branches Info, VAN Info, Cities Info 
         /// </summary>
         /// <returns>Task&lt;System.Boolean&gt;.</returns>
@@ -157,29 +157,29 @@ namespace NavDesk
             {
                 UserModel usr = JsonConvert.DeserializeObject<UserModel>(GConst.USER_DETAIL);
 
-                //Milestone 101: Load all Branches 
+                //Load all Branches 
                 GlobalModel.ListBranches = await _IBranchLogic.GetAllBranches();
-                //Milestone 101: Load all Cities 
+                //Load all Cities 
                 GlobalModel.ListCities = await _ICityLogic.GetAllCities();
-                //Milestone 142: Load all Provinces
+                //Load all Provinces
                 GlobalModel.ListProvinces = await _ICommonLogic.GetProvinces();                
-                //Milestone 101: Load all Couriers 
+                //Load all Couriers 
                 GlobalModel.ListCouriers = await _ICourierLogic.GetAllCouriers(usr.Default_City_Id);
-                //Milestone 101: Load all Couriers Type 
+                //Load all Couriers Type 
                 GlobalModel.ListCourierType = await _ICourierTypeLogic.GetAllCouriersType();
-                //Milestone 101: Load all Department 
+                //Load all Department 
                 GlobalModel.ListAllDepartments= await _ICityLogic.GetAllDepartments();
-                //Milestone 101: Load all AREA TYPE
+                //Load all AREA TYPE
                 GlobalModel.ListAllLocalAreaType = await _ILocalRouteLogic.GetLocalAreaType();
-                //Milestone 142: Get zoon from the Branches info
+                //Get zoon from the Branches info
                 List<ZoneModel> zones = GlobalModel.ListBranches.Select(x => new ZoneModel() { Zone_Id = 0, Zone_Name = x.Zone }).GroupBy(x => x.Zone_Name).Select(y => y.First()).ToList();
                 GlobalModel.ListZones= zones.OrderBy(x => x.Zone_Name).ToList();                
 
-                //Milestone 101: Load all Shipment Type
+                //Load all Shipment Type
                 GlobalModel.ListShipmentTypes = await _IShipmentTypeLogic.GetAllShipmentTypes();
-                //Milestone 101: Load all Clients 
+                //Load all Clients 
                 var clns_lst = await _IClientLogic.GetAllClients();
-                //Milestone 101: Load all VAN
+                //Load all VAN
                 var van_lst = await _IVanLogic.GetAllVans(Convert.ToInt32(usr.Default_City_Id));
                 GlobalModel.ListVAN = van_lst;
 
