@@ -370,7 +370,7 @@ namespace NavDesk
                     if (response != null && response.StatusCode.ToString() == "OK")
                     {
                         var headers = response.Headers;
-                        using (var httpSream = response.GetResponseStream())
+                        using (var httpStream = response.GetResponseStream())
                         {
                             var size = response.ContentLength;
                             var bufferSize = 1024 * 4;
@@ -387,7 +387,7 @@ namespace NavDesk
                                     long total = 0;
                                     while (read > 0)
                                     {
-                                        read = httpSream.Read(downBuffer, 0, downBuffer.Length);
+                                        read = httpStream.Read(downBuffer, 0, downBuffer.Length);
                                         total += read;
                                         if (read > 0)
                                         {
@@ -397,7 +397,7 @@ namespace NavDesk
                                     }
                                     Application.DoEvents();
                                     fileStream.Close();
-                                    httpSream.Close();
+                                    httpStream.Close();
                                 }
 
                             }
