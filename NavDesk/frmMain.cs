@@ -43,10 +43,6 @@ namespace NavDesk
     public partial class frmMain : Form
     {
         /// <summary>
-        /// The loader
-        /// </summary>
-        Common.frmLoader frm = null;
-        /// <summary>
         /// Logic branch
         /// </summary>
         /// <value>The i branch logic.</value>
@@ -178,10 +174,9 @@ namespace NavDesk
                 //Load all Shipment Type
                 GlobalModel.ListShipmentTypes = await _IShipmentTypeLogic.GetAllShipmentTypes();
                 //Load all Clients 
-                var clns_lst = await _IClientLogic.GetAllClients();
+                await _IClientLogic.GetAllClients();
                 //Load all VAN
-                var van_lst = await _IVanLogic.GetAllVans(Convert.ToInt32(usr.Default_City_Id));
-                GlobalModel.ListVAN = van_lst;
+                GlobalModel.ListVAN = await _IVanLogic.GetAllVans(Convert.ToInt32(usr.Default_City_Id));
 
                 return true;
             }
@@ -362,33 +357,26 @@ namespace NavDesk
                 request.Method = "GET";
                 request.ContentType = "text/xml";
 
-                var isFileSaved = false;
                 var savedPath = "";
 
                 using (var response = (HttpWebResponse)request.GetResponse())
                 {
                     if (response != null && response.StatusCode.ToString() == "OK")
                     {
-                        var headers = response.Headers;
                         using (var httpStream = response.GetResponseStream())
                         {
-                            var size = response.ContentLength;
                             var bufferSize = 1024 * 4;
 
                             if (response.ContentType.ToUpper().Contains("ZIP"))
                             {
-                                isFileSaved = true;
-
                                 savedPath = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6) + "\\navdesk.zip";
                                 using (var fileStream = File.Create(savedPath))
                                 {
                                     byte[] downBuffer = new byte[bufferSize];
                                     var read = 1;
-                                    long total = 0;
                                     while (read > 0)
                                     {
                                         read = httpStream.Read(downBuffer, 0, downBuffer.Length);
-                                        total += read;
                                         if (read > 0)
                                         {
                                             fileStream.Write(downBuffer, 0, read);
@@ -433,12 +421,10 @@ namespace NavDesk
                         }
 
 
-                        string zipPath = @savedPath;
                         string extractPath = @updateFolder.ToString();
                         installing = true;
-                        ZipFile.ExtractToDirectory(zipPath, extractPath);
+                        ZipFile.ExtractToDirectory(savedPath, extractPath);
                         var updateDirectoryName = updateFolder.GetFiles();
-                        var forTime = TimeSpan.FromSeconds(2);
                         foreach (var item in updateDirectoryName)
                         {
                             var filepath = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6) + "\\" + item.Name;
