@@ -424,8 +424,8 @@ namespace NavDesk
                         string extractPath = @updateFolder.ToString();
                         installing = true;
                         ZipFile.ExtractToDirectory(savedPath, extractPath);
-                        var updateDirectoryName = updateFolder.GetFiles();
-                        foreach (var item in updateDirectoryName)
+                        var updateFiles = updateFolder.GetFiles();
+                        foreach (var item in updateFiles)
                         {
                             var filepath = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6) + "\\" + item.Name;
                             if (File.Exists(filepath))
@@ -435,7 +435,7 @@ namespace NavDesk
                             }
                         }
 
-                        foreach (var item in updateDirectoryName)
+                        foreach (var item in updateFiles)
                         {
                             var filepath = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6) + "\\" + item.Name;
                             File.Copy(item.FullName, filepath, true);
