@@ -56,7 +56,7 @@ namespace NavDesk.Common
                 // A null resolver stops the feed's XML from fetching external entities or DTDs.
                 xml.XmlResolver = null;
                 Version newVersion = null;
-                string VERSION_HTML = ""; WebHeaderCollection header = null;
+                string VERSION_HTML = "";
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
                     // Non-short-circuit '&' evaluates both sides, so a null response would still
@@ -64,19 +64,17 @@ namespace NavDesk.Common
                     // returns null.
                     if (response != null & response.StatusCode.ToString() == "OK")
                     {
-                        header = response.Headers;
                         using (Stream st = response.GetResponseStream())
                         {
-                            int def = 4096;
+                            int bufferSize = 4096;
                             // Only a content type containing "TEXT" is parsed; any other type
                             // returns null without error.
                             if (response.ContentType.ToUpper().Contains("TEXT"))
                             {
-                                Char[] read = null;
-                                read = new Char[def + 1];
+                                Char[] read = new Char[bufferSize + 1];
                                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                                 StreamReader sr = new StreamReader(st, System.Text.Encoding.UTF8);
-                                int count = sr.Read(read, 0, def);
+                                int count = sr.Read(read, 0, bufferSize);
                                 while (count > 0)
                                 {
                                     String str = new String(read, 0, count);
@@ -135,7 +133,6 @@ namespace NavDesk.Common
                     // The whole body must be a JSON array; an object or empty body throws.
                     var DataLists = JArray.Parse(jsonStr.ToString());
 
-                    int cnt = 1, total_Recs = DataLists.Count;
                     foreach (var dat in DataLists)
                     {
                         // Each element is re-serialized and converted separately, so one bad
