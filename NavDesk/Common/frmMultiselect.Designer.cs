@@ -31,7 +31,7 @@ namespace NavDesk.Common
             this.grpMultiSelect = new System.Windows.Forms.GroupBox();
             this.chkOther = new System.Windows.Forms.CheckBox();
             this.chkSpoil = new System.Windows.Forms.CheckBox();
-            this.chakBad = new System.Windows.Forms.CheckBox();
+            this.chkBad = new System.Windows.Forms.CheckBox();
             this.chkWet = new System.Windows.Forms.CheckBox();
             this.chkLeakage = new System.Windows.Forms.CheckBox();
             this.chkOpened = new System.Windows.Forms.CheckBox();
@@ -50,7 +50,7 @@ namespace NavDesk.Common
             // 
             this.grpMultiSelect.Controls.Add(this.chkOther);
             this.grpMultiSelect.Controls.Add(this.chkSpoil);
-            this.grpMultiSelect.Controls.Add(this.chakBad);
+            this.grpMultiSelect.Controls.Add(this.chkBad);
             this.grpMultiSelect.Controls.Add(this.chkWet);
             this.grpMultiSelect.Controls.Add(this.chkLeakage);
             this.grpMultiSelect.Controls.Add(this.chkOpened);
@@ -91,16 +91,16 @@ namespace NavDesk.Common
             this.chkSpoil.Text = "SPOIL CONDITION";
             this.chkSpoil.UseVisualStyleBackColor = true;
             // 
-            // chakBad
+            // chkBad
             // 
-            this.chakBad.AutoSize = true;
-            this.chakBad.Font = new System.Drawing.Font("Calibri", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.chakBad.Location = new System.Drawing.Point(261, 151);
-            this.chakBad.Name = "chakBad";
-            this.chakBad.Size = new System.Drawing.Size(139, 23);
-            this.chakBad.TabIndex = 10;
-            this.chakBad.Text = "BAD CONDITION";
-            this.chakBad.UseVisualStyleBackColor = true;
+            this.chkBad.AutoSize = true;
+            this.chkBad.Font = new System.Drawing.Font("Calibri", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.chkBad.Location = new System.Drawing.Point(261, 151);
+            this.chkBad.Name = "chkBad";
+            this.chkBad.Size = new System.Drawing.Size(139, 23);
+            this.chkBad.TabIndex = 10;
+            this.chkBad.Text = "BAD CONDITION";
+            this.chkBad.UseVisualStyleBackColor = true;
             // 
             // chkWet
             // 
@@ -248,7 +248,7 @@ namespace NavDesk.Common
         private System.Windows.Forms.GroupBox grpMultiSelect;
         private System.Windows.Forms.CheckBox chkOther;
         private System.Windows.Forms.CheckBox chkSpoil;
-        private System.Windows.Forms.CheckBox chakBad;
+        private System.Windows.Forms.CheckBox chkBad;
         private System.Windows.Forms.CheckBox chkWet;
         private System.Windows.Forms.CheckBox chkLeakage;
         private System.Windows.Forms.CheckBox chkOpened;
