@@ -27,11 +27,10 @@ namespace NavDesk.Common
         {
             try
             {
-                var checkboxes = this.grpMultiSelect.Controls.OfType<CheckBox>().Where(c => c.Checked == true);
                 // Labels are sorted by their text, not screen position, so ticking TORN then
                 // DAMAGED yields "DAMAGED,TORN". Only checkboxes inside grpMultiSelect are read.
-                var checkboxes2 = this.grpMultiSelect.Controls.OfType<CheckBox>().Where(c => c.Checked == true).OrderBy(c => c.Text).Select(c => c.Text);
-                string si = string.Join(",", checkboxes2);
+                var checkedTexts = this.grpMultiSelect.Controls.OfType<CheckBox>().Where(c => c.Checked == true).OrderBy(c => c.Text).Select(c => c.Text);
+                string si = string.Join(",", checkedTexts);
                 // An empty join means nothing was ticked, so the dialog stays open.
                 if (!string.IsNullOrEmpty(si))
                 {
