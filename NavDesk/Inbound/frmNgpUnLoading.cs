@@ -639,9 +639,9 @@ namespace NavDesk.Inbound
                     // The parameter names must match those defined in rptVanUnloadNPG.rpt.
                     rd.SetParameterValue("branch_name", branch);
                     rd.SetParameterValue("report_name", Is_Ngp ? " VAR - None Gatepass Arrival" : "VAR - Gatepass Report");
-                    frmReportView frmtViewer = new frmReportView();
-                    frmtViewer.crViewer.ReportSource = rd;
-                    frmtViewer.Show();
+                    frmReportView frmViewer = new frmReportView();
+                    frmViewer.crViewer.ReportSource = rd;
+                    frmViewer.Show();
                 }
                 else
                 {

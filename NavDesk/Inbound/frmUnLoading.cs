@@ -297,9 +297,9 @@ namespace NavDesk.Inbound
                     rd.SetDataSource(bag.OrderBy(x => x.Arrival_Date).ThenBy(x => x.Arrival_Time).ToList());
                     rd.SetParameterValue("branch_name", branch);
                     rd.SetParameterValue("report_name", "VAR - Gatepass Report");
-                    frmReportView frmtViewer = new frmReportView();
-                    frmtViewer.crViewer.ReportSource = rd;
-                    frmtViewer.Show();
+                    frmReportView frmViewer = new frmReportView();
+                    frmViewer.crViewer.ReportSource = rd;
+                    frmViewer.Show();
                 }
                 else
                 {

@@ -98,9 +98,9 @@ namespace NavDesk.ReportParam
                     rd.SetDataSource(bag);
                     rd.SetParameterValue("branch_name", branch);
                     rd.SetParameterValue("report_name", isMbag ? "M Bag Manifest" : "P Bag Manifest");
-                    frmReportView frmtViewer = new frmReportView();
-                    frmtViewer.crViewer.ReportSource = rd;
-                    frmtViewer.Show();
+                    frmReportView frmViewer = new frmReportView();
+                    frmViewer.crViewer.ReportSource = rd;
+                    frmViewer.Show();
                 }
                 else
                 {

@@ -101,9 +101,9 @@ namespace NavDesk.ReportParam
                     rd.SetParameterValue("branch_name", branch);
                     rd.SetParameterValue("report_name", name);
                     rd.SetParameterValue("report_date", Date.ToString("dd-MM-yyyy"));
-                    frmReportView frmtViewer = new frmReportView();
-                    frmtViewer.crViewer.ReportSource = rd;
-                    frmtViewer.Show();
+                    frmReportView frmViewer = new frmReportView();
+                    frmViewer.crViewer.ReportSource = rd;
+                    frmViewer.Show();
                 }
                 else
                 {

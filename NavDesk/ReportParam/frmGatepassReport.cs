@@ -98,9 +98,9 @@ namespace NavDesk.ReportParam
                     rd.SetParameterValue("driver_name", h.Driver_Name);
                     rd.SetParameterValue("seal_no", h.Seal_No);
                     rd.SetParameterValue("open_date", h.Open_Date);
-                    frmReportView frmtViewer = new frmReportView();
-                    frmtViewer.crViewer.ReportSource = rd;
-                    frmtViewer.Show();
+                    frmReportView frmViewer = new frmReportView();
+                    frmViewer.crViewer.ReportSource = rd;
+                    frmViewer.Show();
                 }
                 else
                 {

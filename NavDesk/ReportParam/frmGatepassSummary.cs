@@ -42,9 +42,9 @@ namespace NavDesk.ReportParam
                     rd.SetParameterValue("branch_name", branch);
                     rd.SetParameterValue("report_name", "Gatepass Summary");
                     rd.SetParameterValue("trans_id", Trans_Id.ToString());
-                    frmReportView frmtViewer = new frmReportView();
-                    frmtViewer.crViewer.ReportSource = rd;
-                    frmtViewer.Show();
+                    frmReportView frmViewer = new frmReportView();
+                    frmViewer.crViewer.ReportSource = rd;
+                    frmViewer.Show();
                 }
                 else
                 {
