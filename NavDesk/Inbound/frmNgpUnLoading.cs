@@ -128,14 +128,14 @@ namespace NavDesk.Inbound
                 if (Item_No.Text.Length < 10 && isNumeric)
                 {
                     string reference = Item_No.Text;
-                    var lanteRioResult = Task.Run(() => _ILanterioLogic.WithoutPrefixLanterio(reference)).Result;
-                    if (lanteRioResult != null)
+                    var lanterioResult = Task.Run(() => _ILanterioLogic.WithoutPrefixLanterio(reference)).Result;
+                    if (lanterioResult != null)
                     {
-                        if (lanteRioResult.Is_Valid && lanteRioResult.CN_Number != null)
+                        if (lanterioResult.Is_Valid && lanterioResult.CN_Number != null)
                         {
                             // The typed reference is replaced in the box, so every later check and
                             // the saved item use the returned consignment number.
-                            Item_No.Text =  lanteRioResult.CN_Number;
+                            Item_No.Text =  lanterioResult.CN_Number;
                         }
                         else
                         {

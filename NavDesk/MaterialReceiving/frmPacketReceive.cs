@@ -112,10 +112,10 @@ namespace NavDesk.MaterialReceiving
                 bool isNumeric = ulong.TryParse(Item_No.Text, out n);
                 if (Item_No.Text.Length < 10 && isNumeric)
                 {
-                    var lanteRioResult = await _IPacketReceiveLogic.WithoutPrefixLanterio(Item_No.Text);
-                    if (lanteRioResult != null && lanteRioResult.Is_Valid && lanteRioResult.CN_Number != null)
+                    var lanterioResult = await _IPacketReceiveLogic.WithoutPrefixLanterio(Item_No.Text);
+                    if (lanterioResult != null && lanterioResult.Is_Valid && lanterioResult.CN_Number != null)
                     {
-                        Item_No.Text = lanteRioResult.CN_Number;
+                        Item_No.Text = lanterioResult.CN_Number;
                     }
                     else
                     {
