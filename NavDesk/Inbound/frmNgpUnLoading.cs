@@ -401,7 +401,6 @@ namespace NavDesk.Inbound
         }
         public async Task<bool> AddNgp(DispatchModel mod)
         {
-            GenericResponse gr = new GenericResponse();
             try
             {
                 // These fields are set here rather than by the caller: the transaction ID, the
@@ -412,7 +411,6 @@ namespace NavDesk.Inbound
                 // FirstOrDefault().City_Name throws when the user's city is not in ListCities. The
                 // catch below turns that into an error box, and the add returns false.
                 mod.Destination = GlobalModel.ListCities.Where(x => x.City_Id == mod.Dest_Id).FirstOrDefault().City_Name;
-                mod.Van_No = mod.Van_No;
                 mod.Route_Dest_Id = 0;
                 mod.Is_Print = 0;
                 mod.User_Id = usr.User_Id;
@@ -545,7 +543,7 @@ namespace NavDesk.Inbound
                     mod.Item_Type = CN_Regx.IsMatch(mod.Item_No) ? "0" : "1";
                     mod.Origin_Id = Convert.ToUInt32(cmbOrigin.SelectedValue);
                     mod.Dispatch_Date = DateTime.Now.ToString("yyyy-MM-dd");
-                    bool res = await AddNgp(mod);
+                    await AddNgp(mod);
                 }
             }
             catch (Exception ex)
@@ -555,7 +553,6 @@ namespace NavDesk.Inbound
         }
         private async void dgUnLoadng_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            var senderGrid = (DataGridView)sender;
             // Only clicks on the Del button column act. Header clicks have RowIndex -1 and are
             // ignored.
             if (e.RowIndex >= 0 && dgUnLoadng[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell)
@@ -583,12 +580,10 @@ namespace NavDesk.Inbound
             {
                 if (optArrival != null)
                 {
-                    ArrivalViewModel arr = optArrival;
-                    var mod = arr.DpList.Where(x => x.Item_No.ToLower() == Item_No.ToLower()).FirstOrDefault();
                     // The item is removed case-insensitively, and every matching entry is removed,
                     // before the totals are recomputed.
-                    arr.DpList.RemoveAll(x => x.Item_No.ToLower() == Item_No.ToLower());
-                    RefreshCounter(arr.DpList.Count, arr.DpList.Sum(x => x.Pcs), Convert.ToInt32(arr.DpList.Sum(x => x.Weight)));
+                    optArrival.DpList.RemoveAll(x => x.Item_No.ToLower() == Item_No.ToLower());
+                    RefreshCounter(optArrival.DpList.Count, optArrival.DpList.Sum(x => x.Pcs), Convert.ToInt32(optArrival.DpList.Sum(x => x.Weight)));
                 }
                 return true;
             }
@@ -621,7 +616,6 @@ namespace NavDesk.Inbound
 
         public async void VanArrivalReport(long Trans_Id, bool Is_Ngp)
         {
-            GenericResponse gr = new GenericResponse();
             ReportDocument rd = new ReportDocument();
             // The branch name is looked up before the try block, so a missing branch throws
             // outside the error box here.

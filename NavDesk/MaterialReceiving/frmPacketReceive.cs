@@ -187,7 +187,7 @@ namespace NavDesk.MaterialReceiving
                     mod.Pcs = Convert.ToInt32(Pcs.Text);
                     // Weight is read as a whole number of grams.
                     mod.Weight = Convert.ToDecimal(Weight.Text);
-                    bool res = await AddReceive(mod);
+                    await AddReceive(mod);
                 }
             }
             catch (Exception ex)
