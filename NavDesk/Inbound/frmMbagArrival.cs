@@ -181,15 +181,15 @@ namespace NavDesk.Inbound
                     mod.Weight = Convert.ToDecimal(Weight.Text);
                     mod.Branch_Id = usr.Default_City_Id;
                     mod.User_Id = usr.User_Id;
-                    var rss = await Save(optArrival, mod);
-                    if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
+                    var gr = await Save(optArrival, mod);
+                    if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                     {
                         await GetBag();
                         ClearControl();
                     }
                     else
                     {
-                        MessageBox.Show(rss.Message, "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(gr.Message, "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         Item_No.Select();
                         Item_No.Focus();
                     }

@@ -432,12 +432,12 @@ namespace NavDesk.Inbound
                     }
                     else
                     {
-                        var rss = await _IVanArrivalLogic.AddVanArrival(mod);
+                        var gr = await _IVanArrivalLogic.AddVanArrival(mod);
                         // Success needs both the executed flag and the exact message "ok". Any
                         // other message is treated as a failure.
-                        if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
+                        if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                         {
-                            DispatchModel modd = (DispatchModel)rss.GenericObject;
+                            DispatchModel modd = (DispatchModel)gr.GenericObject;
                             // The server-returned model is added rather than the one sent, so the
                             // grid and totals show the values the server stored.
                             optArr.DpList.Add(modd);
@@ -451,7 +451,7 @@ namespace NavDesk.Inbound
                         {
                             // A message containing "duplicate" means the item was already received
                             // under gatepass or non-gatepass arrival elsewhere.
-                            if (rss.Message.Contains("duplicate"))
+                            if (gr.Message.Contains("duplicate"))
                             {
                                 MessageBox.Show("Shipment is already received in Ngp or Normal arrival screen", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             }
@@ -471,11 +471,11 @@ namespace NavDesk.Inbound
                     // This is the first item for the ID. A new list is started and becomes
                     // optArrival, so later adds take the branch above.
                     ArrivalViewModel optArr = new ArrivalViewModel();
-                    var rss = await _IVanArrivalLogic.AddVanArrival(mod);
-                    if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
+                    var gr = await _IVanArrivalLogic.AddVanArrival(mod);
+                    if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                     {
                         List<DispatchModel> lst = new List<DispatchModel>();
-                        DispatchModel modd = (DispatchModel)rss.GenericObject;
+                        DispatchModel modd = (DispatchModel)gr.GenericObject;
                         lst.Add(modd);
                         optArr.DpList = lst;
                         optArrival = optArr;
@@ -484,7 +484,7 @@ namespace NavDesk.Inbound
                         ClearControl();
                         return true;
                     }
-                    MessageBox.Show(rss.Message.Contains("duplicate") ? "Shipment is already received in Ngp or Normal arrival screen" : "Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show(gr.Message.Contains("duplicate") ? "Shipment is already received in Ngp or Normal arrival screen" : "Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 return false;
             }

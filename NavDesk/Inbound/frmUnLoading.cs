@@ -165,13 +165,13 @@ namespace NavDesk.Inbound
                     mod.Origin_Id = loaded != null ? loaded.Origin_Id : Convert.ToUInt32(Trans_Id.Text.Substring(0, Trans_Id.Text.Length - 9));
                     mod.Dest_Id = loaded != null ? loaded.Dest_Id : usr.Default_City_Id;
 
-                    var rss = await _IVanArrivalLogic.AddVanArrival(mod);
-                    if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
+                    var gr = await _IVanArrivalLogic.AddVanArrival(mod);
+                    if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                     {
                         await GetByTransId();
                         ClearControl();
                     }
-                    else if (rss.Message.Contains("duplicate"))
+                    else if (gr.Message.Contains("duplicate"))
                         MessageBox.Show("Shipment is already received in Ngp or Normal arrival screen", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     else
                         MessageBox.Show("Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

@@ -292,17 +292,17 @@ namespace NavDesk.MaterialReceiving
                 }
                 mod.Branch_Id = usr.Default_City_Id;
                 mod.User_Id = usr.User_Id;
-                var rss = await _IPacketReceiveLogic.AddCourierReceive(mod);
-                if (rss.IsSuccessfullyExecuted && rss.GenericObject != null)
+                var gr = await _IPacketReceiveLogic.AddCourierReceive(mod);
+                if (gr.IsSuccessfullyExecuted && gr.GenericObject != null)
                 {
-                    PacketReceiveModel modd = (PacketReceiveModel)rss.GenericObject;
+                    PacketReceiveModel modd = (PacketReceiveModel)gr.GenericObject;
                     listReceive.Add(modd);
                     dgReceive.Rows.Insert(0, new object[] { modd.CN_Number, modd.Van_No, modd.Pcs.ToString(), modd.Weight.ToString(), modd.Status });
                     RefreshCounter();
                     ClearControl();
                     return true;
                 }
-                MessageBox.Show(rss.Message, "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(gr.Message, "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 Item_No.Select();
                 Item_No.Focus();
                 return false;
