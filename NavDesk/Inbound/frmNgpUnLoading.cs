@@ -437,12 +437,12 @@ namespace NavDesk.Inbound
                         // other message is treated as a failure.
                         if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                         {
-                            DispatchModel modd = (DispatchModel)gr.GenericObject;
+                            DispatchModel saved = (DispatchModel)gr.GenericObject;
                             // The server-returned model is added rather than the one sent, so the
                             // grid and totals show the values the server stored.
-                            optArr.DpList.Add(modd);
+                            optArr.DpList.Add(saved);
                             optArrival = optArr;
-                            dgUnLoadng.Rows.Insert(0, new object[] { modd.Van_No, modd.Item_No, modd.Item_Type, modd.Origin, modd.Destination, modd.Pcs.ToString(), modd.Weight.ToString(), modd.Vol_Weight.ToString(), "EXTRA" });
+                            dgUnLoadng.Rows.Insert(0, new object[] { saved.Van_No, saved.Item_No, saved.Item_Type, saved.Origin, saved.Destination, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Vol_Weight.ToString(), "EXTRA" });
                             RefreshCounter(optArr.DpList.Count, optArr.DpList.Sum(x => x.Pcs), Convert.ToInt32(optArr.DpList.Sum(x => x.Weight)));
                             ClearControl();
                             return true;
@@ -475,11 +475,11 @@ namespace NavDesk.Inbound
                     if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                     {
                         List<DispatchModel> lst = new List<DispatchModel>();
-                        DispatchModel modd = (DispatchModel)gr.GenericObject;
-                        lst.Add(modd);
+                        DispatchModel saved = (DispatchModel)gr.GenericObject;
+                        lst.Add(saved);
                         optArr.DpList = lst;
                         optArrival = optArr;
-                        dgUnLoadng.Rows.Insert(0, new object[] { modd.Van_No, modd.Item_No, modd.Item_Type, modd.Origin, modd.Destination, modd.Pcs.ToString(), modd.Weight.ToString(), modd.Vol_Weight.ToString(), "EXTRA" });
+                        dgUnLoadng.Rows.Insert(0, new object[] { saved.Van_No, saved.Item_No, saved.Item_Type, saved.Origin, saved.Destination, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Vol_Weight.ToString(), "EXTRA" });
                         RefreshCounter(lst.Count, lst.Sum(x => x.Pcs), Convert.ToInt32(lst.Sum(x => x.Weight)));
                         ClearControl();
                         return true;

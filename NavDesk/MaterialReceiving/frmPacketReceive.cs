@@ -295,9 +295,9 @@ namespace NavDesk.MaterialReceiving
                 var gr = await _IPacketReceiveLogic.AddCourierReceive(mod);
                 if (gr.IsSuccessfullyExecuted && gr.GenericObject != null)
                 {
-                    PacketReceiveModel modd = (PacketReceiveModel)gr.GenericObject;
-                    listReceive.Add(modd);
-                    dgReceive.Rows.Insert(0, new object[] { modd.CN_Number, modd.Van_No, modd.Pcs.ToString(), modd.Weight.ToString(), modd.Status });
+                    PacketReceiveModel saved = (PacketReceiveModel)gr.GenericObject;
+                    listReceive.Add(saved);
+                    dgReceive.Rows.Insert(0, new object[] { saved.CN_Number, saved.Van_No, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Status });
                     RefreshCounter();
                     ClearControl();
                     return true;
