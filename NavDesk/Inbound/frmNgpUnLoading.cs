@@ -304,11 +304,11 @@ namespace NavDesk.Inbound
             Trans_Id.Text = "";
             if (Convert.ToInt32(cmbOrigin.SelectedValue) > 0)
             {
-                int destBranchId = Convert.ToInt32(cmbOrigin.SelectedValue);
+                int originBranchId = Convert.ToInt32(cmbOrigin.SelectedValue);
                 string today = DateTime.Now.ToString("yyMMdd");
                 // Assigning Text raises Trans_Id_TextChanged, which loads any items already saved
                 // under this ID for today.
-                Trans_Id.Text = destBranchId + today + "000";
+                Trans_Id.Text = originBranchId + today + "000";
             }
         }
      
