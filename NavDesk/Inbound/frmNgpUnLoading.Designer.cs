@@ -35,7 +35,7 @@ namespace NavDesk.Inbound
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle2 = new System.Windows.Forms.DataGridViewCellStyle();
             System.Windows.Forms.DataGridViewCellStyle dataGridViewCellStyle3 = new System.Windows.Forms.DataGridViewCellStyle();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmNgpUnLoading));
-            dgUnLoadng = new DataGridView();
+            dgUnLoading = new DataGridView();
             Van_No_gp = new DataGridViewTextBoxColumn();
             Item_No_dg = new DataGridViewTextBoxColumn();
             Item_Type_dg = new DataGridViewTextBoxColumn();
@@ -75,20 +75,20 @@ namespace NavDesk.Inbound
             Bag_Seal = new TextBox();
             label11 = new Label();
             Special_Instruction = new TextBox();
-            ((System.ComponentModel.ISupportInitialize)dgUnLoadng).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)dgUnLoading).BeginInit();
             groupBox3.SuspendLayout();
             groupBox2.SuspendLayout();
             SuspendLayout();
             // 
-            // dgUnLoadng
+            // dgUnLoading
             // 
-            dgUnLoadng.AllowUserToAddRows = false;
-            dgUnLoadng.AllowUserToDeleteRows = false;
-            dgUnLoadng.AllowUserToResizeColumns = false;
-            dgUnLoadng.AllowUserToResizeRows = false;
-            dgUnLoadng.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            dgUnLoadng.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
-            dgUnLoadng.BackgroundColor = SystemColors.ControlLightLight;
+            dgUnLoading.AllowUserToAddRows = false;
+            dgUnLoading.AllowUserToDeleteRows = false;
+            dgUnLoading.AllowUserToResizeColumns = false;
+            dgUnLoading.AllowUserToResizeRows = false;
+            dgUnLoading.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            dgUnLoading.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+            dgUnLoading.BackgroundColor = SystemColors.ControlLightLight;
             dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle1.BackColor = Color.FromArgb(189, 144, 45);
             dataGridViewCellStyle1.Font = new Font("Calibri", 12F, FontStyle.Bold, GraphicsUnit.Point, 0);
@@ -97,9 +97,9 @@ namespace NavDesk.Inbound
             dataGridViewCellStyle1.SelectionBackColor = SystemColors.Highlight;
             dataGridViewCellStyle1.SelectionForeColor = SystemColors.HighlightText;
             dataGridViewCellStyle1.WrapMode = DataGridViewTriState.True;
-            dgUnLoadng.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle1;
-            dgUnLoadng.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            dgUnLoadng.Columns.AddRange(new DataGridViewColumn[] { Van_No_gp, Item_No_dg, Item_Type_dg, Item_Origin_dg, Item_Dest_dg, Pcs_dg, Weight_dg, Vol_Weight_dg, Recv_Status, btnDel });
+            dgUnLoading.ColumnHeadersDefaultCellStyle = dataGridViewCellStyle1;
+            dgUnLoading.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            dgUnLoading.Columns.AddRange(new DataGridViewColumn[] { Van_No_gp, Item_No_dg, Item_Type_dg, Item_Origin_dg, Item_Dest_dg, Pcs_dg, Weight_dg, Vol_Weight_dg, Recv_Status, btnDel });
             dataGridViewCellStyle2.Alignment = DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle2.BackColor = SystemColors.Window;
             dataGridViewCellStyle2.Font = new Font("Calibri", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
@@ -107,23 +107,23 @@ namespace NavDesk.Inbound
             dataGridViewCellStyle2.SelectionBackColor = SystemColors.Highlight;
             dataGridViewCellStyle2.SelectionForeColor = SystemColors.HighlightText;
             dataGridViewCellStyle2.WrapMode = DataGridViewTriState.True;
-            dgUnLoadng.DefaultCellStyle = dataGridViewCellStyle2;
-            dgUnLoadng.EnableHeadersVisualStyles = false;
-            dgUnLoadng.Location = new Point(15, 304);
-            dgUnLoadng.Margin = new Padding(2, 4, 2, 4);
-            dgUnLoadng.Name = "dgUnLoadng";
-            dgUnLoadng.ReadOnly = true;
-            dgUnLoadng.RowHeadersBorderStyle = DataGridViewHeaderBorderStyle.Single;
-            dgUnLoadng.RowHeadersVisible = false;
-            dgUnLoadng.RowHeadersWidth = 51;
+            dgUnLoading.DefaultCellStyle = dataGridViewCellStyle2;
+            dgUnLoading.EnableHeadersVisualStyles = false;
+            dgUnLoading.Location = new Point(15, 304);
+            dgUnLoading.Margin = new Padding(2, 4, 2, 4);
+            dgUnLoading.Name = "dgUnLoading";
+            dgUnLoading.ReadOnly = true;
+            dgUnLoading.RowHeadersBorderStyle = DataGridViewHeaderBorderStyle.Single;
+            dgUnLoading.RowHeadersVisible = false;
+            dgUnLoading.RowHeadersWidth = 51;
             dataGridViewCellStyle3.Font = new Font("Calibri", 11F);
             dataGridViewCellStyle3.Padding = new Padding(0, 2, 0, 2);
             dataGridViewCellStyle3.WrapMode = DataGridViewTriState.True;
-            dgUnLoadng.RowsDefaultCellStyle = dataGridViewCellStyle3;
-            dgUnLoadng.RowTemplate.Height = 28;
-            dgUnLoadng.Size = new Size(971, 380);
-            dgUnLoadng.TabIndex = 67;
-            dgUnLoadng.CellContentClick += dgUnLoadng_CellContentClick;
+            dgUnLoading.RowsDefaultCellStyle = dataGridViewCellStyle3;
+            dgUnLoading.RowTemplate.Height = 28;
+            dgUnLoading.Size = new Size(971, 380);
+            dgUnLoading.TabIndex = 67;
+            dgUnLoading.CellContentClick += dgUnLoading_CellContentClick;
             // 
             // Van_No_gp
             // 
@@ -611,7 +611,7 @@ namespace NavDesk.Inbound
             Controls.Add(Bag_Seal);
             Controls.Add(label11);
             Controls.Add(Special_Instruction);
-            Controls.Add(dgUnLoadng);
+            Controls.Add(dgUnLoading);
             Controls.Add(groupBox3);
             Controls.Add(groupBox2);
            
@@ -623,7 +623,7 @@ namespace NavDesk.Inbound
             Text = "NGP Un-Loading";
             FormClosing += frmNgpUnLoading_FormClosing;
             Load += frmNgpUnLoading_Load;
-            ((System.ComponentModel.ISupportInitialize)dgUnLoadng).EndInit();
+            ((System.ComponentModel.ISupportInitialize)dgUnLoading).EndInit();
             groupBox3.ResumeLayout(false);
             groupBox3.PerformLayout();
             groupBox2.ResumeLayout(false);
@@ -632,7 +632,7 @@ namespace NavDesk.Inbound
         }
 
         #endregion
-        private DataGridView dgUnLoadng;
+        private DataGridView dgUnLoading;
         private GroupBox groupBox3;
         private TextBox Seal;
         private TextBox Van_No;

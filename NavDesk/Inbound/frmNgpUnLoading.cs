@@ -172,15 +172,15 @@ namespace NavDesk.Inbound
                     }
                 }
 
-                dgUnLoadng.ClearSelection();
+                dgUnLoading.ClearSelection();
                 int rowIndex = -1;
                 // Duplicate check against items already shown in the grid. Column values are
                 // stored upper-cased, so the comparison is done on the upper-cased text.
-                var row = dgUnLoadng.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["Item_No_dg"].Value.ToString().Equals(Item_No.Text.ToUpper())).FirstOrDefault();
+                var row = dgUnLoading.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["Item_No_dg"].Value.ToString().Equals(Item_No.Text.ToUpper())).FirstOrDefault();
                 if (row != null)
                 {
                     rowIndex = row.Index;
-                    dgUnLoadng.Rows[rowIndex].Selected = true;
+                    dgUnLoading.Rows[rowIndex].Selected = true;
                     MessageBox.Show("Already exist.", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     e.Cancel = true;
                     return;
@@ -347,8 +347,8 @@ namespace NavDesk.Inbound
         /// </summary>
         public void FillGrid(List<DispatchModel> lst)
         {
-            dgUnLoadng.Rows.Clear();
-            dgUnLoadng.Refresh();
+            dgUnLoading.Rows.Clear();
+            dgUnLoading.Refresh();
             foreach (var d in lst)
             {
                 if (d.Item_Type == "1")
@@ -360,7 +360,7 @@ namespace NavDesk.Inbound
                     d.Item_Type = "OPEN BOX";
                 }
                 string[] row = new string[] { d.Van_No, d.Item_No, d.Item_Type, d.Origin, d.Destination, d.Pcs.ToString(), d.Weight.ToString(), d.Vol_Weight.ToString(), "EXTRA" };
-                dgUnLoadng.Rows.Insert(0, row);
+                dgUnLoading.Rows.Insert(0, row);
             }
         }
         public void RefreshCounter(int total_ships, int total_pcs, int total_wgt)
@@ -385,8 +385,8 @@ namespace NavDesk.Inbound
         {
             try
             {
-                dgUnLoadng.Rows.Clear();
-                dgUnLoadng.Refresh();
+                dgUnLoading.Rows.Clear();
+                dgUnLoading.Refresh();
                 if (!String.IsNullOrEmpty(Trans_Id.Text))
                 {
                    
@@ -442,7 +442,7 @@ namespace NavDesk.Inbound
                             // grid and totals show the values the server stored.
                             optArr.DpList.Add(saved);
                             optArrival = optArr;
-                            dgUnLoadng.Rows.Insert(0, new object[] { saved.Van_No, saved.Item_No, saved.Item_Type, saved.Origin, saved.Destination, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Vol_Weight.ToString(), "EXTRA" });
+                            dgUnLoading.Rows.Insert(0, new object[] { saved.Van_No, saved.Item_No, saved.Item_Type, saved.Origin, saved.Destination, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Vol_Weight.ToString(), "EXTRA" });
                             RefreshCounter(optArr.DpList.Count, optArr.DpList.Sum(x => x.Pcs), Convert.ToInt32(optArr.DpList.Sum(x => x.Weight)));
                             ClearControl();
                             return true;
@@ -479,7 +479,7 @@ namespace NavDesk.Inbound
                         lst.Add(saved);
                         optArr.DpList = lst;
                         optArrival = optArr;
-                        dgUnLoadng.Rows.Insert(0, new object[] { saved.Van_No, saved.Item_No, saved.Item_Type, saved.Origin, saved.Destination, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Vol_Weight.ToString(), "EXTRA" });
+                        dgUnLoading.Rows.Insert(0, new object[] { saved.Van_No, saved.Item_No, saved.Item_Type, saved.Origin, saved.Destination, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Vol_Weight.ToString(), "EXTRA" });
                         RefreshCounter(lst.Count, lst.Sum(x => x.Pcs), Convert.ToInt32(lst.Sum(x => x.Weight)));
                         ClearControl();
                         return true;
@@ -502,7 +502,7 @@ namespace NavDesk.Inbound
         {
             try
             {
-                dgUnLoadng.ClearSelection();
+                dgUnLoading.ClearSelection();
                     if (e.KeyCode == Keys.Enter)
                 {
                     if (String.IsNullOrEmpty(Trans_Id.Text))
@@ -551,19 +551,19 @@ namespace NavDesk.Inbound
                 MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
-        private async void dgUnLoadng_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        private async void dgUnLoading_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             // Only clicks on the Del button column act. Header clicks have RowIndex -1 and are
             // ignored.
-            if (e.RowIndex >= 0 && dgUnLoadng[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell)
+            if (e.RowIndex >= 0 && dgUnLoading[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell)
             {
                 DialogResult dr = MessageBox.Show("Are you want to Delete?", "You wont be able to revert this change", MessageBoxButtons.YesNo);
                 if (dr == DialogResult.Yes)
                 {
                     // Cell index 1 is the Item # column, as fixed by the column order in the
                     // designer.
-                    if (await DeleteCn(dgUnLoadng[1, e.RowIndex].Value.ToString()))
-                        dgUnLoadng.Rows.Remove(dgUnLoadng.Rows[e.RowIndex]);
+                    if (await DeleteCn(dgUnLoading[1, e.RowIndex].Value.ToString()))
+                        dgUnLoading.Rows.Remove(dgUnLoading.Rows[e.RowIndex]);
                     else
                         MessageBox.Show("Delete failed", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }

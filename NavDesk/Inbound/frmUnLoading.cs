@@ -183,15 +183,15 @@ namespace NavDesk.Inbound
             }
         }
 
-        private async void dgUnLoadng_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        private async void dgUnLoading_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             // Only received rows (Del button column) can be deleted.
-            if (e.RowIndex >= 0 && dgUnLoadng[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell && dgUnLoadng["Recv_Status", e.RowIndex].Value.ToString() != "NOT RECEIVED")
+            if (e.RowIndex >= 0 && dgUnLoading[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell && dgUnLoading["Recv_Status", e.RowIndex].Value.ToString() != "NOT RECEIVED")
             {
                 DialogResult dr = MessageBox.Show("Are you want to Delete?", "You wont be able to revert this change", MessageBoxButtons.YesNo);
                 if (dr == DialogResult.Yes)
                 {
-                    await _IVanArrivalLogic.DeleteCn(dgUnLoadng["Item_No_dg", e.RowIndex].Value.ToString().ToUpper(), usr.Default_City_Id);
+                    await _IVanArrivalLogic.DeleteCn(dgUnLoading["Item_No_dg", e.RowIndex].Value.ToString().ToUpper(), usr.Default_City_Id);
                     await GetByTransId();
                 }
             }
@@ -213,7 +213,7 @@ namespace NavDesk.Inbound
             Van_No.Text = "";
             Seal.Text = "";
             optArrival = null;
-            dgUnLoadng.Rows.Clear();
+            dgUnLoading.Rows.Clear();
             RefreshCounter(0, 0, 0);
             ClearControl();
             Trans_Id.Focus();
@@ -248,7 +248,7 @@ namespace NavDesk.Inbound
         public async Task GetByTransId()
         {
             optArrival = await _IVanArrivalLogic.GetVanArrivalByTransId(Convert.ToInt64(Trans_Id.Text), usr.Default_City_Id);
-            dgUnLoadng.Rows.Clear();
+            dgUnLoading.Rows.Clear();
             if (optArrival == null)
             {
                 MessageBox.Show("Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -257,7 +257,7 @@ namespace NavDesk.Inbound
             foreach (var d in optArrival.DpList)
             {
                 string status = d.Is_Arrived == 0 ? "NOT RECEIVED" : d.Is_Extra == 1 ? "EXTRA" : "RECEIVED";
-                dgUnLoadng.Rows.Insert(0, new string[] { d.Van_No, d.Item_No, d.Item_Type, d.Origin, d.Destination, d.Pcs.ToString(), d.Weight.ToString(), d.Vol_Weight.ToString(), status });
+                dgUnLoading.Rows.Insert(0, new string[] { d.Van_No, d.Item_No, d.Item_Type, d.Origin, d.Destination, d.Pcs.ToString(), d.Weight.ToString(), d.Vol_Weight.ToString(), status });
             }
             var received = optArrival.DpList.Where(x => x.Is_Arrived == 1).ToList();
             RefreshCounter(received.Count, received.Sum(x => x.Pcs), Convert.ToInt32(received.Sum(x => x.Weight)));
