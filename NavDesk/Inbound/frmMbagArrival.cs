@@ -314,7 +314,7 @@ namespace NavDesk.Inbound
         {
             Total_Shipments.Text = total_ships.ToString();
             Total_Pcs.Text = total_pcs.ToString();
-            Total_Weight.Text = Convert.ToDouble(Convert.ToDouble(total_wgt) / 1000).ToString("N3");
+            Total_Weight.Text = (Convert.ToDouble(total_wgt) / 1000).ToString("N3");
         }
         public void ClearControl()
         {

@@ -368,7 +368,7 @@ namespace NavDesk.Inbound
             Total_Shipments.Text = total_ships.ToString();
             Total_Pcs.Text = total_pcs.ToString();
             // Grams are shown as kilograms with three decimals. For example, 2500 becomes "2.500".
-            Total_Weight.Text = Convert.ToDouble(Convert.ToDouble(total_wgt)/1000).ToString("N3");
+            Total_Weight.Text = (Convert.ToDouble(total_wgt)/1000).ToString("N3");
         }
         public void ClearControl()
         {
