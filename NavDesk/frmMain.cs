@@ -43,10 +43,6 @@ namespace NavDesk
     public partial class frmMain : Form
     {
         /// <summary>
-        /// The loader
-        /// </summary>
-        Common.frmLoader frm = null;
-        /// <summary>
         /// Logic branch
         /// </summary>
         /// <value>The i branch logic.</value>
@@ -146,7 +142,7 @@ namespace NavDesk
         }
 
         /// <summary>
-        /// Milestone 101: Method to load default configuration on startup.
+        /// Method to load default configuration on startup.
         /// Fetch Client Info, Branches Info, VAN Info, Cities Info 
         /// </summary>
         /// <returns>Task&lt;System.Boolean&gt;.</returns>
@@ -157,31 +153,30 @@ namespace NavDesk
             {
                 UserModel usr = JsonConvert.DeserializeObject<UserModel>(GConst.USER_DETAIL);
 
-                //Milestone 101: Load all Branches 
+                //Load all Branches 
                 GlobalModel.ListBranches = await _IBranchLogic.GetAllBranches();
-                //Milestone 101: Load all Cities 
+                //Load all Cities 
                 GlobalModel.ListCities = await _ICityLogic.GetAllCities();
-                //Milestone 142: Load all Provinces
+                //Load all Provinces
                 GlobalModel.ListProvinces = await _ICommonLogic.GetProvinces();                
-                //Milestone 101: Load all Couriers 
+                //Load all Couriers 
                 GlobalModel.ListCouriers = await _ICourierLogic.GetAllCouriers(usr.Default_City_Id);
-                //Milestone 101: Load all Couriers Type 
+                //Load all Couriers Type 
                 GlobalModel.ListCourierType = await _ICourierTypeLogic.GetAllCouriersType();
-                //Milestone 101: Load all Department 
+                //Load all Department 
                 GlobalModel.ListAllDepartments= await _ICityLogic.GetAllDepartments();
-                //Milestone 101: Load all AREA TYPE
+                //Load all AREA TYPE
                 GlobalModel.ListAllLocalAreaType = await _ILocalRouteLogic.GetLocalAreaType();
-                //Milestone 142: Get zoon from the Branches info
+                //Get zoon from the Branches info
                 List<ZoneModel> zones = GlobalModel.ListBranches.Select(x => new ZoneModel() { Zone_Id = 0, Zone_Name = x.Zone }).GroupBy(x => x.Zone_Name).Select(y => y.First()).ToList();
                 GlobalModel.ListZones= zones.OrderBy(x => x.Zone_Name).ToList();                
 
-                //Milestone 101: Load all Shipment Type
+                //Load all Shipment Type
                 GlobalModel.ListShipmentTypes = await _IShipmentTypeLogic.GetAllShipmentTypes();
-                //Milestone 101: Load all Clients 
-                var clns_lst = await _IClientLogic.GetAllClients();
-                //Milestone 101: Load all VAN
-                var van_lst = await _IVanLogic.GetAllVans(Convert.ToInt32(usr.Default_City_Id));
-                GlobalModel.ListVAN = van_lst;
+                //Load all Clients 
+                await _IClientLogic.GetAllClients();
+                //Load all VAN
+                GlobalModel.ListVAN = await _IVanLogic.GetAllVans(Convert.ToInt32(usr.Default_City_Id));
 
                 return true;
             }
@@ -362,33 +357,26 @@ namespace NavDesk
                 request.Method = "GET";
                 request.ContentType = "text/xml";
 
-                var isFileSaved = false;
                 var savedPath = "";
 
                 using (var response = (HttpWebResponse)request.GetResponse())
                 {
                     if (response != null && response.StatusCode.ToString() == "OK")
                     {
-                        var headers = response.Headers;
-                        using (var httpSream = response.GetResponseStream())
+                        using (var httpStream = response.GetResponseStream())
                         {
-                            var size = response.ContentLength;
                             var bufferSize = 1024 * 4;
 
                             if (response.ContentType.ToUpper().Contains("ZIP"))
                             {
-                                isFileSaved = true;
-
                                 savedPath = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6) + "\\navdesk.zip";
                                 using (var fileStream = File.Create(savedPath))
                                 {
                                     byte[] downBuffer = new byte[bufferSize];
                                     var read = 1;
-                                    long total = 0;
                                     while (read > 0)
                                     {
-                                        read = httpSream.Read(downBuffer, 0, downBuffer.Length);
-                                        total += read;
+                                        read = httpStream.Read(downBuffer, 0, downBuffer.Length);
                                         if (read > 0)
                                         {
                                             fileStream.Write(downBuffer, 0, read);
@@ -397,7 +385,7 @@ namespace NavDesk
                                     }
                                     Application.DoEvents();
                                     fileStream.Close();
-                                    httpSream.Close();
+                                    httpStream.Close();
                                 }
 
                             }
@@ -433,13 +421,11 @@ namespace NavDesk
                         }
 
 
-                        string zipPath = @savedPath;
                         string extractPath = @updateFolder.ToString();
                         installing = true;
-                        ZipFile.ExtractToDirectory(zipPath, extractPath);
-                        var updateDirectoryName = updateFolder.GetFiles();
-                        var forTime = TimeSpan.FromSeconds(2);
-                        foreach (var item in updateDirectoryName)
+                        ZipFile.ExtractToDirectory(savedPath, extractPath);
+                        var updateFiles = updateFolder.GetFiles();
+                        foreach (var item in updateFiles)
                         {
                             var filepath = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6) + "\\" + item.Name;
                             if (File.Exists(filepath))
@@ -449,7 +435,7 @@ namespace NavDesk
                             }
                         }
 
-                        foreach (var item in updateDirectoryName)
+                        foreach (var item in updateFiles)
                         {
                             var filepath = Path.GetDirectoryName((Assembly.GetExecutingAssembly().GetName().CodeBase)).Remove(0, 6) + "\\" + item.Name;
                             File.Copy(item.FullName, filepath, true);

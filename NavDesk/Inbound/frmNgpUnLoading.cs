@@ -128,14 +128,14 @@ namespace NavDesk.Inbound
                 if (Item_No.Text.Length < 10 && isNumeric)
                 {
                     string reference = Item_No.Text;
-                    var lanteRioResult = Task.Run(() => _ILanterioLogic.WithoutPrefixLanterio(reference)).Result;
-                    if (lanteRioResult != null)
+                    var lanterioResult = Task.Run(() => _ILanterioLogic.WithoutPrefixLanterio(reference)).Result;
+                    if (lanterioResult != null)
                     {
-                        if (lanteRioResult.Is_Valid && lanteRioResult.CN_Number != null)
+                        if (lanterioResult.Is_Valid && lanterioResult.CN_Number != null)
                         {
                             // The typed reference is replaced in the box, so every later check and
                             // the saved item use the returned consignment number.
-                            Item_No.Text =  lanteRioResult.CN_Number;
+                            Item_No.Text =  lanterioResult.CN_Number;
                         }
                         else
                         {
@@ -172,15 +172,15 @@ namespace NavDesk.Inbound
                     }
                 }
 
-                dgUnLoadng.ClearSelection();
+                dgUnLoading.ClearSelection();
                 int rowIndex = -1;
                 // Duplicate check against items already shown in the grid. Column values are
                 // stored upper-cased, so the comparison is done on the upper-cased text.
-                var row = dgUnLoadng.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["Item_No_dg"].Value.ToString().Equals(Item_No.Text.ToUpper())).FirstOrDefault();
+                var row = dgUnLoading.Rows.Cast<DataGridViewRow>().Where(r => r.Cells["Item_No_dg"].Value.ToString().Equals(Item_No.Text.ToUpper())).FirstOrDefault();
                 if (row != null)
                 {
                     rowIndex = row.Index;
-                    dgUnLoadng.Rows[rowIndex].Selected = true;
+                    dgUnLoading.Rows[rowIndex].Selected = true;
                     MessageBox.Show("Already exist.", "Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     e.Cancel = true;
                     return;
@@ -304,11 +304,11 @@ namespace NavDesk.Inbound
             Trans_Id.Text = "";
             if (Convert.ToInt32(cmbOrigin.SelectedValue) > 0)
             {
-                int destBranchId = Convert.ToInt32(cmbOrigin.SelectedValue);
+                int originBranchId = Convert.ToInt32(cmbOrigin.SelectedValue);
                 string today = DateTime.Now.ToString("yyMMdd");
                 // Assigning Text raises Trans_Id_TextChanged, which loads any items already saved
                 // under this ID for today.
-                Trans_Id.Text = destBranchId + today + "000";
+                Trans_Id.Text = originBranchId + today + "000";
             }
         }
      
@@ -347,8 +347,8 @@ namespace NavDesk.Inbound
         /// </summary>
         public void FillGrid(List<DispatchModel> lst)
         {
-            dgUnLoadng.Rows.Clear();
-            dgUnLoadng.Refresh();
+            dgUnLoading.Rows.Clear();
+            dgUnLoading.Refresh();
             foreach (var d in lst)
             {
                 if (d.Item_Type == "1")
@@ -360,7 +360,7 @@ namespace NavDesk.Inbound
                     d.Item_Type = "OPEN BOX";
                 }
                 string[] row = new string[] { d.Van_No, d.Item_No, d.Item_Type, d.Origin, d.Destination, d.Pcs.ToString(), d.Weight.ToString(), d.Vol_Weight.ToString(), "EXTRA" };
-                dgUnLoadng.Rows.Insert(0, row);
+                dgUnLoading.Rows.Insert(0, row);
             }
         }
         public void RefreshCounter(int total_ships, int total_pcs, int total_wgt)
@@ -368,7 +368,7 @@ namespace NavDesk.Inbound
             Total_Shipments.Text = total_ships.ToString();
             Total_Pcs.Text = total_pcs.ToString();
             // Grams are shown as kilograms with three decimals. For example, 2500 becomes "2.500".
-            Total_Weight.Text = Convert.ToDouble(Convert.ToDouble(total_wgt)/1000).ToString("N3");
+            Total_Weight.Text = (Convert.ToDouble(total_wgt)/1000).ToString("N3");
         }
         public void ClearControl()
         {
@@ -385,8 +385,8 @@ namespace NavDesk.Inbound
         {
             try
             {
-                dgUnLoadng.Rows.Clear();
-                dgUnLoadng.Refresh();
+                dgUnLoading.Rows.Clear();
+                dgUnLoading.Refresh();
                 if (!String.IsNullOrEmpty(Trans_Id.Text))
                 {
                    
@@ -401,7 +401,6 @@ namespace NavDesk.Inbound
         }
         public async Task<bool> AddNgp(DispatchModel mod)
         {
-            GenericResponse gr = new GenericResponse();
             try
             {
                 // These fields are set here rather than by the caller: the transaction ID, the
@@ -412,7 +411,6 @@ namespace NavDesk.Inbound
                 // FirstOrDefault().City_Name throws when the user's city is not in ListCities. The
                 // catch below turns that into an error box, and the add returns false.
                 mod.Destination = GlobalModel.ListCities.Where(x => x.City_Id == mod.Dest_Id).FirstOrDefault().City_Name;
-                mod.Van_No = mod.Van_No;
                 mod.Route_Dest_Id = 0;
                 mod.Is_Print = 0;
                 mod.User_Id = usr.User_Id;
@@ -434,17 +432,17 @@ namespace NavDesk.Inbound
                     }
                     else
                     {
-                        var rss = await _IVanArrivalLogic.AddVanArrival(mod);
+                        var gr = await _IVanArrivalLogic.AddVanArrival(mod);
                         // Success needs both the executed flag and the exact message "ok". Any
                         // other message is treated as a failure.
-                        if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
+                        if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                         {
-                            DispatchModel modd = (DispatchModel)rss.GenericObject;
+                            DispatchModel saved = (DispatchModel)gr.GenericObject;
                             // The server-returned model is added rather than the one sent, so the
                             // grid and totals show the values the server stored.
-                            optArr.DpList.Add(modd);
+                            optArr.DpList.Add(saved);
                             optArrival = optArr;
-                            dgUnLoadng.Rows.Insert(0, new object[] { modd.Van_No, modd.Item_No, modd.Item_Type, modd.Origin, modd.Destination, modd.Pcs.ToString(), modd.Weight.ToString(), modd.Vol_Weight.ToString(), "EXTRA" });
+                            dgUnLoading.Rows.Insert(0, new object[] { saved.Van_No, saved.Item_No, saved.Item_Type, saved.Origin, saved.Destination, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Vol_Weight.ToString(), "EXTRA" });
                             RefreshCounter(optArr.DpList.Count, optArr.DpList.Sum(x => x.Pcs), Convert.ToInt32(optArr.DpList.Sum(x => x.Weight)));
                             ClearControl();
                             return true;
@@ -453,7 +451,7 @@ namespace NavDesk.Inbound
                         {
                             // A message containing "duplicate" means the item was already received
                             // under gatepass or non-gatepass arrival elsewhere.
-                            if (rss.Message.Contains("duplicate"))
+                            if (gr.Message.Contains("duplicate"))
                             {
                                 MessageBox.Show("Shipment is already received in Ngp or Normal arrival screen", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             }
@@ -473,20 +471,20 @@ namespace NavDesk.Inbound
                     // This is the first item for the ID. A new list is started and becomes
                     // optArrival, so later adds take the branch above.
                     ArrivalViewModel optArr = new ArrivalViewModel();
-                    var rss = await _IVanArrivalLogic.AddVanArrival(mod);
-                    if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
+                    var gr = await _IVanArrivalLogic.AddVanArrival(mod);
+                    if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                     {
                         List<DispatchModel> lst = new List<DispatchModel>();
-                        DispatchModel modd = (DispatchModel)rss.GenericObject;
-                        lst.Add(modd);
+                        DispatchModel saved = (DispatchModel)gr.GenericObject;
+                        lst.Add(saved);
                         optArr.DpList = lst;
                         optArrival = optArr;
-                        dgUnLoadng.Rows.Insert(0, new object[] { modd.Van_No, modd.Item_No, modd.Item_Type, modd.Origin, modd.Destination, modd.Pcs.ToString(), modd.Weight.ToString(), modd.Vol_Weight.ToString(), "EXTRA" });
+                        dgUnLoading.Rows.Insert(0, new object[] { saved.Van_No, saved.Item_No, saved.Item_Type, saved.Origin, saved.Destination, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Vol_Weight.ToString(), "EXTRA" });
                         RefreshCounter(lst.Count, lst.Sum(x => x.Pcs), Convert.ToInt32(lst.Sum(x => x.Weight)));
                         ClearControl();
                         return true;
                     }
-                    MessageBox.Show(rss.Message.Contains("duplicate") ? "Shipment is already received in Ngp or Normal arrival screen" : "Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show(gr.Message.Contains("duplicate") ? "Shipment is already received in Ngp or Normal arrival screen" : "Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 return false;
             }
@@ -504,7 +502,7 @@ namespace NavDesk.Inbound
         {
             try
             {
-                dgUnLoadng.ClearSelection();
+                dgUnLoading.ClearSelection();
                     if (e.KeyCode == Keys.Enter)
                 {
                     if (String.IsNullOrEmpty(Trans_Id.Text))
@@ -545,7 +543,7 @@ namespace NavDesk.Inbound
                     mod.Item_Type = CN_Regx.IsMatch(mod.Item_No) ? "0" : "1";
                     mod.Origin_Id = Convert.ToUInt32(cmbOrigin.SelectedValue);
                     mod.Dispatch_Date = DateTime.Now.ToString("yyyy-MM-dd");
-                    bool res = await AddNgp(mod);
+                    await AddNgp(mod);
                 }
             }
             catch (Exception ex)
@@ -553,20 +551,19 @@ namespace NavDesk.Inbound
                 MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
-        private async void dgUnLoadng_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        private async void dgUnLoading_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            var senderGrid = (DataGridView)sender;
             // Only clicks on the Del button column act. Header clicks have RowIndex -1 and are
             // ignored.
-            if (e.RowIndex >= 0 && dgUnLoadng[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell)
+            if (e.RowIndex >= 0 && dgUnLoading[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell)
             {
                 DialogResult dr = MessageBox.Show("Are you want to Delete?", "You wont be able to revert this change", MessageBoxButtons.YesNo);
                 if (dr == DialogResult.Yes)
                 {
                     // Cell index 1 is the Item # column, as fixed by the column order in the
                     // designer.
-                    if (await DeleteCn(dgUnLoadng[1, e.RowIndex].Value.ToString()))
-                        dgUnLoadng.Rows.Remove(dgUnLoadng.Rows[e.RowIndex]);
+                    if (await DeleteCn(dgUnLoading[1, e.RowIndex].Value.ToString()))
+                        dgUnLoading.Rows.Remove(dgUnLoading.Rows[e.RowIndex]);
                     else
                         MessageBox.Show("Delete failed", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
@@ -583,12 +580,10 @@ namespace NavDesk.Inbound
             {
                 if (optArrival != null)
                 {
-                    ArrivalViewModel arr = optArrival;
-                    var mod = arr.DpList.Where(x => x.Item_No.ToLower() == Item_No.ToLower()).FirstOrDefault();
                     // The item is removed case-insensitively, and every matching entry is removed,
                     // before the totals are recomputed.
-                    arr.DpList.RemoveAll(x => x.Item_No.ToLower() == Item_No.ToLower());
-                    RefreshCounter(arr.DpList.Count, arr.DpList.Sum(x => x.Pcs), Convert.ToInt32(arr.DpList.Sum(x => x.Weight)));
+                    optArrival.DpList.RemoveAll(x => x.Item_No.ToLower() == Item_No.ToLower());
+                    RefreshCounter(optArrival.DpList.Count, optArrival.DpList.Sum(x => x.Pcs), Convert.ToInt32(optArrival.DpList.Sum(x => x.Weight)));
                 }
                 return true;
             }
@@ -621,7 +616,6 @@ namespace NavDesk.Inbound
 
         public async void VanArrivalReport(long Trans_Id, bool Is_Ngp)
         {
-            GenericResponse gr = new GenericResponse();
             ReportDocument rd = new ReportDocument();
             // The branch name is looked up before the try block, so a missing branch throws
             // outside the error box here.
@@ -639,9 +633,9 @@ namespace NavDesk.Inbound
                     // The parameter names must match those defined in rptVanUnloadNPG.rpt.
                     rd.SetParameterValue("branch_name", branch);
                     rd.SetParameterValue("report_name", Is_Ngp ? " VAR - None Gatepass Arrival" : "VAR - Gatepass Report");
-                    frmReportView frmtViewer = new frmReportView();
-                    frmtViewer.crViewer.ReportSource = rd;
-                    frmtViewer.Show();
+                    frmReportView frmViewer = new frmReportView();
+                    frmViewer.crViewer.ReportSource = rd;
+                    frmViewer.Show();
                 }
                 else
                 {

@@ -165,13 +165,13 @@ namespace NavDesk.Inbound
                     mod.Origin_Id = loaded != null ? loaded.Origin_Id : Convert.ToUInt32(Trans_Id.Text.Substring(0, Trans_Id.Text.Length - 9));
                     mod.Dest_Id = loaded != null ? loaded.Dest_Id : usr.Default_City_Id;
 
-                    var rss = await _IVanArrivalLogic.AddVanArrival(mod);
-                    if (rss.IsSuccessfullyExecuted && rss.Message == "ok")
+                    var gr = await _IVanArrivalLogic.AddVanArrival(mod);
+                    if (gr.IsSuccessfullyExecuted && gr.Message == "ok")
                     {
                         await GetByTransId();
                         ClearControl();
                     }
-                    else if (rss.Message.Contains("duplicate"))
+                    else if (gr.Message.Contains("duplicate"))
                         MessageBox.Show("Shipment is already received in Ngp or Normal arrival screen", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     else
                         MessageBox.Show("Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -183,15 +183,15 @@ namespace NavDesk.Inbound
             }
         }
 
-        private async void dgUnLoadng_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        private async void dgUnLoading_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             // Only received rows (Del button column) can be deleted.
-            if (e.RowIndex >= 0 && dgUnLoadng[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell && dgUnLoadng["Recv_Status", e.RowIndex].Value.ToString() != "NOT RECEIVED")
+            if (e.RowIndex >= 0 && dgUnLoading[e.ColumnIndex, e.RowIndex] is DataGridViewButtonCell && dgUnLoading["Recv_Status", e.RowIndex].Value.ToString() != "NOT RECEIVED")
             {
                 DialogResult dr = MessageBox.Show("Are you want to Delete?", "You wont be able to revert this change", MessageBoxButtons.YesNo);
                 if (dr == DialogResult.Yes)
                 {
-                    await _IVanArrivalLogic.DeleteCn(dgUnLoadng["Item_No_dg", e.RowIndex].Value.ToString().ToUpper(), usr.Default_City_Id);
+                    await _IVanArrivalLogic.DeleteCn(dgUnLoading["Item_No_dg", e.RowIndex].Value.ToString().ToUpper(), usr.Default_City_Id);
                     await GetByTransId();
                 }
             }
@@ -213,7 +213,7 @@ namespace NavDesk.Inbound
             Van_No.Text = "";
             Seal.Text = "";
             optArrival = null;
-            dgUnLoadng.Rows.Clear();
+            dgUnLoading.Rows.Clear();
             RefreshCounter(0, 0, 0);
             ClearControl();
             Trans_Id.Focus();
@@ -248,7 +248,7 @@ namespace NavDesk.Inbound
         public async Task GetByTransId()
         {
             optArrival = await _IVanArrivalLogic.GetVanArrivalByTransId(Convert.ToInt64(Trans_Id.Text), usr.Default_City_Id);
-            dgUnLoadng.Rows.Clear();
+            dgUnLoading.Rows.Clear();
             if (optArrival == null)
             {
                 MessageBox.Show("Error occured", "Fail", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -257,7 +257,7 @@ namespace NavDesk.Inbound
             foreach (var d in optArrival.DpList)
             {
                 string status = d.Is_Arrived == 0 ? "NOT RECEIVED" : d.Is_Extra == 1 ? "EXTRA" : "RECEIVED";
-                dgUnLoadng.Rows.Insert(0, new string[] { d.Van_No, d.Item_No, d.Item_Type, d.Origin, d.Destination, d.Pcs.ToString(), d.Weight.ToString(), d.Vol_Weight.ToString(), status });
+                dgUnLoading.Rows.Insert(0, new string[] { d.Van_No, d.Item_No, d.Item_Type, d.Origin, d.Destination, d.Pcs.ToString(), d.Weight.ToString(), d.Vol_Weight.ToString(), status });
             }
             var received = optArrival.DpList.Where(x => x.Is_Arrived == 1).ToList();
             RefreshCounter(received.Count, received.Sum(x => x.Pcs), Convert.ToInt32(received.Sum(x => x.Weight)));
@@ -270,7 +270,7 @@ namespace NavDesk.Inbound
         {
             Total_Shipments.Text = total_ships.ToString();
             Total_Pcs.Text = total_pcs.ToString();
-            Total_Weight.Text = Convert.ToDouble(Convert.ToDouble(total_wgt) / 1000).ToString("N3");
+            Total_Weight.Text = (Convert.ToDouble(total_wgt) / 1000).ToString("N3");
         }
 
         public void ClearControl()
@@ -297,9 +297,9 @@ namespace NavDesk.Inbound
                     rd.SetDataSource(bag.OrderBy(x => x.Arrival_Date).ThenBy(x => x.Arrival_Time).ToList());
                     rd.SetParameterValue("branch_name", branch);
                     rd.SetParameterValue("report_name", "VAR - Gatepass Report");
-                    frmReportView frmtViewer = new frmReportView();
-                    frmtViewer.crViewer.ReportSource = rd;
-                    frmtViewer.Show();
+                    frmReportView frmViewer = new frmReportView();
+                    frmViewer.crViewer.ReportSource = rd;
+                    frmViewer.Show();
                 }
                 else
                 {

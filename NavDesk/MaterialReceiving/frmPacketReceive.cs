@@ -112,10 +112,10 @@ namespace NavDesk.MaterialReceiving
                 bool isNumeric = ulong.TryParse(Item_No.Text, out n);
                 if (Item_No.Text.Length < 10 && isNumeric)
                 {
-                    var lanteRioResult = await _IPacketReceiveLogic.WithoutPrefixLanterio(Item_No.Text);
-                    if (lanteRioResult != null && lanteRioResult.Is_Valid && lanteRioResult.CN_Number != null)
+                    var lanterioResult = await _IPacketReceiveLogic.WithoutPrefixLanterio(Item_No.Text);
+                    if (lanterioResult != null && lanterioResult.Is_Valid && lanterioResult.CN_Number != null)
                     {
-                        Item_No.Text = lanteRioResult.CN_Number;
+                        Item_No.Text = lanterioResult.CN_Number;
                     }
                     else
                     {
@@ -187,7 +187,7 @@ namespace NavDesk.MaterialReceiving
                     mod.Pcs = Convert.ToInt32(Pcs.Text);
                     // Weight is read as a whole number of grams.
                     mod.Weight = Convert.ToDecimal(Weight.Text);
-                    bool res = await AddReceive(mod);
+                    await AddReceive(mod);
                 }
             }
             catch (Exception ex)
@@ -292,17 +292,17 @@ namespace NavDesk.MaterialReceiving
                 }
                 mod.Branch_Id = usr.Default_City_Id;
                 mod.User_Id = usr.User_Id;
-                var rss = await _IPacketReceiveLogic.AddCourierReceive(mod);
-                if (rss.IsSuccessfullyExecuted && rss.GenericObject != null)
+                var gr = await _IPacketReceiveLogic.AddCourierReceive(mod);
+                if (gr.IsSuccessfullyExecuted && gr.GenericObject != null)
                 {
-                    PacketReceiveModel modd = (PacketReceiveModel)rss.GenericObject;
-                    listReceive.Add(modd);
-                    dgReceive.Rows.Insert(0, new object[] { modd.CN_Number, modd.Van_No, modd.Pcs.ToString(), modd.Weight.ToString(), modd.Status });
+                    PacketReceiveModel saved = (PacketReceiveModel)gr.GenericObject;
+                    listReceive.Add(saved);
+                    dgReceive.Rows.Insert(0, new object[] { saved.CN_Number, saved.Van_No, saved.Pcs.ToString(), saved.Weight.ToString(), saved.Status });
                     RefreshCounter();
                     ClearControl();
                     return true;
                 }
-                MessageBox.Show(rss.Message, "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(gr.Message, "Fail", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 Item_No.Select();
                 Item_No.Focus();
                 return false;
