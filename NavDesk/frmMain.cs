@@ -167,7 +167,7 @@ namespace NavDesk
                 GlobalModel.ListAllDepartments= await _ICityLogic.GetAllDepartments();
                 //Load all AREA TYPE
                 GlobalModel.ListAllLocalAreaType = await _ILocalRouteLogic.GetLocalAreaType();
-                //Get zoon from the Branches info
+                //Get zones from the Branches info
                 List<ZoneModel> zones = GlobalModel.ListBranches.Select(x => new ZoneModel() { Zone_Id = 0, Zone_Name = x.Zone }).GroupBy(x => x.Zone_Name).Select(y => y.First()).ToList();
                 GlobalModel.ListZones= zones.OrderBy(x => x.Zone_Name).ToList();                
 
